@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class FreezePlayer : MonoBehaviour {
+	
+	public float playerFreezeTime = 3.0f; // The time gameplay is frozen in seconds.
+	
+	private float timeSinceFrozen;
+	private bool isTriggered;
+	private Collider col;
+	
+	// Update is called once per frame
+	
+	void Update () {
+		// Unfreeze is broadcast every frame after the freeze time, not just once.
+		if(isTriggered){
+			if(timeSinceFrozen >= playerFreezeTime){
+				col.gameObject.BroadcastMessage("Unfreeze", SendMessageOptions.DontRequireReceiver);
+			}else{
+				timeSinceFrozen += Time.deltaTime;
+			}
+		}
+	}
+	
+	
+	void OnTriggerEnter(Collider thingy){
+		if(thingy.tag == "Player" && !isTriggered){
+			col = thingy;
+			isTriggered = true;
+			
+			col.gameObject.BroadcastMessage("Freeze", SendMessageOptions.DontRequireReceiver);
+			timeSinceFrozen = 0;
+		}
+	}
+}

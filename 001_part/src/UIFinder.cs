@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[AddComponentMenu("Navigation/UI Finder")]
+public class UIFinder : MonoBehaviour 
+{
+	/// <summary>
+	/// Returns the first MultiResUIHandler found, or null if the scene has none.
+	/// </summary>
+	public static MultiResUIHandler Find()
+	{
+		MultiResUIHandler lUIHandler = (MultiResUIHandler)FindObjectOfType(typeof(MultiResUIHandler));
+		
+		return lUIHandler;
+	}
+}
