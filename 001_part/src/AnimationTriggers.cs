@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class AnimationTriggers : MonoBehaviour {
+public partial class AnimationTriggers : MonoBehaviour {
 	private bool beenTriggered = false;
 	public Animation[] animations;
 

@@ -248,7 +248,7 @@ public class HPCharacter : MonoBehaviour {
 				if(GetComponent<MinionAI>())
 				{
 					MinionAI.MinionType type = GetComponent<MinionAI>().type;
-					if(type == MinionAI.MinionType.Slavetron)
+					if(type == MinionAI.MinionType.Basic)
 					{
 						ChievoManager.EnemyKilled(0, false);
 					}
@@ -465,7 +465,7 @@ public class HPCharacter : MonoBehaviour {
 				if(GetComponent<MinionAI>())
 				{
 					MinionAI.MinionType type = GetComponent<MinionAI>().type;
-					if(type == MinionAI.MinionType.Slavetron)
+					if(type == MinionAI.MinionType.Basic)
 					{
 						ChievoManager.EnemyKilled(0, true);
 					}

@@ -1,22 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class AnimationTriggers : MonoBehaviour {
-	private bool triggered;
-	public Animation[] animations;
-	
-	public virtual void OnTriggerEnter(Collider collider){
-		// Animations play only on the first player entry until ResetToCheckpoint clears the flag.
-		if(collider.gameObject.tag=="Player" && !triggered){
-		
-			foreach(Animation ua in animations){
-					
-					ua.Play(ua.clip.name);
-				}
-				triggered = true;
-		}
-	}
-	
+public partial class AnimationTriggers : MonoBehaviour {
 	public virtual void ResetToCheckpoint(){
 		foreach(Animation ua in animations){
 					
@@ -26,7 +11,7 @@ public class AnimationTriggers : MonoBehaviour {
 		for(int i=0;i<animations.Length;i++){
 			animations[i].Stop();
 		}
-		triggered=false;
+		beenTriggered=false;
 	}
    public virtual void Main() {}
 }
