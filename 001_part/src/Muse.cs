@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's log.
+/// </summary>
+public static class Muse
+{
+	public static void Log(object message)
+	{
+		Debug.Log(message);
+	}
+	
+	public static void LogWarning(object message)
+	{
+		Debug.LogWarning(message);
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine: Random (float ranges include max, int ranges exclude it; seed settable).
+namespace UnityEngine
+{
+	public sealed class Random
+	{
+		static System.Random rng = new System.Random();
+		static int s_Seed;
+
+		public static int seed
+		{
+			get { return s_Seed; }
+			set { s_Seed = value; rng = new System.Random(value); }
+		}
+
+		public static float value { get { return (float)rng.NextDouble(); } }
+
+		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
+
+		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+	}
+}
