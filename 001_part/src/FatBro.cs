@@ -188,7 +188,7 @@ public class FatBro : KillCommand {
 		     GameObject.Find("SpriteManagerCamera").GetComponent<Camera>().enabled = false;
 		     player.SendMessage("Freeze");
 			waitingForItween = true;
-			ht.Add("position", 4);
+			ht.Add("position", transform.position);
 			ht.Add("oncompletetarget", gameObject);
 			ht.Add("oncomplete", "ItweenOperationFinished");
 			ht.Add("time", 2f);

@@ -154,7 +154,8 @@ namespace UnityEngine
 		{
 			t = 0f;
 			float d = s.Distance(o) - radius;
-			if (d <= 0f) return false;
+			// A start inside the shape or on its surface (a ray from a hit point) does not hit it.
+			if (d <= 1e-4f) return false;
 			for (int i = 0; i < 512; i++)
 			{
 				t += d;

@@ -83,7 +83,8 @@ namespace UnityEngine
 
 	public sealed class LineRenderer : Renderer
 	{
-		List<Vector3> m_Positions = new List<Vector3>();
+		// A new line has two points, as in Unity.
+		List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 
 		public bool useWorldSpace = true;
 

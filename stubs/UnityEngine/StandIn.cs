@@ -50,7 +50,6 @@ namespace UnityEngine
 			{
 				InputBeginFrame();
 				Time.Advance(seconds);
-				FlushWake();
 				foreach (MonoBehaviour mb in Behaviours())
 					if (Runs(mb) && !mb.started)
 					{
@@ -149,10 +148,10 @@ namespace UnityEngine
 
 		// ---- lifecycle ----
 
-		// Objects the host builds (outside a frame, or in a scene builder) wake together like a scene's: after the builder, or at the next frame.
+		// Objects made by a scene builder wake together when it returns, like a loaded scene's; all others at once.
 		static bool Deferring
 		{
-			get { return building > 0 || (!inFrame && !flushing); }
+			get { return building > 0 && !flushing; }
 		}
 
 		internal static void Wake(MonoBehaviour mb)

@@ -40,7 +40,7 @@ public class iTween : MonoBehaviour
 	// The end value given per axis (x, y, z), or null where the call leaves that axis alone.
 	float?[] goal = new float?[3];
 	bool shortestTurn;           // rotation goals given as an orientation turn the short way
-	Vector3[] path;              // MoveTo "path": the points after the start, in turn
+	Vector3[] path;              // MoveTo "path": the points in turn (the start is put in front when the tween begins)
 	Vector3 lookAt;              // LookTo
 	string lookAxes;             // LookTo "axis"
 	Vector3 from, to, shakeOffset;
@@ -94,7 +94,7 @@ public class iTween : MonoBehaviour
 		Launch(target, Kind.Scale, args);
 	}
 
-	// The colour of the object's GUITexture, else of its renderer's material.
+	// The colour of the object's GUITexture, else of its renderer's material ("color", or "a"/"alpha" alone).
 	public static void ColorTo(GameObject target, Hashtable args)
 	{
 		Launch(target, Kind.Color, args);
@@ -568,12 +568,13 @@ public class iTween : MonoBehaviour
 		return p >= 1f ? b : a + (b - a) * p;
 	}
 
+	// The GUITexture's colour, else the renderer's material colour; an object with neither has nothing to colour.
 	Color GetColor()
 	{
 		GUITexture gui = GetComponent<GUITexture>();
 		if (gui != null)
 			return gui.color;
-		return renderer.material.color;
+		return renderer != null ? renderer.material.color : toColor;
 	}
 
 	void SetColor(Color c)
@@ -581,7 +582,7 @@ public class iTween : MonoBehaviour
 		GUITexture gui = GetComponent<GUITexture>();
 		if (gui != null)
 			gui.color = c;
-		else
+		else if (renderer != null)
 			renderer.material.color = c;
 	}
 
