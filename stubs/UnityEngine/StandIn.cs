@@ -74,20 +74,25 @@ namespace UnityEngine
 		/// <summary>Frames of the given step until the given time has passed.</summary>
 		public static void Run(float seconds, float step = 1f / 30f)
 		{
-			for (float t = 0f; t < seconds - 1e-5f; t += step)
+			for (int i = Frames(seconds, step); i > 0; i--)
 				Frame(step);
 		}
 
 		/// <summary>Frames until done() is true (checked before each frame and after the last); false if maxSeconds pass first.</summary>
 		public static bool RunUntil(Func<bool> done, float maxSeconds, float step = 1f / 30f)
 		{
-			for (float t = 0f; t < maxSeconds - 1e-5f; t += step)
+			for (int i = Frames(maxSeconds, step); i > 0; i--)
 			{
 				if (done())
 					return true;
 				Frame(step);
 			}
 			return done();
+		}
+
+		static int Frames(float seconds, float step)
+		{
+			return (int)Math.Ceiling(seconds / step - 1e-4);
 		}
 
 		static List<MonoBehaviour> Behaviours()
