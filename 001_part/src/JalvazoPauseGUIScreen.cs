@@ -109,6 +109,7 @@ public class JalvazoPauseGUIScreen : MonoBehaviour
 		ht.Add("amount", Vector3.left * 512f * outward);
 		ht.Add("time", 0.3f);
 		ht.Add("easetype", iTween.EaseType.easeInQuad);
+		ht.Add("ignoretimescale", true);
 		foreach (Transform t in leftAligned)
 		{
 			if (t) iTween.MoveBy(t.gameObject, ht);
@@ -117,6 +118,7 @@ public class JalvazoPauseGUIScreen : MonoBehaviour
 		ht.Add("amount", Vector3.right * 512f * outward);
 		ht.Add("time", 0.3f);
 		ht.Add("easetype", iTween.EaseType.easeInQuad);
+		ht.Add("ignoretimescale", true);
 		foreach (Transform t in rightAligned)
 		{
 			if (t) iTween.MoveBy(t.gameObject, ht);
@@ -125,6 +127,7 @@ public class JalvazoPauseGUIScreen : MonoBehaviour
 		// A zero move on the parent is only a timer that ends just after the slides.
 		ht.Add("amount", Vector3.zero);
 		ht.Add("time", 0.31f);
+		ht.Add("ignoretimescale", true);
 		ht.Add("oncompletetarget", gameObject);
 		ht.Add("oncomplete", "FinishedHorAnimation");
 		iTween.MoveBy(transform.parent.gameObject, ht);
@@ -135,6 +138,7 @@ public class JalvazoPauseGUIScreen : MonoBehaviour
 		Hashtable ht = new Hashtable();
 		ht.Add("time", 0.3f);
 		ht.Add("easetype", iTween.EaseType.easeOutQuad);
+		ht.Add("ignoretimescale", true);
 		ht.Add("oncompletetarget", gameObject);
 		ht.Add("oncomplete", "FinishedVerticalAnimation");
 		if (!switchingToThis)

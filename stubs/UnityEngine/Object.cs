@@ -105,7 +105,10 @@ namespace UnityEngine
 					if (!c.destroyed && type.IsInstanceOfType(c))
 						found.Add(c);
 			}
-			return found.ToArray();
+			// The array is of the type asked for, so `as GameObject[]` works as in Unity.
+			Object[] result = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		// ---- cloning ----
