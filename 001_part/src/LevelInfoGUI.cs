@@ -40,6 +40,7 @@ public class LevelInfoGUI : MonoBehaviour
 		bronzeMedal.enabled = false;
 		silverMedal.enabled = false;
 		goldMedal.enabled = false;
+		platinumMedal.enabled = false;
 		levelNameText.Text = levelInfos[currentLevel].properName;
 		// The postcard is found by level index, so level 3 loads "levelpostcard3".
 		levelBanner.material = Resources.Load( "LevelPostcards/Materials/levelpostcard" + currentLevel.ToString(), typeof( Material ) ) as Material;

@@ -117,11 +117,12 @@ public class TutorialManagerFinal : MonoBehaviour
 		//
 		// here I've disabled everything
 		// except left/right sticks and A
+		// Made in touch mode too, because the later steps write into it either way.
+		Controller.restrictions = new Controller.TutorialRestrictions();
 		if(controllerMode)
 		{
 			// Only the sticks and the dodge button are allowed at first; later steps switch on
 			// reload, cycleRight, shoot, backAdren, crouch and throwGrenade one at a time.
-			Controller.restrictions = new Controller.TutorialRestrictions();
 			Controller.restrictions.leftStickAllowed = true;
 			Controller.restrictions.rightStickAllowed = true;
 			Controller.restrictions.buttonsAllowed["selectDodge"] = true;
@@ -399,8 +400,7 @@ public class TutorialManagerFinal : MonoBehaviour
 		Freeze(true);
 		yield return new WaitForSeconds(0.5f);
 		
-		// Assumes Controller.restrictions is not null; FinalPostNade sets it to null, and touch
-		// mode never creates it.
+		// Assumes Controller.restrictions is not null; FinalPostNade sets it to null.
 		Controller.restrictions.rightStickAllowed = true;
 		
 		Debug.Log(controllerMode);

@@ -25,7 +25,8 @@ namespace UnityEngine
 		internal static RuntimePlatform _platform = RuntimePlatform.IPhonePlayer;
 		internal static string _loadedLevelName = "";
 
-		public static bool isEditor { get { return false; } }
+		// As in Unity: true when running on an editor platform (the host sets the platform).
+		public static bool isEditor { get { return _platform == RuntimePlatform.OSXEditor || _platform == RuntimePlatform.WindowsEditor; } }
 		public static RuntimePlatform platform { get { return _platform; } }
 		public static string loadedLevelName { get { return _loadedLevelName; } }
 
