@@ -66,27 +66,26 @@ public class SoundKillTrigger: MonoBehaviour
 			{
 				AudioSource temp = audio;
 				vol -= Time.deltaTime*fadeOutSpeed;
-				// Once vol reaches 0 the track stops and its volume is reset to defaultVol, but
-				// the line after the if still writes the negative vol over it.
+				temp.volume = vol;
+				// Once vol reaches 0 the track stops and its volume is reset to defaultVol.
 				if( vol <= 0.0f )
 				{
 					StopTrack();
 					audio.volume = defaultVol;
 					fade = false;
 				}
-				temp.volume = vol;
 			}
 			else // or from external source
 			{
 				AudioSource temp = externalSource;
 				vol -= Time.deltaTime*fadeOutSpeed;
+				temp.volume = vol;
 				if( vol <= 0.0f )
 				{
 					StopTrack();
 					externalSource.volume = defaultVol;
 					fade = false;
 				}
-				temp.volume = vol;
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace UnityEngine
 		{
 			_time = _deltaTime = _realtime = _sinceLevelLoad = 0f;
 			_timeScale = 1f;
-			_frameCount = 0;
+			// frameCount only grows, as in a running player, so a script that remembers the frame it last ran is not fooled by a reset.
 		}
 	}
 }
