@@ -8,6 +8,8 @@ public class ProgressTests : World
 	{
 		UpgradeManager.Initialize();
 		GameSaveState.unlockedGrenadeTrail = 0;
+		// A death in no real frame ends the earlier tests' run of same-frame deaths (a static of the game).
+		ChievoManager.SetTwoBirds(-1);
 		ChievoManager.chievoTwoBirds = ChievoManager.chievo3sCompany = 0;
 		ChievoManager.statsPlayerDeaths = ChievoManager.statsLifetimePlayerDeaths = 0;
 		GameCenterBinding.reportedAchievements.Clear();
