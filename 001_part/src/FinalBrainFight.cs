@@ -556,6 +556,7 @@ public class FinalBrainFight : MonoBehaviour
 			}
 			else
 			{
+				state = FinalBossState.Idle;
 				EnterIdle();
 				Destroy(spawnedBCL.gameObject);
 

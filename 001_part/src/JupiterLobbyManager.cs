@@ -183,12 +183,12 @@ public class JupiterLobbyManager : MonoBehaviour
 		{
 			//count how many dudes are already dead
 			int dudesAlive = 0;
-			// Despite its name, dudesAlive counts the dead: each destroyed minion compares as
-			// false here.
+			// Despite its name, dudesAlive counts the dead: pooled minions are not destroyed but
+			// go inactive when they die.
 			for (int i = 0; i < dudesWotNeedToBeDead.Length; i += 1)
 			{
 				//if this dude is NOT still alive...
-				if (!dudesWotNeedToBeDead[i])
+				if (!dudesWotNeedToBeDead[i] || !dudesWotNeedToBeDead[i].isActive)
 				{
 					dudesAlive += 1;
 				}

@@ -92,8 +92,6 @@ namespace UnityEngine
 			states.RemoveAll(s => s.name == clipName || s.parent != null && s.parent.name == clipName);
 		}
 
-		public int GetClipCount() { return m_Clips.Count; }
-
 		public AnimationState this[string name]
 		{
 			get
@@ -337,16 +335,7 @@ namespace UnityEngine
 			set { m_Time = time; m_At = Time.time; m_Speed = value; }
 		}
 
-		public float normalizedSpeed
-		{
-			get { return m_Speed * length; }
-			set { speed = length > 0f ? value / length : 0f; }
-		}
-
-		public List<Transform> mixingTransforms { get { return m_Mixing; } }
-
-		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
-		public void AddMixingTransform(Transform mix, bool recursive) { m_Mixing.Add(mix); }
+		public void AddMixingTransform(Transform mix) { m_Mixing.Add(mix); }
 
 		internal bool playing { get { return m_Enabled && !pending; } }
 

@@ -9,14 +9,8 @@ namespace UnityEngine
 		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
-		OSXWebPlayer = 3,
-		OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5,
-		WiiPlayer = 6,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		XBOX360 = 9,
-		PS3 = 10,
 		Android = 11
 	}
 

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 
 		// Every clip this source was asked to play (Play and PlayOneShot), in order.
@@ -101,6 +100,5 @@ namespace UnityEngine
 	public sealed class AudioHighPassFilter : Behaviour
 	{
 		public float cutoffFrequency = 5000f;
-		public float highpassResonaceQ = 1f;
 	}
 }

@@ -116,7 +116,7 @@ namespace UnityEngine
 	}
 
 	[Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0, Above = 2, Below = 4 }
 
 	/// <summary>An upright capsule moved by Move/SimpleMove. Only vertical motion is stopped by solid colliders (it settles on the ground).</summary>
 	public sealed class CharacterController : Collider

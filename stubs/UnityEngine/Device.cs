@@ -4,11 +4,7 @@ namespace UnityEngine
 	public enum iPhoneGeneration
 	{
 		Unknown = 0,
-		iPhone = 1,
-		iPhone3G = 2,
 		iPhone3GS = 3,
-		iPodTouch1Gen = 4,
-		iPodTouch2Gen = 5,
 		iPodTouch3Gen = 6,
 		iPad1Gen = 7,
 		iPhone4 = 8,
@@ -35,18 +31,13 @@ namespace UnityEngine
 
 	public enum FullScreenMovieControlMode
 	{
-		Full = 0,
 		Minimal = 1,
-		CancelOnInput = 2,
-		Hidden = 3
+		CancelOnInput = 2
 	}
 
 	public enum FullScreenMovieScalingMode
 	{
-		None = 0,
-		AspectFit = 1,
-		AspectFill = 2,
-		Fill = 3
+		AspectFit = 1
 	}
 
 	public sealed class Handheld

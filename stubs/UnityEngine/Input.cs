@@ -15,22 +15,16 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift = 304,
-		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3,
+		F11 = 292, F12 = 293
 	}
 
 	public sealed class Input
 	{
 		// Current frame's state (set in StandIn's InputBeginFrame from what the host queued).
 		static readonly List<Touch> current = new List<Touch>();
-		static readonly HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>(), released = new HashSet<string>();
+		static readonly HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static readonly bool[] hostMouse = new bool[3], hostPress = new bool[3], mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+		static readonly bool[] hostMouse = new bool[3], hostPress = new bool[3], mouseHeld = new bool[3], mouseDown = new bool[3];
 		static Vector3 mouse, accel;
 
 		// What the host queued: element k runs at the start of the k-th next frame.
@@ -45,11 +39,7 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return held.Contains(Norm(name)); }
 		public static bool GetKey(KeyCode key) { return held.Contains(Norm(key.ToString())); }
 		public static bool GetKeyDown(string name) { return pressed.Contains(Norm(name)); }
-		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(Norm(key.ToString())); }
-		public static bool GetKeyUp(string name) { return released.Contains(Norm(name)); }
-		public static bool GetKeyUp(KeyCode key) { return released.Contains(Norm(key.ToString())); }
 		/// <summary>Virtual buttons ("Jump", "Fire1") are pressed by the host like keys, under their own names.</summary>
-		public static bool GetButton(string buttonName) { return GetKey(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return GetKeyDown(buttonName); }
 
 		public static float GetAxis(string axisName)
@@ -60,17 +50,13 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && mouseHeld[button]; }
 		public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && mouseDown[button]; }
-		public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && mouseUp[button]; }
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static Vector3 acceleration { get { return accel; } }
 
-		/// <summary>Key names as Unity's GetKey(string) spells them: "space", "f11", "1", "up", "joystick button 0"; KeyCode names map onto them.</summary>
+		/// <summary>Key names as Unity's GetKey(string) spells them: "f11", "1", "joystick button 0"; KeyCode names map onto them.</summary>
 		static string Norm(string name)
 		{
-			string n = name.Replace(" ", "").ToLowerInvariant();
-			if (n.Length == 6 && n.StartsWith("alpha")) return n.Substring(5);
-			if (n.Length > 5 && n.EndsWith("arrow")) return n.Substring(0, n.Length - 5);
-			return n;
+			return name.Replace(" ", "").ToLowerInvariant();
 		}
 
 		// ---- host side (called from StandIn) ----
@@ -85,7 +71,7 @@ namespace UnityEngine
 		{
 			string n = Norm(name);
 			if (down) { if (held.Add(n)) pressed.Add(n); }
-			else if (held.Remove(n)) released.Add(n);
+			else held.Remove(n);
 		}
 
 		internal static void SetAxis(string name, float value) { axes[name] = value; }
@@ -135,7 +121,6 @@ namespace UnityEngine
 				bool h = hostMouse[b] || (b == 0 && fingerDown);
 				mouseDown[b] = (h && !mouseHeld[b]) || hostPress[b];
 				hostPress[b] = false;
-				mouseUp[b] = !h && mouseHeld[b];
 				mouseHeld[b] = h;
 			}
 		}
@@ -143,17 +128,16 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			pressed.Clear();
-			released.Clear();
-			for (int b = 0; b < 3; b++) { mouseDown[b] = false; mouseUp[b] = false; }
+			for (int b = 0; b < 3; b++) mouseDown[b] = false;
 			slider = null;
 		}
 
 		internal static void Reset()
 		{
 			current.Clear();
-			held.Clear(); pressed.Clear(); released.Clear();
+			held.Clear(); pressed.Clear();
 			axes.Clear();
-			for (int b = 0; b < 3; b++) { hostMouse[b] = hostPress[b] = mouseHeld[b] = mouseDown[b] = mouseUp[b] = false; }
+			for (int b = 0; b < 3; b++) { hostMouse[b] = hostPress[b] = mouseHeld[b] = mouseDown[b] = false; }
 			mouse = new Vector3(0f, 0f, 0f);
 			accel = new Vector3(0f, 0f, 0f);
 			queue.Clear();

@@ -28,12 +28,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-
-		public bool HasProperty(string propertyName)
-		{
-			return m_Colors.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName);
-		}
 
 		// A colour never set reads white, the tint most shaders start with.
 		public Color GetColor(string propertyName)
@@ -68,12 +62,6 @@ namespace UnityEngine
 
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
 
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 v;
-			return m_Scales.TryGetValue(propertyName, out v) ? v : Vector2.one;
-		}
-
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_Scales[propertyName] = scale; }
 	}
 
@@ -98,7 +86,6 @@ namespace UnityEngine
 		}
 
 		public void SetPixel(int x, int y, Color color) { m_Pixels[y * width + x] = color; }
-		public Color GetPixel(int x, int y) { return m_Pixels[y * width + x]; }
 
 		// Uploads the pixels to the graphics card in Unity; nothing to do here.
 		public void Apply() { }

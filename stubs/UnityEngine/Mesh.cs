@@ -21,21 +21,6 @@ namespace UnityEngine
 			triangles = (int[])source.triangles.Clone();
 		}
 
-		public int vertexCount { get { return vertices.Length; } }
-
-		public Bounds bounds
-		{
-			get
-			{
-				if (vertices.Length == 0)
-					return new Bounds(Vector3.zero, Vector3.zero);
-				Bounds b = new Bounds(vertices[0], Vector3.zero);
-				foreach (Vector3 v in vertices)
-					b.Encapsulate(v);
-				return b;
-			}
-		}
-
 		public void Clear()
 		{
 			vertices = new Vector3[0];
@@ -48,8 +33,6 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		Mesh m_Mesh;
-
-		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 
 		// This filter's own mesh: one assigned through here, else a copy of the shared one made on first use.
 		public Mesh mesh

@@ -217,12 +217,15 @@ namespace UnityEngine
 			return memberwiseClone.Invoke(o, null);
 		}
 
-		// Copies the instance fields declared by the type and its bases, down to (not including) the engine's own bookkeeping classes.
+		// Copies the instance fields declared by the type and its bases, down to (not including) the engine's own bookkeeping classes:
+		// all of an engine or plug-in component's state, but of the game's own classes only what Unity serializes (public fields that
+		// aren't [NonSerialized]); the rest keep the values the new object's constructor gave them.
 		static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
 		{
 			for (Type t = type; t != null && !IsCoreType(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(to, Remap(f.GetValue(from), map));
+					if (t.Assembly == typeof(Object).Assembly || (f.IsPublic && !f.IsNotSerialized))
+						f.SetValue(to, Remap(f.GetValue(from), map));
 		}
 
 		static bool IsCoreType(Type t)

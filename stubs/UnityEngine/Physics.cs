@@ -203,6 +203,7 @@ namespace UnityEngine
 					if ((object)owners[i] == null && (object)owners[j] == null) continue;
 					if ((object)owners[i] == (object)owners[j]) continue;
 					if ((object)a.gameObject == (object)b.gameObject || IsIgnored(a, b)) continue;
+					if (Unstarted(a) || Unstarted(b)) continue;
 					if (Shape.Between(shapes[i], shapes[j]) <= 0f) now.Add(new Pair(a, b));
 				}
 			HashSet<Pair> before = triggerPairs;
@@ -210,6 +211,17 @@ namespace UnityEngine
 			foreach (Pair p in now) Send(p, before.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
 			foreach (Pair p in before)
 				if (!now.Contains(p) && p.a.Live && p.b.Live) Send(p, "OnTriggerExit");
+		}
+
+		/// <summary>An object made during this frame's updates joins the physics step after its Start, as in Unity.</summary>
+		static bool Unstarted(Collider c)
+		{
+			foreach (Component comp in c.gameObject.components)
+			{
+				MonoBehaviour mb = comp as MonoBehaviour;
+				if ((object)mb != null && mb.enabledRaw && !mb.started) return true;
+			}
+			return false;
 		}
 
 		static void Send(Pair p, string message)

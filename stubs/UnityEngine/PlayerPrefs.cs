@@ -47,17 +47,6 @@ namespace UnityEngine
 			dirty = true;
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Store.ContainsKey(key);
-		}
-
-		public static void DeleteAll()
-		{
-			Store.Clear();
-			dirty = true;
-		}
-
 		// Writes the file: one "type<TAB>key<TAB>value" line per key (i or f), the key's tabs, newlines and backslashes escaped.
 		public static void Save()
 		{

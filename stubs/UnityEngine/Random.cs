@@ -1,16 +1,9 @@
-// Stand-in for the Unity engine: Random (float ranges include max, int ranges exclude it; seed settable).
+// Stand-in for the Unity engine: Random (float ranges include max, int ranges exclude it).
 namespace UnityEngine
 {
 	public sealed class Random
 	{
 		static System.Random rng = new System.Random();
-		static int s_Seed;
-
-		public static int seed
-		{
-			get { return s_Seed; }
-			set { s_Seed = value; rng = new System.Random(value); }
-		}
 
 		public static float value { get { return (float)rng.NextDouble(); } }
 

@@ -77,8 +77,6 @@ namespace UnityEngine
 	public sealed class TrailRenderer : Renderer
 	{
 		public float time = 5f;
-		public float startWidth = 1f;
-		public float endWidth = 1f;
 	}
 
 	public sealed class LineRenderer : Renderer
@@ -88,7 +86,6 @@ namespace UnityEngine
 
 		public bool useWorldSpace = true;
 
-		public int positionCount { get { return m_Positions.Count; } }
 
 		public void SetVertexCount(int count)
 		{
@@ -98,6 +95,5 @@ namespace UnityEngine
 
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
 
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
 	}
 }
