@@ -21,6 +21,10 @@ public abstract class World : IDisposable
 		Directory.CreateDirectory(saveFolder);
 		Environment.SetEnvironmentVariable("GAME_DATA", saveFolder);
 		StandIn.Reset();
+		// The game's statics outlive scenes, as in a running player: each test starts from a fresh install's upgrades
+		// and outside any cutscene or pause.
+		UpgradeManager.Initialize();
+		MultiResUIHandler.inCutscene = MultiResUIHandler.isPaused = false;
 	}
 
 	public void Dispose()
