@@ -224,7 +224,7 @@ namespace UnityEngine
 		{
 			for (Type t = type; t != null && !IsCoreType(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (t.Assembly == typeof(Object).Assembly || (f.IsPublic && !f.IsNotSerialized))
+					if (t.Assembly == typeof(Object).Assembly || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false)))
 						f.SetValue(to, Remap(f.GetValue(from), map));
 		}
 
