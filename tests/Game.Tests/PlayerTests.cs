@@ -382,6 +382,7 @@ public class PlayerTests : PlayerRig
 		Assert.True(player.deathCam.enabled);
 		Assert.True(player.sidAnimation.animation.IsPlaying("death"));
 		StandIn.Run(3.1f);
+		Assert.Equal("betweenscene", Application.loadedLevelName);
 		Assert.Equal(LevelName, LevelTransition.levelToLoad);
 		Assert.Equal(1, P31Prefs.GetInt("DeathsThisLevel", 0));
 
