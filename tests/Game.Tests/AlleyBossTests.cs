@@ -258,6 +258,27 @@ public class AlleyBossTests : LevelWorld
 	}
 
 	[Fact]
+	public void BrainLiftsItsBundleAndThrowsItAtThePlayer()
+	{
+		GameSaveState.SetLastCheckpoint(1);
+		BrainFight brain = Brain(false);
+		HPCharacter player = GameObject.Find("Player").GetComponent<HPCharacter>();
+		BrainThrow junk = brain.projectiles[0].GetComponent<BrainThrow>();
+		junk.transform.position = new Vector3(4f, 0f, 10f);
+		junk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+
+		// The second waypoint lifts the junk to the brain's height; the first, in random order, fires plasma, so health is read once the junk is up.
+		Assert.True(StandIn.RunUntil(() => junk.transform.position == new Vector3(4f, 3f, 10f), 40f));
+		float before = player.health;
+		Assert.True(StandIn.RunUntil(() => player.health < before, 5f));
+		Assert.Equal(before - junk.damage - 0.5f, player.health);
+		// Disengaged so the two-waypoint rig never asks for a third point.
+		brain.engaged = false;
+		Assert.True(StandIn.RunUntil(() => junk == null, junk.liveTime + 0.5f));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void CrateBossThrowsItsFirstCrateAtThePlayer()
 	{
 		GameSaveState.SetLastCheckpoint(1);
