@@ -355,6 +355,7 @@ namespace UnityEngine
 				PlayerPrefs.Save();
 			PlayerPrefs.Load();
 			Log.Clear();
+			Random.Reset();
 			ResetInput();
 		}
 
