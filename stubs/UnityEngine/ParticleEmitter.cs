@@ -9,6 +9,5 @@ namespace UnityEngine
 		public float maxSize = 0.1f;
 
 		public void Emit() { }
-		public void Emit(int count) { }
 	}
 }

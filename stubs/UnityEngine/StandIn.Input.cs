@@ -53,12 +53,6 @@ namespace UnityEngine
 			Input.Schedule(0, () => Input.SetAcceleration(value));
 		}
 
-		/// <summary>Moves the mouse (screen pixels, y from the bottom) and holds or releases button 0 from the next frame on.</summary>
-		public static void Mouse(Vector2 position, bool button0Down)
-		{
-			Input.Schedule(0, () => Input.SetMouse(position, button0Down));
-		}
-
 		/// <summary>Mouse button 0 goes down at the position next frame (clicking any GUI.Button there) and up the frame after.</summary>
 		public static void Click(Vector2 screenPosition)
 		{
