@@ -52,12 +52,7 @@ public class BootAndMenuTests : World
 		PlayerPrefs.SetInt("LevelsUnlocked", levelsUnlocked);
 		GameSaveState.returnFromBeatOfficeTwo = false;
 		GameSaveState.returnFromSelectedLevel = -1;
-		Make<GameSaveState>("GameSaveState");
-		Make<OpenFeintController>("OpenFeintController");
-		MainMenuScene.Register();
-		Application.LoadLevel("MainMenu");
-		Assert.True(StandIn.RunUntil(() => MainMenuScene.Shown(0), 3f));
-		return MainMenuScene.gui;
+		return OpenMenu();
 	}
 
 	// The older menu: its buttons call NewMainMenu, whose fader darkens before the level loads.

@@ -48,13 +48,7 @@ public abstract class LevelWorld : World
 		StandIn.RegisterResource("ObjectiveTextPrefab", StandIn.NewPrefab("ObjectiveText"));
 		With<Camera>("SpriteManagerCamera");
 		With<Camera>("ParentCamera");
-		Make<Scoreboard>("Scoreboard", s => {
-			s.continueButton = new GameObject("Continue");
-			s.upgradeButton = new GameObject("Upgrade");
-			s.tweetButton = new GameObject("Tweet");
-			s.facebookButton = new GameObject("Facebook");
-			s.totalTimeDescription = s.gameObject.AddComponent<TextMesh>();
-		});
+		LevelScoreboard();
 		Transform checkpoint = Point("Checkpoint", spawn);
 		Make<LevelInfo>("00LevelInfo", l => l.checkpoints = new[] { checkpoint, checkpoint });
 

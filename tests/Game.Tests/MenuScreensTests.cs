@@ -14,17 +14,6 @@ public class MenuScreensTests : World
 		Array.Clear(ChievoManager.topLevelScore, 0, ChievoManager.topLevelScore.Length);
 	}
 
-	// The boot scene's GameSaveState reads the save and OpenFeintController starts; then the main menu opens on its first screen.
-	static JalvazoGUI OpenMenu()
-	{
-		Make<GameSaveState>("GameSaveState");
-		Make<OpenFeintController>("OpenFeintController");
-		MainMenuScene.Register();
-		Application.LoadLevel("MainMenu");
-		Assert.True(StandIn.RunUntil(() => MainMenuScene.Shown(0), 5f));
-		return MainMenuScene.gui;
-	}
-
 	static void NoExceptions()
 	{
 		Assert.DoesNotContain(StandIn.Log, l => l.Contains("Exception"));
@@ -230,13 +219,7 @@ public class MenuScreensTests : World
 	static JalvazoPauseGUI PauseMenu()
 	{
 		Make<WeaponManager2>("Player", w => w.enabled = false);
-		Make<Scoreboard>("Scoreboard", s => {
-			s.totalTimeDescription = Child(s.gameObject, "TotalTime").AddComponent<TextMesh>();
-			s.continueButton = Child(s.gameObject, "Continue");
-			s.upgradeButton = Child(s.gameObject, "Upgrade");
-			s.tweetButton = Child(s.gameObject, "Tweet");
-			s.facebookButton = Child(s.gameObject, "Facebook");
-		});
+		LevelScoreboard();
 		Make<LevelInfo>("00LevelInfo", l => { l.silverScore = 10000; l.goldScore = 20000; });
 		GameObject root = new GameObject("newPauseMenu");
 		root.active = false;

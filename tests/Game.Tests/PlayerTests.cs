@@ -51,13 +51,7 @@ public abstract class PlayerRig : World
 		checkpoints[0].position = new Vector3(0f, 1f, 0f);
 		checkpoints[1].position = new Vector3(0f, 1f, 50f);
 		Make<LevelInfo>("00LevelInfo", l => { l.levelID = 3; l.checkpoints = checkpoints; });
-		Make<Scoreboard>("Scoreboard", s => {
-			s.continueButton = new GameObject("Continue");
-			s.upgradeButton = new GameObject("Upgrade");
-			s.tweetButton = new GameObject("Tweet");
-			s.facebookButton = new GameObject("Facebook");
-			s.totalTimeDescription = s.gameObject.AddComponent<TextMesh>();
-		});
+		LevelScoreboard();
 		Make<ScoringManager>("ScoringManager", s => {
 			s.scoreboard = GameObject.Find("Scoreboard").GetComponent<Scoreboard>();
 			s.maxScorePopups = 0;

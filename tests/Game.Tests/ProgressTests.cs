@@ -191,7 +191,7 @@ public class ProgressTests : World
 			hp.gameObject.AddComponent<AdrenalineManager>().enabled = false;
 		});
 		Make<ScoringManager>("ScoringManager", s => { s.enabled = false; s.totalScore = totalScore; });
-		Make<Scoreboard>("Scoreboard", WireScoreboard);
+		LevelScoreboard().gameObject.AddComponent<AudioSource>();
 		Make<LevelInfo>("00LevelInfo", l => { l.levelID = 4; l.fileName = "Office_3"; l.properName = "Office 3"; l.silverScore = 20000; l.goldScore = 40000; });
 	}
 
@@ -294,16 +294,6 @@ public class ProgressTests : World
 	}
 
 	// ---- J15 ----
-
-	static void WireScoreboard(Scoreboard board)
-	{
-		board.gameObject.AddComponent<AudioSource>();
-		board.totalTimeDescription = new GameObject("TotalTime").AddComponent<TextMesh>();
-		board.continueButton = new GameObject("Continue");
-		board.upgradeButton = new GameObject("Upgrade");
-		board.tweetButton = new GameObject("Tweet");
-		board.facebookButton = new GameObject("Facebook");
-	}
 
 	static LevelInfoGUI LevelInfoScreen()
 	{

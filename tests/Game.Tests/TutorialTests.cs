@@ -30,10 +30,7 @@ public class TutorialTests : World
 	void Level(Vector3 start, Action build)
 	{
 		StandIn.RegisterScene("Tutorial", () => {
-			Make<Scoreboard>("Scoreboard", s => {
-				s.totalTimeDescription = s.gameObject.AddComponent<TextMesh>();
-				s.continueButton = s.upgradeButton = s.tweetButton = s.facebookButton = new GameObject("ScoreboardButton");
-			});
+			LevelScoreboard();
 			GameObject checkpoint = new GameObject("Checkpoint0");
 			checkpoint.transform.position = start;
 			levelInfo = Make<LevelInfo>("00LevelInfo", l => { l.checkpoints = new Transform[] { checkpoint.transform }; l.usesQuestArrow = true; });

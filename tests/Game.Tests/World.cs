@@ -45,6 +45,29 @@ public abstract class World : IDisposable
 		return component;
 	}
 
+	/// <summary>The boot scene's GameSaveState reads the save and OpenFeintController starts; then the main menu opens on its first screen.</summary>
+	protected static JalvazoGUI OpenMenu()
+	{
+		Make<GameSaveState>("GameSaveState");
+		Make<OpenFeintController>("OpenFeintController");
+		MainMenuScene.Register();
+		Application.LoadLevel("MainMenu");
+		Assert.True(StandIn.RunUntil(() => MainMenuScene.Shown(0), 3f));
+		return MainMenuScene.gui;
+	}
+
+	/// <summary>The level's "Scoreboard", which LevelInfo's Awake reads, with the buttons its tally hides.</summary>
+	protected static Scoreboard LevelScoreboard()
+	{
+		return Make<Scoreboard>("Scoreboard", s => {
+			s.continueButton = new GameObject("Continue");
+			s.upgradeButton = new GameObject("Upgrade");
+			s.tweetButton = new GameObject("Tweet");
+			s.facebookButton = new GameObject("Facebook");
+			s.totalTimeDescription = s.gameObject.AddComponent<TextMesh>();
+		});
+	}
+
 	/// <summary>A child object placed under a parent, for the parts a component reaches through its transform.</summary>
 	protected static GameObject Child(GameObject parent, string name)
 	{
