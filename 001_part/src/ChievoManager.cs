@@ -191,7 +191,7 @@ public class ChievoManager : MonoBehaviour {
 		statsLifetimePoints = P31Prefs.GetInt("StatsLifetimePoints", 0);
         
 		//Score
-		for (int i = 0; i < (GameSaveState.oilRigAvailable ? 10 : 7); i++)
+		for (int i = 0; i < (GameSaveState.oilRigAvailable ? 11 : 7); i++)
 		{
 			topLevelScore[i] = P31Prefs.GetInt("HighScoreLevel" + i.ToString(), 0);
 			Muse.Log(i.ToString() + " " + topLevelScore[i]);
@@ -281,23 +281,22 @@ public class ChievoManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Session counts are replaced by this run's temp counts, while lifetime counts have the temp
-    /// counts added to them. Calling this again without clearing the temp counts adds them to the
-    /// lifetime totals a second time.
+    /// The temp counts are added to the session and lifetime counts, then cleared, so each kill
+    /// reaches each total once.
     /// </summary>
     public static void SaveEnemyKills()
     {
-        statsMinionsKilled = tempMinionsKilled;
+        statsMinionsKilled += tempMinionsKilled;
         statsLifetimeMinionsKilled += tempMinionsKilled;
         P31Prefs.SetInt("StatsMinionsKilled", statsMinionsKilled);
         P31Prefs.SetInt("StatsLifetimeMinionsKilled", statsLifetimeMinionsKilled);
 
-        statsRocketMinionsKilled = tempRocketMinionsKilled;
+        statsRocketMinionsKilled += tempRocketMinionsKilled;
         statsLifetimeRocketMinionsKilled += tempRocketMinionsKilled;
         P31Prefs.SetInt("StatsRocketMinionsKilled", statsRocketMinionsKilled);
         P31Prefs.SetInt("StatsLifetimeRocketMinionsKilled", statsLifetimeRocketMinionsKilled);
 
-        statsLaserBotsKilled = tempLaserBotsKilled;
+        statsLaserBotsKilled += tempLaserBotsKilled;
         statsLifetimeLaserBotsKilled += tempLaserBotsKilled;
         P31Prefs.SetInt("StatsLaserBotsKilled", statsLaserBotsKilled);
         P31Prefs.SetInt("StatsLifetimeLaserBotsKilled", statsLifetimeLaserBotsKilled);
@@ -305,6 +304,7 @@ public class ChievoManager : MonoBehaviour {
         // Props only have a lifetime total and no session stat.
         statsLifetimePropsKilled += tempPropsKilled;
         P31Prefs.SetInt("StatsLifetimePropsKilled", statsLifetimePropsKilled);
+        tempMinionsKilled = tempRocketMinionsKilled = tempLaserBotsKilled = tempPropsKilled = 0;
 
         // Weapon kill totals are written at the same time as the enemy totals.
         OnCheckPointStatDump();
@@ -606,7 +606,7 @@ public class ChievoManager : MonoBehaviour {
 			{
 				if (chievoShotgunKill == 0)
 				{
-                    chievoShotgunKill = 1;
+                    P31Prefs.SetInt("ChievoShotgunKill", chievoShotgunKill = 1);
 					Muse.LogWarning("Shotty");
 				} 
 				tempShotgunKills++;
@@ -616,7 +616,7 @@ public class ChievoManager : MonoBehaviour {
 			{
 				if (chievoUziKill == 0)
 				{
-                    chievoUziKill = 1;
+                    P31Prefs.SetInt("ChievoUziKill", chievoUziKill = 1);
 					Muse.LogWarning("Uzi kill");
 				}				
 				tempUziKills++;
@@ -626,7 +626,7 @@ public class ChievoManager : MonoBehaviour {
 			{
 				if (chievoPistolKill == 0)
 				{
-                    chievoPistolKill = 1;
+                    P31Prefs.SetInt("ChievoPistolKill", chievoPistolKill = 1);
 					Muse.LogWarning("Pistol Kill");
 				}
 				tempPistolKills++;
@@ -637,7 +637,7 @@ public class ChievoManager : MonoBehaviour {
 
 				if (chievoM16Kill == 0)
 				{
-                    chievoM16Kill = 1;
+                    P31Prefs.SetInt("ChievoM16Kill", chievoM16Kill = 1);
 					Muse.LogWarning("M16 Kill");
 				}
 				
@@ -659,7 +659,7 @@ public class ChievoManager : MonoBehaviour {
 		{
 			if (chievoGrenadeKill == 0)
 			{
-                chievoGrenadeKill = 1;
+                P31Prefs.SetInt("ChievoGrenadeKill", chievoGrenadeKill = 1);
 				Muse.LogWarning("Grenade Kill");
 			}
 			
@@ -669,8 +669,8 @@ public class ChievoManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// This adds the temp weapon kills to both the session and lifetime totals and saves them. The
-	/// temp counters are not cleared here, so each call adds their full value again.
+	/// This adds the temp weapon kills to both the session and lifetime totals, saves them and
+	/// clears the temp counters.
 	/// </summary>
 	public static void OnCheckPointStatDump()
 	{
@@ -680,6 +680,7 @@ public class ChievoManager : MonoBehaviour {
         statsLifetimePistolKills += tempPistolKills; statsPistolKills += tempPistolKills;
         statsLifetimeShotgunKills += tempShotgunKills; statsShotgunKills += tempShotgunKills;
         statsLifetimeUziKills += tempUziKills; statsUziKills += tempUziKills;
+        tempGrenadeKills = tempLauncherKills = tempM16Kills = tempPistolKills = tempShotgunKills = tempUziKills = 0;
 
 		P31Prefs.SetInt("StatsLifetimeM16Kills", statsLifetimeM16Kills);
 		P31Prefs.SetInt("StatsLifetimePistolKills", statsLifetimePistolKills);

@@ -118,9 +118,12 @@ public class LevelProgressTests : World
 		return enemy;
 	}
 
+	// The enemy starts (a frame) before it is shot.
 	void KillEnemy(float thenWait)
 	{
-		Enemy(100).ApplyDamage(666f);
+		HPCharacter enemy = Enemy(100);
+		StandIn.Frame();
+		enemy.ApplyDamage(666f);
 		StandIn.Run(thenWait);
 	}
 
@@ -145,8 +148,13 @@ public class LevelProgressTests : World
 	[Fact]
 	public void J22_Checkpoints()
 	{
+		// A fresh launch's kill counters and achievement flags (earlier tests leave theirs in the game's statics).
+		ChievoManager.tempPropsKilled = ChievoManager.tempShotgunKills = ChievoManager.tempUziKills = 0;
+		ChievoManager.WakeTheFuckup();
 		Level();
 		WeaponManager2 weapons = player.GetComponent<WeaponManager2>();
+		weapons.weapons[0].name = "Shotgun";
+		weapons.weapons[1].name = "Uzi";
 		weapons.weapons[1].leftInClip = 17;
 		weapons.grenadeCount = 2;
 		AdrenalineManager.totalLevelTime = 50f;
@@ -169,6 +177,22 @@ public class LevelProgressTests : World
 		Assert.Equal("CHECKPoINT", words.GetComponent<TextMesh>().text);
 		StandIn.Run(3.5f);
 		Assert.Equal("", words.GetComponent<TextMesh>().text);
+
+		// A kill with the other weapon and a second checkpoint: each kill reaches the lifetime totals once.
+		weapons.currentWeapon = 1;
+		KillEnemy(0.1f);
+		Trigger<GenericCheckpointTrigger>("Checkpoint3", new Vector3(0f, 0f, 40f), c => { c.checkpoint = 3; c.level = 5; });
+		StandIn.Frame();
+		WalkTo(new Vector3(0f, 0f, 40f));
+		Assert.Equal(2, P31Prefs.GetInt("StatsLifetimePropsKilled", 0));
+		Assert.Equal(1, P31Prefs.GetInt("StatsLifetimeShotgunKills", 0));
+		Assert.Equal(1, P31Prefs.GetInt("StatsLifetimeUziKills", 0));
+
+		// A relaunch reads both weapons' achievement flags back.
+		ChievoManager.chievoShotgunKill = ChievoManager.chievoUziKill = 0;
+		ChievoManager.WakeTheFuckup();
+		Assert.Equal(1, ChievoManager.chievoShotgunKill);
+		Assert.Equal(1, ChievoManager.chievoUziKill);
 		Assert.False(Logged("Exception"));
 	}
 

@@ -110,7 +110,7 @@ public class MenuScreensTests : World
 	}
 
 	[Theory]
-	[InlineData(true, "2 / 9", "3 / 9", "1 / 9")]
+	[InlineData(true, "3 / 9", "4 / 9", "1 / 9")]
 	[InlineData(false, "2 / 5", "3 / 5", "")]
 	public void J06_StatisticsScreen(bool oilRig, string gold, string silver, string platinum)
 	{
@@ -119,6 +119,8 @@ public class MenuScreensTests : World
 		P31Prefs.SetInt("HighScoreLevel3", 23456);
 		P31Prefs.SetInt("HighScoreLevel4", 12000);
 		P31Prefs.SetInt("HighScoreLevel5", 500);
+		// The full game's last level; the lite build reads levels 0..6 only.
+		P31Prefs.SetInt("HighScoreLevel10", 25000);
 		P31Prefs.SetInt("StatsLifetimePlayerDeaths", 7);
 		P31Prefs.SetInt("StatsLifetimeMinionsKilled", 1200);
 		P31Prefs.SetInt("StatsLifetimeRocketMinionsKilled", 30);
