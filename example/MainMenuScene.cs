@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The scenes the first run goes through, built as the editor would have laid them out: the main
-/// menu (JalvazoGUI, its UIManager, its twelve screens with their buttons and screen components)
-/// and the loading scene that LevelTransition opens. Art is blank placeholders.
+/// menu (JalvazoGUI, its UIManager, its twelve screens with their buttons and screen components),
+/// its backdrop and the loading scene that LevelTransition opens. Art is blank placeholders.
 /// </summary>
 public static class MainMenuScene
 {
@@ -16,6 +16,9 @@ public static class MainMenuScene
 	{
 		StandIn.RegisterScene("MainMenu", () => Build());
 		StandIn.RegisterScene("betweenscene", BuildBetweenScene);
+		// The menu's backdrop, loaded beside it: only its camera is used.
+		foreach (string backdrop in new[] { "MenuBackgroundCity", "MenuBackgroundRig" })
+			StandIn.RegisterScene(backdrop, () => new GameObject("BackgroundCamera").AddComponent<Camera>());
 		StandIn.RegisterResource("NewNew_LoadingScreens/Generic", StandIn.NewPrefab("Generic"));
 		for (int i = 0; i < LevelCount; i++)
 			StandIn.RegisterResource("LevelPostcards/Materials/levelpostcard" + i, new Material { name = "levelpostcard" + i });
@@ -181,6 +184,7 @@ public static class MainMenuScene
 		gui.mogaRegular = Art(moga, "MogaRegular");
 		gui.mogaPro = Art(moga, "MogaPro");
 		moga.backButton = Button(moga, "MogaInfoBack", gui, "MogaInfoBack");
+		moga.rows = new JalvazoGUIScreen.JalvazoGUIRow[] { Row(moga.backButton) };
 
 		// Only the start screen is showing when the scene opens.
 		foreach (JalvazoGUIScreen screen in gui.screens)

@@ -12,6 +12,7 @@ public static class Program
 	{
 		MainMenuScene.Register();
 		new GameObject("GameSaveState").AddComponent<GameSaveState>();
+		new GameObject("OpenFeintController").AddComponent<OpenFeintController>();
 		new GameObject("PlayIntroMovies").AddComponent<PlayIntroMovies>();
 
 		if (!StandIn.RunUntil(() => Application.loadedLevelName == "MainMenu" && MainMenuScene.Shown(0), 10f))
@@ -34,7 +35,9 @@ public static class Program
 			}
 		}
 
-		// LevelTransition opens the loading scene, whose LoadScreen starts the level's own load.
+		// LevelTransition opens the loading scene, whose LoadScreen starts the level's own load. The
+		// level's scene is scene data, not written here: the build holds a blank one under its name.
+		StandIn.RegisterScene(LevelTransition.levelToLoad, () => { });
 		if (!StandIn.RunUntil(() => Application.loadedLevelName == LevelTransition.levelToLoad, 10f))
 			return Fail("the loading screen did not load " + LevelTransition.levelToLoad);
 		Console.WriteLine("== the game requested its first level: " + LevelTransition.levelToLoad + " (through betweenscene); save kept in " + Application.persistentDataPath);

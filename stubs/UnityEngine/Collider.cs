@@ -239,7 +239,9 @@ namespace UnityEngine
 				p = p2; q = q2;
 				if (done) break;
 			}
-			return (p - q).magnitude - a.radius - b.radius;
+			// Overlapping cores meet in a common point, which float error leaves a hair apart.
+			float gap = (p - q).magnitude;
+			return (gap < 1e-4f ? 0f : gap) - a.radius - b.radius;
 		}
 	}
 }

@@ -97,7 +97,7 @@ namespace UnityEngine
 				foreach (Collider o in others)
 				{
 					if (found.ContainsKey(o) || Physics.IsIgnored(m, o)) continue;
-					if (Shape.Between(ms, o.WorldShape()) < within) found[o] = m;
+					if (Shape.Between(ms, o.WorldShape()) <= within) found[o] = m;
 				}
 			}
 			return found;

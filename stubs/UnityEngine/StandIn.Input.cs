@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the host's input side of StandIn (touches, keys, axes, mouse, clicks, sliders) and the physics step of the frame loop.
+// Stand-in for the Unity engine: the host's input side of StandIn (touches, keys, axes, mouse, clicks, sliders, OnMouseDown/Up) and the physics step of the frame loop.
 using System;
 using System.Collections.Generic;
 
@@ -66,7 +66,25 @@ namespace UnityEngine
 			Input.Schedule(0, () => Input.slider = value);
 		}
 
-		static partial void InputBeginFrame() { Input.BeginFrame(); }
+		// The collider that got OnMouseDown: it gets OnMouseUp when the button is released.
+		static Collider mouseTarget;
+
+		// As Unity: the collider under the mouse (a touch on iOS), cast from the main camera, gets OnMouseDown.
+		static partial void InputBeginFrame()
+		{
+			Input.BeginFrame();
+			RaycastHit hit;
+			if (Input.GetMouseButtonDown(0) && Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit))
+			{
+				mouseTarget = hit.collider;
+				mouseTarget.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+			}
+			else if (!Input.GetMouseButton(0) && mouseTarget != null)
+			{
+				mouseTarget.gameObject.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+				mouseTarget = null;
+			}
+		}
 
 		static partial void PhysicsStep(float deltaTime) { Physics.Step(deltaTime); }
 
@@ -76,6 +94,7 @@ namespace UnityEngine
 		{
 			Input.Reset();
 			Physics.ResetState();
+			mouseTarget = null;
 		}
 	}
 }

@@ -294,8 +294,15 @@ namespace UnityEngine
 				pendingLoads.Add(new PendingLoad { name = name, additive = additive, op = op, frame = Time.frameCount });
 		}
 
+		// As in Unity, a name that is not in the build (no registered builder) loads nothing and logs an error.
 		static void DoLoad(string name, bool additive)
 		{
+			Action build;
+			if (!scenes.TryGetValue(name, out build))
+			{
+				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
 			if (!additive)
 			{
 				foreach (GameObject go in LiveObjects())
@@ -304,18 +311,14 @@ namespace UnityEngine
 				Application._loadedLevelName = name;
 				Time._sinceLevelLoad = 0f;
 			}
-			Action build;
-			if (scenes.TryGetValue(name, out build))
+			building++;
+			try
 			{
-				building++;
-				try
-				{
-					build();
-				}
-				finally
-				{
-					building--;
-				}
+				build();
+			}
+			finally
+			{
+				building--;
 			}
 			FlushWake();
 		}

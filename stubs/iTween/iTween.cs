@@ -587,7 +587,7 @@ public class iTween : MonoBehaviour
 	}
 
 	// Sends the callback named under the key to its "...target" (default this object), with the
-	// value, else with "...params" when given.
+	// value, else with "...params" when given; a callback needs no receiver.
 	void Send(string key, object value)
 	{
 		object name;
@@ -598,9 +598,9 @@ public class iTween : MonoBehaviour
 		if (value == null)
 			args.TryGetValue(key + "params", out value);
 		if (value == null)
-			receiver.SendMessage(name.ToString());
+			receiver.SendMessage(name.ToString(), SendMessageOptions.DontRequireReceiver);
 		else
-			receiver.SendMessage(name.ToString(), value);
+			receiver.SendMessage(name.ToString(), value, SendMessageOptions.DontRequireReceiver);
 	}
 
 	// ---------------------------------------------------------------- maths

@@ -109,6 +109,7 @@ public class AlleyBossTests : LevelWorld
 	[Fact]
 	public void J31_AlleyChaseAndCrateBoss()
 	{
+		InBuild("betweenscene");
 		GameSaveState.inStoryMode = true;
 		GameSaveState.SetLastCheckpoint(1);
 		BrainMiniBoss boss;
@@ -180,6 +181,7 @@ public class AlleyBossTests : LevelWorld
 			fight.truck = Make<Truck>("Truck", t => {
 				t.gameObject.AddComponent<AudioSource>();
 				t.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+				t.gameObject.AddComponent<BoxCollider>();
 				t.path = Path("TruckPath", new Vector3(0f, 0f, 30f), new Vector3(0f, 10f, 30f), new Vector3(0f, 1f, 0f));
 			}).gameObject;
 			fight.truckThrowPoint = Point("TruckThrowPoint", new Vector3(0f, 3f, 30f));
@@ -239,6 +241,13 @@ public class AlleyBossTests : LevelWorld
 		Assert.Contains("TruckPickedUp", brain.endingFsm.Fsm.SentEvents);
 		StandIn.Run(3f);
 		Assert.True(brain.truck.transform.position.y > 1f);
+
+		// Lifted, the ending's graph lets the truck go: it falls onto the street.
+		Make<BoxCollider>("Street", b => b.size = new Vector3(100f, 1f, 100f)).transform.position = new Vector3(0f, -0.5f, 30f);
+		StandIn.Run(4f);
+		brain.truck.SendMessage("SlideTruck");
+		StandIn.Run(3f);
+		Assert.Equal(0.5f, brain.truck.transform.position.y, 2);
 		NoExceptions();
 	}
 

@@ -21,6 +21,7 @@ public class BootAndMenuTests : World
 		ChievoManager.highScore = 0;
 		UpgradeManager.m16DamageValues = null;
 		Controller.restrictions = new Controller.TutorialRestrictions();
+		InBuild("MainMenu");
 
 		Make<GameSaveState>("GameSaveState");
 		Make<PlayIntroMovies>("PlayIntroMovies");
@@ -131,6 +132,7 @@ public class BootAndMenuTests : World
 	public void J03_NewGame()
 	{
 		JalvazoGUI menu = Menu(4, 3);
+		InBuild("Level0");
 		GameSaveState.finishedTutorialLevel = true;
 
 		StandIn.TapButton("NewGame");
@@ -155,6 +157,7 @@ public class BootAndMenuTests : World
 		PlayerPrefs.SetInt("StatsPlayerDeaths", 5);
 		GameSaveState.beatenBoilerLevel = 1;
 		OlderMenu();
+		InBuild("City_pt1_Narrow_NewAgain_iPod");
 
 		StandIn.TapButton("NewGame");
 		Assert.True(StandIn.RunUntil(() => Application.loadedLevelName == "City_pt1_Narrow_NewAgain_iPod", 10f));
@@ -171,6 +174,7 @@ public class BootAndMenuTests : World
 	public void J04_Continue()
 	{
 		Menu(4, 3);
+		InBuild("Level4");
 
 		StandIn.TapButton("Continue");
 		Assert.True(StandIn.RunUntil(() => Application.loadedLevelName == "Level4", 5f));
@@ -188,6 +192,7 @@ public class BootAndMenuTests : World
 		ChievoManager.statsPlayerDeaths = 0;
 		GameSaveState.lastLevel = 2;
 		OlderMenu();
+		InBuild("City_pt2_Narrow_iPod");
 
 		StandIn.TapButton("Continue");
 		Assert.True(StandIn.RunUntil(() => Application.loadedLevelName == "City_pt2_Narrow_iPod", 10f));
@@ -203,6 +208,7 @@ public class BootAndMenuTests : World
 	public void ContinueOnTheRigDependsOnTheOilRig(string button, bool oilRig, int savedLevel, string level, int checkpoint)
 	{
 		JalvazoGUI menu = Menu(savedLevel, 6);
+		InBuild(level);
 		GameSaveState.oilRigAvailable = oilRig;
 
 		// The rig's button is not in the menu the scene builds; it calls the same way a tap does.
@@ -236,6 +242,7 @@ public class BootAndMenuTests : World
 	public void NewGameWithoutASaveAsksOnlyAboutTheTutorial(bool finishedTutorial, string level, int lastLevel)
 	{
 		JalvazoGUI menu = Menu(-1, -1);
+		InBuild(level);
 		GameSaveState.finishedTutorialLevel = finishedTutorial;
 
 		StandIn.TapButton("NewGame");

@@ -183,6 +183,7 @@ public class HammerBossTests : LevelWorld
 	[Fact]
 	public void J34_HammerBossFatBro()
 	{
+		InBuild("betweenscene");
 		ChievoManager.chievoBeatAneurism = ChievoManager.chievoBeatTheGame = ChievoManager.chievoBeatTheGameNoDeaths = 0;
 		ChievoManager.statsPlayerDeaths = 0;
 		AneurismRocketBox box;

@@ -219,6 +219,7 @@ public class LevelProgressTests : World
 	[InlineData(true, "UpgradeScreen")]
 	public void J23_ScoringAndLevelEnd(bool upgrade, string sceneLoaded)
 	{
+		InBuild(sceneLoaded);
 		Level();
 		KillEnemy(0.5f);
 		KillEnemy(0.5f);

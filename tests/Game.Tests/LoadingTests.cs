@@ -132,6 +132,7 @@ public class LoadingTests : World
 	{
 		StandIn.SetGeneration(device);
 		GameSaveState.isLiteVersion = lite;
+		InBuild(scene);
 
 		LevelTransition.LoadLevel(level);
 		GameSaveState.isLiteVersion = false;

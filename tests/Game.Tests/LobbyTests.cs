@@ -131,6 +131,7 @@ public class LobbyTests : LevelWorld
 	[Fact]
 	public void J35_LobbyHub()
 	{
+		InBuild("betweenscene");
 		ObjectiveManager.Initialize(true);
 		GameSaveState.beatenMirrorLevel = 1;
 		GameSaveState.beatenBoilerLevel = GameSaveState.beatLobbyMinions = GameSaveState.fightingLobbyMinions = 0;
@@ -198,6 +199,7 @@ public class LobbyTests : LevelWorld
 	[Fact]
 	public void PortraitsOpenOnlyUnbeatenLevels()
 	{
+		InBuild("betweenscene");
 		GameSaveState.beatenBoilerLevel = 1;
 		GameSaveState.beatenMirrorLevel = 0;
 		MultiResUIHandler.gotBoilerPiece = MultiResUIHandler.gotMirrorPiece = false;

@@ -297,7 +297,6 @@ public class MenuScreensTests : World
 	[Fact]
 	public void J08_CustomizeControls()
 	{
-		StandIn.RegisterScene("MenuBackgroundCity", () => new GameObject("BackgroundCamera").AddComponent<Camera>());
 		StandIn.RegisterScene("CustomizeControlsLand", () => {
 			GameObject layout = new GameObject("ControlsLayout");
 			Child(layout, "FireButton").AddComponent<MovableElement>().transform.localPosition = new Vector3(300f, -200f, 0f);

@@ -348,6 +348,7 @@ public class PlayerTests : PlayerRig
 	[Fact]
 	public void J21_HealthDeathAndRespawn()
 	{
+		InBuild("betweenscene");
 		LoadLevel();
 		StandIn.Run(0.2f);
 		Assert.Equal(0, GameSaveState.lastCheckpoint);

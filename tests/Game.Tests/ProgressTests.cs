@@ -226,6 +226,7 @@ public class ProgressTests : World
 	[Fact]
 	public void J13_PauseMenu()
 	{
+		InBuild("UpgradeScreen");
 		PauseMenu(12000);
 
 		Tap("PauseTap");

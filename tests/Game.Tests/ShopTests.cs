@@ -141,6 +141,7 @@ public class ShopTests : World
 		GameSaveState.surplusPoints = 150050;
 		UpgradeScreen.sceneToReturn = "MainMenu";
 		OpenShop();
+		InBuild("MainMenu");
 
 		Assert.Equal(1500, UpgradeManager.museBux);
 		Assert.Equal(50, P31Prefs.GetInt("SurplusPoints", -1));
@@ -232,6 +233,7 @@ public class ShopTests : World
 	{
 		UpgradeScreen.sceneToReturn = "Office_3";
 		OpenShop();
+		InBuild("betweenscene");
 
 		Tap("Back");
 		StandIn.Run(2f);

@@ -45,6 +45,13 @@ public abstract class World : IDisposable
 		return component;
 	}
 
+	/// <summary>Scenes the build holds whose contents the test does not look at: blank.</summary>
+	protected static void InBuild(params string[] scenes)
+	{
+		foreach (string scene in scenes)
+			StandIn.RegisterScene(scene, () => { });
+	}
+
 	/// <summary>The boot scene's GameSaveState reads the save and OpenFeintController starts; then the main menu opens on its first screen.</summary>
 	protected static JalvazoGUI OpenMenu()
 	{
