@@ -14,8 +14,8 @@ public class ControlRoomManager : MonoBehaviour {
 	void Update () {
 		int flag = 0;
 		foreach(GameObject g in dudes){
-			// Counts only after four SpawnInform calls; destroyed objects test as false.
-			if(!g && dudesInformed ==4){
+			// Counts only after four SpawnInform calls; a dead guard is destroyed or back in the pool.
+			if((!g || !g.GetComponent<MinionAI>().isActive) && dudesInformed ==4){
 				flag ++;
 			}
 		}

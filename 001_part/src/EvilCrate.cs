@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class EvilCrate : MonoBehaviour
+public class EvilCrate : KillCommand
 {
 	public Transform sidCutscenePos;
 
@@ -143,7 +143,7 @@ public class EvilCrate : MonoBehaviour
 		ht.Add("easetype", iTween.EaseType.linear);
 	}
 
-    public void Kill()
+    public override void Kill()
     {
         HPCharacter hp = GetComponent<HPCharacter>();
         Instantiate(hp.deadModelPrefab, transform.position, Quaternion.identity);

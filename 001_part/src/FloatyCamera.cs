@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Exposes extent and speed in the inspector; Update does no work.
+/// Drifts the camera about its start position, within plus or minus extent, at speed.
 /// </summary>
 public class FloatyCamera : MonoBehaviour {
 	
@@ -9,8 +9,16 @@ public class FloatyCamera : MonoBehaviour {
 	
 	public float speed;
 	
+	Vector3 start;
+	
+	void Start()
+	{
+		start = transform.position;
+	}
+	
 	void Update()
 	{
+		transform.position = start + extent * Mathf.Sin(Time.time * speed);
 	}
 	
 }

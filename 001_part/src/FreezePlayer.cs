@@ -11,10 +11,11 @@ public class FreezePlayer : MonoBehaviour {
 	// Update is called once per frame
 	
 	void Update () {
-		// Unfreeze is broadcast every frame after the freeze time, not just once.
+		// Unfreeze is broadcast once, after the freeze time; then this script is done.
 		if(isTriggered){
 			if(timeSinceFrozen >= playerFreezeTime){
 				col.gameObject.BroadcastMessage("Unfreeze", SendMessageOptions.DontRequireReceiver);
+				enabled = false;
 			}else{
 				timeSinceFrozen += Time.deltaTime;
 			}

@@ -40,6 +40,14 @@ public class IdiotSprite : MonoBehaviour
 		Fuk();
 	}
 	
+	void Update()
+	{
+		if(uvAnimated)
+		{
+			Fuk();
+		}
+	}
+	
 	void Fuk()
 	{
 		Vector2 fullSizeTexturePixels = new Vector2(mat.mainTexture.width, mat.mainTexture.height);
@@ -109,6 +117,15 @@ public class IdiotSprite : MonoBehaviour
 			
 		if(uvAnimated)
 		{
+			// The whole sprite is a sheet of rows x columns cells, shown left to right from the top
+			// row, framesPerSecond cells a second.
+			int frame = (int)(Time.time * framesPerSecond) % (rows * columns);
+			Vector2 cell = new Vector2((wholeSpriteUvs[1].x - wholeSpriteUvs[3].x) / columns, (wholeSpriteUvs[1].y - wholeSpriteUvs[3].y) / rows);
+			Vector2 corner = wholeSpriteUvs[3] + new Vector2(frame % columns * cell.x, (rows - 1 - frame / columns) * cell.y);
+			myTexUvs[0] = corner + Vector2.up * cell.y;
+			myTexUvs[1] = corner + cell;
+			myTexUvs[2] = corner + Vector2.right * cell.x;
+			myTexUvs[3] = corner;
 		}
 			
 		else

@@ -15,8 +15,24 @@ public class PlayAnimOnTrigger : MonoBehaviour {
 		GameSaveState.UpdateObjective(4,2);
     }
 
+    /// <summary>
+    /// On the player's first entry it plays the crane animations on the cutscene camera, with the
+    /// player frozen, until WaitForCraneScene hands control back.
+    /// </summary>
     void OnTriggerEnter(Collider collider)
     {
+        if (collider.tag == "Player" && !triggered)
+        {
+            triggered = true;
+            foreach (Animation anim in myanimations)
+                anim.Play();
+            myPlayer.BroadcastMessage("DisableAllCameras", SendMessageOptions.DontRequireReceiver);
+            GameObject.Find("SpriteManagerCamera").GetComponent<Camera>().enabled = false;
+            mycamera.enabled = true;
+            MultiResUIHandler.inCutscene = true;
+            myPlayer.SendMessage("Freeze");
+            StartCoroutine(WaitForCraneScene());
+        }
     }
 
     /// <summary>

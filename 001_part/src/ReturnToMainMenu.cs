@@ -15,8 +15,7 @@ public class ReturnToMainMenu : MonoBehaviour {
 	public void Return 
 	() 
 	{
-		// Loads by scene name, so the scene must be named "menu" in the build.
-		Application.LoadLevel("menu");
+		Application.LoadLevel("MainMenu");
 		
 	}
 }

@@ -22,9 +22,8 @@ public class SteamVolumeTrigger : MonoBehaviour
 			argz.Add( "x", 15 );
 			argz.Add( "easetype", iTween.EaseType.linear );
 			argz.Add( "time", 4 );
-			argz.Add( "oncompletetarget", gameObject );
-			// StopEmitting is called on this object when the scale tween ends, so a receiver for
-			// it must live here.
+			argz.Add( "oncompletetarget", mySteamVolume.gameObject );
+			// StopEmitting is called on the steam volume when the scale tween ends.
 			argz.Add ("oncomplete", "StopEmitting" );
 			iTween.ScaleTo( mySteamVolume.gameObject, argz );
 			argz.Clear();

@@ -117,6 +117,13 @@ public class AlleyBossTests : LevelWorld
 		PlayContainerCutscene(CrateBoss(true, out boss, out crates));
 		PlayerRelativeControlDSLockon player = GameObject.Find("Player").GetComponent<PlayerRelativeControlDSLockon>();
 
+		// A shot crate breaks: its dead model takes its place and the crate is parked out of sight.
+		Assert.True(StandIn.RunUntil(() => boss.bossState == BrainMiniBoss.BRAIN_STATE.GRABBING, 5f));
+		Shoot(crates[0], 20f);
+		StandIn.Frame();
+		Assert.NotNull(GameObject.Find("DeadCrate(Clone)"));
+		Assert.False(crates[0].GetComponent<MeshRenderer>().enabled);
+
 		// The last batch wakes the crate without a lock-on: at its hover point it starts the truck throw.
 		Assert.True(StandIn.RunUntil(() => !boss.enabled, 30f));
 		Assert.False(MultiResUIHandler.inCutscene);

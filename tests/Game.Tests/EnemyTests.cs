@@ -252,6 +252,30 @@ public class EnemyTests : World
 	}
 
 	[Fact]
+	public void ControlRoomOpensOnceItsFourGuardsAreDown()
+	{
+		Arena();
+		Pool(minions: 4);
+		PlayMakerFSM room = Make<PlayMakerFSM>("ControlRoomManager", f => {
+			f.FsmVariables.GetFsmBool("GuardsDown");
+			f.gameObject.AddComponent<ControlRoomManager>();
+		});
+		MinionSpawnPoint[] guards = new MinionSpawnPoint[4];
+		for (int i = 0; i < 4; i++)
+		{
+			guards[i] = SpawnPoint(minionPrefab, 1, new Vector3(i * 3f - 4.5f, 0.1f, 12f));
+			guards[i].objectToInform = room.gameObject;
+			guards[i].Init();
+		}
+		StandIn.Frame();
+		Assert.False(room.FsmVariables.BoolVariables[0].Value);
+
+		foreach (MinionSpawnPoint guard in guards)
+			ShootAt(((GameObject)guard.spawnedObjects[0]).transform.position + Vector3.up);
+		Assert.True(room.FsmVariables.BoolVariables[0].Value);
+	}
+
+	[Fact]
 	public void PathFinderTakesTheShortestRouteAroundAWall()
 	{
 		BoxCollider wall = new GameObject("Wall").AddComponent<BoxCollider>();

@@ -1,8 +1,9 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>J28 hazards and destructibles, J29 level scripting: what the player's walk through triggers sets off.</summary>
-public class LevelScriptingTests : World
+public class LevelScriptingTests : LevelWorld
 {
 
 	static GameObject Walker(Vector3 position)
@@ -97,7 +98,18 @@ public class LevelScriptingTests : World
 		Assert.True(crate == null);
 		Assert.NotNull(GameObject.Find("CrateHusk(Clone)"));
 		Assert.Equal(300f - 83f, minion.health);
-		Assert.DoesNotContain(StandIn.Log, l => l.Contains("Exception"));
+
+		// The player sets off a steam vent: it blows and hurts while it grows, then stops.
+		SteamVolume steam = Make<SteamVolume>("Steam", s => s.gameObject.AddComponent<ParticleEmitter>().emit = false);
+		steam.transform.position = new Vector3(0f, 0f, -70f);
+		Volume("SteamTrigger", new Vector3(0f, 0f, -50f)).AddComponent<SteamVolumeTrigger>().mySteamVolume = steam;
+		StandIn.Frame();
+		Assert.True(steam.damaging && steam.particleEmitter.emit);
+		StandIn.Run(4.2f);
+		Assert.False(steam.particleEmitter.emit);
+		StandIn.Run(1f);
+		Assert.False(steam.damaging);
+		Assert.DoesNotContain(StandIn.Log, l => l.Contains("Exception") || l.Contains("no receiver"));
 	}
 
 	[Fact]
@@ -173,6 +185,47 @@ public class LevelScriptingTests : World
 
 		WalkTo(player, new Vector3(0f, 0f, 30f));
 		Assert.False(music.audio.isPlaying);
+	}
+
+	static bool Frozen(PlayerRelativeControlDSLockon player)
+	{
+		return (bool)typeof(PlayerRelativeControlDSLockon).GetField("isFrozen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+	}
+
+	[Fact]
+	public void FreezeVolumeLetsGoOnceAndTheCraneSceneHoldsThePlayerToItsEnd()
+	{
+		PlayerRelativeControlDSLockon player = null;
+		Animation crane = null;
+		Camera craneCamera = null;
+		Scene(() => {
+			player = Player(new Vector3(0f, 0f, -10f));
+			Volume("Freeze", Vector3.zero).AddComponent<FreezePlayer>().playerFreezeTime = 1f;
+			crane = new GameObject("Crane").AddComponent<Animation>();
+			crane.clip = Clip("Swing", 14f);
+			craneCamera = With<Camera>("CraneCamera");
+			craneCamera.enabled = false;
+			PlayAnimOnTrigger scene = Volume("CraneTrigger", new Vector3(0f, 0f, 20f)).AddComponent<PlayAnimOnTrigger>();
+			scene.myanimations = new[] { crane };
+			scene.mycamera = craneCamera;
+		});
+		GameObject body = player.gameObject;
+		WalkTo(body, Vector3.zero);
+		Assert.True(Frozen(player));
+		StandIn.Run(1.2f);
+		Assert.False(Frozen(player));
+
+		WalkTo(body, new Vector3(0f, 0f, 20f));
+		StandIn.Frame();
+		Assert.True(Frozen(player));
+		Assert.True(crane.isPlaying && craneCamera.enabled && MultiResUIHandler.inCutscene);
+		Assert.False(GameObject.Find("SpriteManagerCamera").camera.enabled);
+
+		StandIn.Run(14f);
+		Assert.False(Frozen(player));
+		Assert.False(craneCamera.enabled || MultiResUIHandler.inCutscene);
+		Assert.True(GameObject.Find("SpriteManagerCamera").camera.enabled);
+		NoExceptions();
 	}
 
 	DoorTriggerCheck Door(params Vector3[] switches)

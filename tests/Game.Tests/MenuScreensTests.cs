@@ -409,7 +409,7 @@ public class MenuScreensTests : World
 	}
 
 	[Fact]
-	public void LiteEndScreenCentresTheSplashAndLinksToTheStore()
+	public void LiteEndScreenCentresTheSplashAndLinksToTheStoreAndTheMenu()
 	{
 		StandIn.SetScreen(1366, 768);
 		LiteVersionEndScreen end = Make<LiteVersionEndScreen>("LiteVersionEndScreen", l => {
@@ -423,5 +423,11 @@ public class MenuScreensTests : World
 		StandIn.TapButton(buy);
 		StandIn.Frame();
 		Assert.True(Logged("OpenURL http://appstore.example/app/id000000000"));
+
+		InBuild("MainMenu");
+		ReturnToMainMenu back = Make<ReturnToMainMenu>("ReturnToMainMenu");
+		StandIn.TapButton(Make<UIButton>("MenuButton", b => { b.scriptWithMethodToInvoke = back; b.methodToInvoke = "Return"; }));
+		StandIn.Frame();
+		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 }

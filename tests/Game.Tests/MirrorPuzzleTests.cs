@@ -19,7 +19,7 @@ public class MirrorPuzzleTests : World
 
 	MirrorFace Mirror(Vector3 position, float minAngle, float maxAngle)
 	{
-		MirrorFace mirror = Make<MirrorFace>("Mirror", m => { m.minAngle = minAngle; m.maxAngle = maxAngle; });
+		MirrorFace mirror = Make<MirrorFace>("Mirror", m => { m.minAngle = minAngle; m.maxAngle = maxAngle; m.gameObject.AddComponent<MirrorSelector>(); });
 		mirror.gameObject.tag = "Mirror";
 		mirror.gameObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.2f);
 		mirror.transform.position = position;
@@ -55,6 +55,17 @@ public class MirrorPuzzleTests : World
 		Assert.Equal(135f, mirror.transform.eulerAngles.y, 1);
 		Assert.True(target.dead);
 		Assert.Equal(0f, target.health);
+
+		// A tap on another mirror selects it: the slider turns that one now, and the first stays put.
+		MirrorFace other = Mirror(new Vector3(10f, 0f, 0f), 0f, 90f);
+		StandIn.Frame();
+		StandIn.Click(camera.WorldToScreenPoint(other.transform.position));
+		StandIn.Run(0.1f);
+		StandIn.Slider(1f);
+		StandIn.Run(0.1f);
+		Assert.True(other.isCurrentSelection && !mirror.isCurrentSelection);
+		Assert.Equal(90f, other.transform.eulerAngles.y, 1);
+		Assert.Equal(135f, mirror.transform.eulerAngles.y, 1);
 	}
 
 	[Fact]
