@@ -180,6 +180,7 @@ public static class MainMenuScene
 		JalvazoGUIScreen controls = NewScreen(10, "10CustomizeControls");
 		controls.gameObject.AddComponent<CustomizeControlsGUI>();
 		controls.backButton = Button(controls, "CustomizeControlsBack", gui, "CustomizeControlsBack");
+		controls.rows = new JalvazoGUIScreen.JalvazoGUIRow[] { Row(controls.backButton) };
 		JalvazoGUIScreen moga = NewScreen(11, "11MogaInfo");
 		gui.mogaRegular = Art(moga, "MogaRegular");
 		gui.mogaPro = Art(moga, "MogaPro");
