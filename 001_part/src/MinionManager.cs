@@ -48,6 +48,7 @@ public class MinionManager : MonoBehaviour {
 					continue;
 				}
 				
+				mostNumberOfMinions = Mathf.Infinity;
 				if(minionBuffer[i].GetComponent<MinionAI>().isActive)
 				{
 					mostNumberOfMinions = minionBuffer[i].GetComponent<MinionAI>().GetDistToPlayer();
@@ -72,6 +73,7 @@ public class MinionManager : MonoBehaviour {
 					continue;
 				}
 				
+				mostNumberOfMinions = Mathf.Infinity;
 				if(rocketMinionBuffer[i].GetComponent<MinionAI>().isActive)
 				{
 					mostNumberOfMinions = rocketMinionBuffer[i].GetComponent<MinionAI>().GetDistToPlayer();
@@ -88,24 +90,26 @@ public class MinionManager : MonoBehaviour {
 			// 5 to 19 whole seconds.
 			timeTilTalk = Random.Range(5,20);
 			lastTalkTime = Time.time;
-			// Callouts run in a coroutine so they can be spread over several frames.
-			StartCoroutine(ActivateMatingCall());
+			// Callouts run in a coroutine so they can be spread over several frames; only the index
+			// units gathered this pass can be picked.
+			if(index > 0)
+				StartCoroutine(ActivateMatingCall(index));
 			
 		}
 	}
 	
 	
-	IEnumerator ActivateMatingCall()
+	IEnumerator ActivateMatingCall(int inRange)
 	{
-		// At most three units talk per call, or fewer when activeMinions is shorter.
+		// At most three units talk per call, or fewer when fewer are in range.
 		int maxToTalk = 3;
 		
-		if(activeMinions.Length < maxToTalk)
+		if(inRange < maxToTalk)
 		{
-			maxToTalk = activeMinions.Length;
+			maxToTalk = inRange;
 		}
 		//generate a number of minions to talk
-		int numberToTalk = Random.Range(1,maxToTalk);
+		int numberToTalk = Random.Range(1,maxToTalk + 1);
 		
 		//create array to hold minions that have already talked
 		int[] talkedAlready = new int[numberToTalk];
@@ -133,13 +137,13 @@ public class MinionManager : MonoBehaviour {
 			//Cycle through until a valid minion is chosen
 			while(invalidSelection)
 			{
-				// The upper bound is excluded, so the pick is always a valid index into
-				// activeMinions.
-				minionToTalk = Random.Range(0,activeMinions.Length);
+				// The upper bound is excluded, so the pick is always one of the units gathered
+				// this pass.
+				minionToTalk = Random.Range(0,inRange);
 				bool invalid = false;
 				
-				//cycle through the array of already talked minions
-				for(int i = 0; i < talkedAlready.Length; i++)
+				//cycle through the minions that have already talked in this call
+				for(int i = 0; i < numberTalked; i++)
 				{	//determine whether this selection is invalid
 					if(minionToTalk == talkedAlready[i])
 					{

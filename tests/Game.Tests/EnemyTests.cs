@@ -232,6 +232,37 @@ public class EnemyTests : World
 	}
 
 	[Fact]
+	public void MatingCallsComeFromEveryActiveSoldierInRangeAndFromNoOther()
+	{
+		Arena();
+		Pool(minions: 3);
+		MinionAI[] pool = manager.GetComponentsInChildren<MinionAI>();
+		MinionSpawnPoint[] points = { SpawnPoint(minionPrefab, 1, new Vector3(-3f, 0.1f, 12f)), SpawnPoint(minionPrefab, 1, new Vector3(3f, 0.1f, 12f)) };
+		foreach (MinionSpawnPoint point in points)
+			point.Init();
+		MinionAI first = ((GameObject)points[0].spawnedObjects[0]).GetComponent<MinionAI>(), second = ((GameObject)points[1].spawnedObjects[0]).GetComponent<MinionAI>();
+		MinionAI parked = System.Array.Find(pool, m => !m.isActive);
+		System.Func<MinionAI, int> talks = m => m.death.played.FindAll(c => c == talk).Count;
+
+		StandIn.Run(40f);
+		Assert.True(talks(first) > 0 && talks(second) > 0);
+		ShootAt(second.transform.position + Vector3.up);
+		int firstBefore = talks(first), secondBefore = talks(second);
+		StandIn.Run(40f);
+
+		Assert.True(talks(first) > firstBefore);
+		Assert.Equal(secondBefore, talks(second));
+		Assert.Equal(0, talks(parked));
+		Assert.False(Logged("broke!"));
+
+		// Out of hearing, nobody talks.
+		player.transform.position = new Vector3(0f, 1f, -150f);
+		firstBefore = talks(first);
+		StandIn.Run(40f);
+		Assert.Equal(firstBefore, talks(first));
+	}
+
+	[Fact]
 	public void SpawnPointsSkipPassedCheckpointsAndGiveUpWhenThePoolIsEmpty()
 	{
 		Arena();
