@@ -79,6 +79,7 @@ public class LaserOrb : KillCommand {
 	private float lastHurtTime;
 	public float selfDestructTime = 2.5f;
 	private float timeKilled;
+	private bool blownUp;
 	
 	
 	void Start () {
@@ -240,6 +241,10 @@ public class LaserOrb : KillCommand {
 	}
 	
 	void BlowUp() {
+		// Destroy waits for the frame's end, so a second collision or the timer in the meantime
+		// must not blow the orb up again.
+		if (blownUp) return;
+		blownUp = true;
 		// A destroyed orb awards half of the base score.
 		GetComponent<HPCharacter>().RegisterPoints(GetComponent<HPCharacter>().scoring.baseScore / 2);
 		
@@ -332,10 +337,10 @@ public class LaserOrb : KillCommand {
 		// Whichever sweep end the orb already faces more closely becomes the start, so the sweep
 		// always runs towards the far end.
 		if (Vector3.Angle(transform.forward, (target1 - transform.position)) < Vector3.Angle(transform.forward, (target2 - transform.position))){
-			if (Vector3.Angle(dirToTarget, startSweep) > Vector3.Angle(dirToTarget, (target1-transform.position))) startSweep = target1;
+			if (Vector3.Angle(dirToTarget, startSweep - transform.position) > Vector3.Angle(dirToTarget, (target1-transform.position))) startSweep = target1;
 			endSweep = target2;
 		} else {
-			if (Vector3.Angle(dirToTarget, startSweep) > Vector3.Angle(dirToTarget, (target2-transform.position))) startSweep = target2;
+			if (Vector3.Angle(dirToTarget, startSweep - transform.position) > Vector3.Angle(dirToTarget, (target2-transform.position))) startSweep = target2;
 			endSweep = target1;
 		}
 	}

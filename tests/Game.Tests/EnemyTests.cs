@@ -369,10 +369,14 @@ public class EnemyTests : World
 		StandIn.Run(1f);
 		Assert.NotNull(GameObject.Find("LaserBall(Clone)"));
 
+		// A mat on the floor under it: the falling orb lands on both at once.
+		BoxCollider mat = new GameObject("Mat").AddComponent<BoxCollider>();
+		mat.size = new Vector3(20f, 0.2f, 20f);
+		mat.transform.position = new Vector3(bot.transform.position.x, -0.1f, bot.transform.position.z);
 		ShootAt(bot.transform.position);
 		Assert.Equal(LaserOrb.State.Dying, bot.state);
 		Assert.True(StandIn.RunUntil(() => bot == null, 4f));
-		Assert.NotNull(GameObject.Find("DeadLaserbot(Clone)"));
+		Assert.Single(System.Array.FindAll(Object.FindObjectsOfType(typeof(Transform)), t => t.name == "DeadLaserbot(Clone)"));
 		Assert.False(Logged("Exception"));
 	}
 }
