@@ -42,6 +42,7 @@ public class ChaingunMinion : MinionAI
         gunfire.transform.parent = transform;
         bulletManager = GameObject.Find("BulletManager").GetComponent<BulletManager>();
         characterController = GetComponent<CharacterController>();
+        baseSpeed = speed; baseRunSpeed = runSpeed; baseDontComeCloserRange = dontComeCloserRange; baseDelayShootTime = delayShootTime; baseDelayAttackTime = delayAttackTime;
 
         if(target == null)
             if(GameObject.FindWithTag("PlayerTarget"))
@@ -125,18 +126,18 @@ public class ChaingunMinion : MinionAI
         spawnMe = true;
 
         #region randomize
-        // Each stat is randomised to between 75% and 125% of its inspector value. Because this
-        // writes back into the same field, every respawn scales the value again.
-        speed = Random.Range(speed * .75f, speed * 1.25f);				
+        // Each stat is randomised to between 75% and 125% of its inspector value, kept at Awake,
+        // so respawns do not scale it again.
+        speed = Random.Range(baseSpeed * .75f, baseSpeed * 1.25f);				
 		 if(cutsceneHomie)
 		 {
 			 speed = 1.07f;
 		 }
-        runSpeed = Random.Range(runSpeed * .75f, runSpeed * 1.25f);
+        runSpeed = Random.Range(baseRunSpeed * .75f, baseRunSpeed * 1.25f);
         savedRunSpeed = runSpeed;
-        dontComeCloserRange = Random.Range(dontComeCloserRange * .75f, dontComeCloserRange * 1.25f);
-        delayShootTime = Random.Range(delayShootTime * .75f, delayShootTime * 1.25f);
-        delayAttackTime = Random.Range(delayAttackTime * .75f, delayAttackTime * 1.25f);
+        dontComeCloserRange = Random.Range(baseDontComeCloserRange * .75f, baseDontComeCloserRange * 1.25f);
+        delayShootTime = Random.Range(baseDelayShootTime * .75f, baseDelayShootTime * 1.25f);
+        delayAttackTime = Random.Range(baseDelayAttackTime * .75f, baseDelayAttackTime * 1.25f);
         #endregion
         		// loopType 4 ignores the player until the last initial move point is reached,
         		// where the default branch clears this flag.
@@ -204,6 +205,7 @@ public class ChaingunMinion : MinionAI
             onDeathFsm.Fsm.Variables.GetFsmBool(name + "_DEAD").Value = true;
         }
 
+        if (coverPoint != null) coverPoint.claimant = null;
         if(curWayPoint) curWayPoint.claimant = null;
 
         gunfire.Stop();
@@ -826,6 +828,8 @@ public class ChaingunMinion : MinionAI
                 MoveTowards(waypointPosition);
                 yield return 0;
             }
+            else
+                yield return 0;
         }
     }
 

@@ -59,6 +59,10 @@ public class MinionAI : KillCommand
     /// walking speed it replaced.
     /// </summary>
     protected float savedRunSpeed = 0;
+    /// <summary>
+    /// The tuning values as set in the inspector, kept at Awake so each SpawnMe randomizes from them.
+    /// </summary>
+    protected float baseSpeed, baseRunSpeed, baseDontComeCloserRange, baseDelayShootTime, baseDelayAttackTime;
     public float rotationSpeed = 180;
     public Transform target;
     public float attackRange = 40.0f;
@@ -223,8 +227,7 @@ public class MinionAI : KillCommand
     // shooting inaccuracy
     public float cone = 5f;
     /// <summary>
-    /// ShootMe raises this to 4 once a shot is fired within 2 units of the target, and ResetMinion
-    /// does not restore it.
+    /// Damage of each ShootMe bullet; a shot fired within 2 units of the target deals 4 instead.
     /// </summary>
     public int baseDamage = 1;
 
@@ -253,6 +256,7 @@ public class MinionAI : KillCommand
 
         bulletManager = GameObject.Find("BulletManager").GetComponent<BulletManager>();
         characterController = GetComponent<CharacterController>();
+        baseSpeed = speed; baseRunSpeed = runSpeed; baseDontComeCloserRange = dontComeCloserRange; baseDelayShootTime = delayShootTime; baseDelayAttackTime = delayAttackTime;
         AnimIdle();
 
         // Both lookups are skipped when the field was set in the inspector. If the tags are
@@ -348,20 +352,19 @@ public class MinionAI : KillCommand
     }
 
     /// <summary>
-    /// Randomizes the tuning values once per call. Each call compounds the randomness, because the
-    /// fields are never restored and ResetMinion does not reset them. Example: a speed of 3 ends up
-    /// between 2.25 and 3.75.
+    /// Randomizes the tuning values once per call, each from its inspector value kept at Awake, so
+    /// respawns do not compound. Example: a speed of 3 ends up between 2.25 and 3.75.
     /// </summary>
     public virtual void SpawnMe()
     {
         spawnMe = true;
 
-        speed = UnityEngine.Random.Range(speed * 0.75f, speed * 1.25f);
-        runSpeed = UnityEngine.Random.Range(runSpeed * 0.75f, runSpeed * 1.25f);
+        speed = UnityEngine.Random.Range(baseSpeed * 0.75f, baseSpeed * 1.25f);
+        runSpeed = UnityEngine.Random.Range(baseRunSpeed * 0.75f, baseRunSpeed * 1.25f);
         savedRunSpeed = runSpeed;
-        dontComeCloserRange = UnityEngine.Random.Range(dontComeCloserRange * 0.75f, dontComeCloserRange * 1.25f);
-        delayShootTime = UnityEngine.Random.Range(delayShootTime * 0.75f, delayShootTime * 1.25f);
-        delayAttackTime = UnityEngine.Random.Range(delayAttackTime * 0.75f, delayAttackTime * 1.25f);
+        dontComeCloserRange = UnityEngine.Random.Range(baseDontComeCloserRange * 0.75f, baseDontComeCloserRange * 1.25f);
+        delayShootTime = UnityEngine.Random.Range(baseDelayShootTime * 0.75f, baseDelayShootTime * 1.25f);
+        delayAttackTime = UnityEngine.Random.Range(baseDelayAttackTime * 0.75f, baseDelayAttackTime * 1.25f);
 
         if (loopType == 4) { ignorePlayerTilAllowed = true; }
 
@@ -592,6 +595,7 @@ public class MinionAI : KillCommand
         // The PlayMaker FSM must hold a bool named after this GameObject plus "_DEAD". GetFsmBool
         // on a missing name is not guarded.
         if (onDeathFsm) { onDeathFsm.Fsm.Variables.GetFsmBool(name + "_DEAD").Value = true; }
+        if (coverPoint != null) { coverPoint.claimant = null; }
         if (curWayPoint) { curWayPoint.claimant = null; }
         gunfire.Stop();
         gunfire.loop = false;
@@ -602,14 +606,16 @@ public class MinionAI : KillCommand
     }
 
     /// <summary>
-    /// Returns the body to the pool and clears per-life state. Tuning randomized in SpawnMe and
-    /// baseDamage are not restored.
+    /// Returns the body to the pool and clears per-life state. The tuning is randomized afresh by
+    /// the next SpawnMe.
     /// </summary>
     public virtual void ResetMinion()
     {
         // Must come first so no running state coroutine keeps acting on the body once it is
-        // pooled.
+        // pooled; a burst's looping gunfire stops with it.
         StopAllCoroutines();
+        gunfire.Stop();
+        gunfire.loop = false;
 
         HPCharacter charInfo = GetComponent<HPCharacter>();
         charInfo.health = charInfo.maxHealth;
@@ -2120,9 +2126,11 @@ public class MinionAI : KillCommand
     // to be called when the dude is forced to stop shooting (this should be improved, we know)
     public void StopFuckingShooting()
     {
-        // Stops every state coroutine. The minion holds a pose matching its cover type until
-        // something restarts it.
+        // Stops every state coroutine and a burst's looping gunfire. The minion holds a pose
+        // matching its cover type until something restarts it.
         StopAllCoroutines();
+        gunfire.Stop();
+        gunfire.loop = false;
         if (type == MinionType.Basic)
         {
             if (staticCoverMode)
@@ -2143,8 +2151,9 @@ public class MinionAI : KillCommand
 
     protected void ShootMe()
     {
-        // Squared distance under 4 means within 2 units.
-        if (Vector3.SqrMagnitude(barrelLocation.position - target.position) < 4) { baseDamage = 4; }
+        // Squared distance under 4 means within 2 units; only this shot deals 4.
+        int damage = baseDamage;
+        if (Vector3.SqrMagnitude(barrelLocation.position - target.position) < 4) { damage = 4; }
 
         barrelLocation.LookAt(target);
 
@@ -2153,7 +2162,7 @@ public class MinionAI : KillCommand
         bulletManager.transform.position = barrelLocation.position;
         bulletManager.transform.rotation = barrelLocation.rotation;
         bulletManager.transform.Rotate(UnityEngine.Random.Range(-1 * cone, cone), UnityEngine.Random.Range(-1 * cone, cone), UnityEngine.Random.Range(-1 * cone, cone));
-        bulletManager.SpawnBullet(bulletManager.transform.position, bulletManager.transform.forward, 3f, (float)baseDamage, 0f, 0f, true);
+        bulletManager.SpawnBullet(bulletManager.transform.position, bulletManager.transform.forward, 3f, (float)damage, 0f, 0f, true);
         lastShootFrame = Time.frameCount;
         if (muzzleFlashOne) { muzzleFlashOne.enabled = true; }
         if (muzzleFlashTwo) { muzzleFlashTwo.enabled = true; }

@@ -263,6 +263,58 @@ public class EnemyTests : World
 	}
 
 	[Fact]
+	public void PointBlankShotsLeaveLaterDamageAsSetAndABurstsLoopingGunfireStopsWithTheFight()
+	{
+		Arena(new Vector3(-4f, 1f, 10f), new Vector3(4f, 1f, 10f));
+		AutoWayPoint cover = GameObject.Find("Waypoint0").GetComponent<AutoWayPoint>();
+		cover.coverType = AutoWayPoint.CoverType.PeekUpStationary;
+		Pool();
+		MinionSpawnPoint point = SpawnPoint(minionPrefab, 1, new Vector3(0f, 0.1f, 12f));
+		point.staticCoverMode = point.fuckShitUp = true;
+		point.defaultCoverPoint = cover;
+		player.transform.position = new Vector3(0f, 1f, 10.5f);
+		point.LobbySpawn();
+		MinionAI ai = ((GameObject)point.spawnedObjects[0]).GetComponent<MinionAI>();
+		ai.gunfire.clip = new AudioClip { name = "gunfire", length = 0.2f };
+
+		Assert.True(StandIn.RunUntil(() => ai.gunfire.loop, 3f));
+		StandIn.Run(0.5f);
+		Assert.Equal(1, ai.baseDamage);
+		manager.SidIsDead();
+		Assert.False(ai.gunfire.isPlaying);
+
+		// A level reset in mid-burst stops it too.
+		manager.SendMessage("ResetAllActive");
+		point.LobbySpawn();
+		Assert.True(StandIn.RunUntil(() => ai.gunfire.loop, 3f));
+		manager.SendMessage("ResetAllActive");
+		Assert.False(ai.gunfire.isPlaying);
+	}
+
+	[Fact]
+	public void RespawnedSoldiersRandomizeTheirTuningFromTheirDesignEachTime()
+	{
+		Arena();
+		Pool();
+		foreach (GameObject prefab in new[] { minionPrefab, chaingunPrefab })
+		{
+			MinionAI design = prefab.GetComponent<MinionAI>();
+			MinionSpawnPoint point = SpawnPoint(prefab, 1, new Vector3(0f, 0.1f, 12f));
+			for (int i = 0; i < 30; i++)
+			{
+				point.LobbySpawn();
+				MinionAI ai = ((GameObject)point.spawnedObjects[i]).GetComponent<MinionAI>();
+				Assert.InRange(ai.speed, design.speed * 0.75f, design.speed * 1.25f);
+				Assert.InRange(ai.runSpeed, design.runSpeed * 0.75f, design.runSpeed * 1.25f);
+				Assert.InRange(ai.dontComeCloserRange, design.dontComeCloserRange * 0.75f, design.dontComeCloserRange * 1.25f);
+				Assert.InRange(ai.delayShootTime, design.delayShootTime * 0.75f, design.delayShootTime * 1.25f);
+				Assert.InRange(ai.delayAttackTime, design.delayAttackTime * 0.75f, design.delayAttackTime * 1.25f);
+				manager.SendMessage("ResetAllActive");
+			}
+		}
+	}
+
+	[Fact]
 	public void SpawnPointsSkipPassedCheckpointsAndGiveUpWhenThePoolIsEmpty()
 	{
 		Arena();
