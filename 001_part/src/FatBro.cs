@@ -798,6 +798,7 @@ public class FatBro : KillCommand {
 	private IEnumerator ChargeAttack(int attacks)
 	{
 		attacksThisPhase++;
+		chargesThisSequence = 0;
 		while(chargesThisSequence < attacks)
 		{
 			if(hitByGrenade)
@@ -1552,12 +1553,13 @@ public class FatBro : KillCommand {
 	}
 
 	/// <summary>
-	/// Ignored during the balcony top spin. Otherwise every running coroutine, including any attack
-	/// in progress, is dropped, and MainLoop restarts straight into the stun branch.
+	/// Ignored during the balcony top spin and while the weak spot is open, so Vulnerable keeps its
+	/// caps. Otherwise every running coroutine, including any attack in progress, is dropped, and
+	/// MainLoop restarts straight into the stun branch.
 	/// </summary>
 	public void GrenadeDamage()
 	{
-		if(!topSpinning)
+		if(!topSpinning && Time.time >= timeBecameVulnerable + timeVulnerable)
 		{
 			grenadeHitTime = Time.time;
 			hitByGrenade = true;

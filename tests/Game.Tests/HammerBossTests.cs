@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -339,6 +340,61 @@ public class HammerBossTests : LevelWorld
 			Assert.True(StandIn.RunUntil(() => OnHelipad(bro), 60f));
 		}
 		Assert.Equal(200f, hp.health);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void AnUnwatchedIntroPlaysThroughToTheFight()
+	{
+		GameSaveState.watchedFatBroCutscene = 0;
+		AneurismRocketBox box;
+		FatBro bro = FatBroLevel(out box);
+		bro.skipCutscene = false;
+		bro.introCutsceneCamera = With<Camera>("IntroCamera");
+		bro.introPlayerStart = Point("IntroPlayerStart", new Vector3(0f, Pad, 40f));
+		bro.hallwayCameraGoto = bro.heliCameraGoto = bro.aboveHeliGoto = bro.smashHeliGoto = bro.profileGoto = bro.behindBoss = Point("Shot", new Vector3(0f, Pad + 5f, 30f));
+		bro.whiteBox = With<GUITexture>("WhiteBox");
+		bro.explosion = Prefab("Explosion");
+		bro.explosionPositions = new[] { bro.startPosition };
+		PlayerRelativeControlDSLockon player = GameObject.Find("Player").GetComponent<PlayerRelativeControlDSLockon>();
+		// What the control script's own Start, off in this rig, finds: its weapon manager and character controller.
+		player.weaponManager = player.GetComponent<WeaponManager2>();
+		typeof(PlayerRelativeControlDSLockon).GetField("character", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(player, player.GetComponent<CharacterController>());
+		StandIn.Run(1f);
+		Assert.True(MultiResUIHandler.inCutscene);
+		Assert.True(player.transform.position.z > 40f);
+
+		Assert.True(StandIn.RunUntil(() => bro.healthBar.charging, 60f));
+		Assert.False(MultiResUIHandler.inCutscene || bro.introCutsceneCamera.enabled);
+		Assert.Equal(bro.playerFightPosition.position, player.transform.position);
+		Assert.Equal(1, GameSaveState.watchedFatBroCutscene);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void EveryChargeAttackChargesAndAGrenadeLeavesTheWeakSpotCapped()
+	{
+		AneurismRocketBox box;
+		FatBro bro = FatBroLevel(out box);
+		HPCharacter hp = bro.GetComponent<HPCharacter>();
+		// Four ground attacks: the seeded rolls make the second and the fourth charge attacks of three charges each.
+		bro.attacksPerPhase = new[] { 0, 4, 1, 1 };
+		int smashes = 0;
+		bool damaging = false;
+		Assert.True(StandIn.RunUntil(() => {
+			if (bro.hammerTrigger.damaging && !damaging)
+				smashes++;
+			damaging = bro.hammerTrigger.damaging;
+			return Aloft(bro);
+		}, 120f));
+		Assert.Equal(6, smashes);
+
+		// A grenade landing on the open weak spot hurts, but the phase's cap still holds.
+		bro.SendMessage("HitByRocket");
+		Assert.True(StandIn.RunUntil(() => !hp.godMode, 2f));
+		Vector3 at = bro.transform.position;
+		bro.SendMessage("GrenadeDamage", new float[] { at.x, at.y, at.z, 150f, 5f, 2f });
+		Assert.True(StandIn.RunUntil(() => hp.health == 200f && hp.godMode, 2f));
 		NoExceptions();
 	}
 
