@@ -1083,7 +1083,7 @@ public class NewAneurysm : KillCommand
 		// The cast starts 0.7 above the boss's origin with radius 0.2 and no distance limit, so
 		// any collider in line, the player's own included, makes it return true. Callers use true
 		// as the signal to charge straight ahead.
-		bool hitSomething = Physics.SphereCast(transform.position + new Vector3(0.0f, 0.7f, 0.0f), 0.2f, target, out hit, ray);
+		bool hitSomething = Physics.SphereCast(transform.position + new Vector3(0.0f, 0.7f, 0.0f), 0.2f, target, out hit, Mathf.Infinity, ray);
 		Muse.LogWarning(hitSomething);
 		if(hitSomething)
 		{

@@ -311,6 +311,17 @@ public class HammerBossTests : LevelWorld
 	}
 
 	[Fact]
+	public void NewAneurysmChargesStraightAtAPlayerInTheOpen()
+	{
+		GameSaveState.lastCheckpoint = 1;
+		NewAneurysm boss = AneurysmLevel(new Vector3(0f, Floor, 14f));
+		Transform player = GameObject.Find("Player").transform;
+		Assert.True(StandIn.RunUntil(() => boss.animation.IsPlaying("chargeLoop"), 20f));
+		Assert.True(StandIn.RunUntil(() => Vector3.Distance(boss.transform.position, player.position) <= 5f, 3f));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void NewAneurysmAtALaterCheckpointSkipsTheIntroAndFightsAtOnce()
 	{
 		GameSaveState.lastCheckpoint = 1;
