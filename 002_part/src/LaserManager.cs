@@ -36,13 +36,13 @@ public class LaserManager : MonoBehaviour {
 		//Dont continue until the laser can draw every laser.  (this is a lame way of doing it but it works for now.)
 		if(LaserSegment.totalSegments>= 32) { //this should usually be 32
 
-			// Raycast result is not checked; if nothing is hit within 128 units, hitInfo.collider
-			// is null and the next line throws.
-			Physics.Raycast(transform.position, transform.forward, out hitInfo, 128);//Forward
+			// With nothing hit within 128 units the beam ends there, with no object.
+			var end = transform.position + transform.forward * 128;
+			if(Physics.Raycast(transform.position, transform.forward, out hitInfo, 128)) end = hitInfo.point;//Forward
 			lineRenderer.SetPosition(0, transform.position);
-			currentObject = hitInfo.collider.gameObject;
-			lineRenderer.SetPosition(1, hitInfo.point);
-			parentLaser.endPoint = hitInfo.point;
+			currentObject = hitInfo.collider ? hitInfo.collider.gameObject : null;
+			lineRenderer.SetPosition(1, end);
+			parentLaser.endPoint = end;
 			
 			var counter = 1;
 			var tempLaser = parentLaser;
@@ -51,22 +51,23 @@ public class LaserManager : MonoBehaviour {
 
 			// The counter cap of 63 matches the 63 segments built in Start, so childSegment is
 			// never null here.
-			while(currentObject.tag == "Mirror" && counter<63) {
+			while(currentObject && currentObject.tag == "Mirror" && counter<63) {
 				tempLaser = tempLaser.childSegment;
 				tempLaser.transform.position = hitInfo.point;
-				Physics.Raycast(tempLaser.transform.position, Vector3.Reflect(inVector, currentObject.transform.forward), out hitInfo, 128);//Forward
+				end = tempLaser.transform.position + Vector3.Reflect(inVector, currentObject.transform.forward) * 128;
+				if(Physics.Raycast(tempLaser.transform.position, Vector3.Reflect(inVector, currentObject.transform.forward), out hitInfo, 128)) end = hitInfo.point;//Forward
 				// The reflected direction becomes the incoming one for the next bounce, reflecting
 				// about the mirror's forward axis.
 				inVector = Vector3.Reflect(inVector, currentObject.transform.forward);
-				currentObject = hitInfo.collider.gameObject;
+				currentObject = hitInfo.collider ? hitInfo.collider.gameObject : null;
 				// Vertex count grows by one per bounce: two for the first hit, plus one for each
 				// reflection.
 				lineRenderer.SetVertexCount(counter+2);
-				lineRenderer.SetPosition(counter+1, hitInfo.point);
+				lineRenderer.SetPosition(counter+1, end);
 				counter += 1;
 			}
 			// Only the last object hit takes damage; a mirror at the 63-bounce cap takes none.
-			if(currentObject.tag == "baddudes") currentObject.BroadcastMessage("ApplyDamage", 666);
+			if(currentObject && currentObject.tag == "baddudes") currentObject.BroadcastMessage("ApplyDamage", 666);
 		}
 	}
 

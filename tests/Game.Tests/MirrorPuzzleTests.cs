@@ -82,4 +82,24 @@ public class MirrorPuzzleTests : World
 		Assert.False(target.dead);
 		Assert.Equal(100f, target.health);
 	}
+
+	[Fact]
+	public void BeamWithNothingToHitRunsOutItsRange()
+	{
+		Make<Camera>("Camera").gameObject.tag = "MainCamera";
+		MirrorFace mirror = Mirror(new Vector3(0f, 0f, 10f), 180f, 270f);
+		mirror.hSliderValue = 0.5f;
+		LaserManager laser = Laser(mirror);
+
+		// Turned away from the mirror, the beam meets nothing within 128 units.
+		laser.transform.eulerAngles = new Vector3(0f, 180f, 0f);
+		StandIn.Run(0.5f);
+		Assert.Equal(-128f, laser.parentLaser.endPoint.z, 3);
+
+		// Back on the mirror, which sends it off into open space.
+		laser.transform.eulerAngles = Vector3.zero;
+		StandIn.Run(0.1f);
+		Assert.Equal(10f, laser.parentLaser.endPoint.z, 0);
+		Assert.False(Logged("Exception"));
+	}
 }
