@@ -47,14 +47,14 @@ public class MovingPlatform : MonoBehaviour {
 			// meant for the platform.
 			myHash.Clear();
 			myHash.Add("time", time);
-			// The gears turn to -1080 degrees on z, which is three full turns, over the same time
-			// as the platform move.
-			myHash.Add("z", -1080);
+			// The gears turn by -3 full turns (-1080 degrees) on z over the same time as the platform
+			// move. A rotate-to takes the short way, and -1080 is the same angle as 0.
+			myHash.Add("z", -3);
 			myHash.Add("delay", 0.5f);
 			myHash.Add("easetype", iTween.EaseType.easeInOutQuad);
 			foreach(GameObject gear in gears)
 			{
-				iTween.RotateTo(gear, myHash);
+				iTween.RotateBy(gear, myHash);
 			}
 			// steamTimes must hold at least as many entries as steamVolumes, or the loop throws
 			// partway through.
