@@ -241,7 +241,7 @@ public class FinalBrainFight : MonoBehaviour
 			countdownTimerDisplay.text = "0:00";
 			if (spawnedBCL)
 			{
-				Destroy(spawnedBCL);
+				Destroy(spawnedBCL.gameObject);
 			}
 
 		}

@@ -34,7 +34,7 @@ public class InterlaceRoller : MonoBehaviour
 				this.light.intensity = flicker;
 			}
 			
-			renderer.material.SetColor("_TintColor", new Color(initialColor.r * flicker, initialColor.g * flicker, initialColor.b * flicker));
+			renderer.material.SetColor("_TintColor", new Color(initialColor.r * flicker, initialColor.g * flicker, initialColor.b * flicker, initialColor.a));
 		}
 		
 		if(this.audio)

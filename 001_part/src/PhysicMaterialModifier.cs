@@ -38,13 +38,15 @@ public class PhysicMaterialModifier : MonoBehaviour
     {
         if (this.replacementPrefab != null)
         {
-            // The results include this object's own transform, so a copy of the prefab is also
-            // created next to this object.
+            // The results include this object's own transform and deeper descendants; only the
+            // direct children, the ones removed below, get a copy of the prefab.
             Transform[] componentsInChildren = base.GetComponentsInChildren<Transform>();
             Transform[] transformArray = componentsInChildren;
             for (int i = 0; i < transformArray.Length; i++)
             {
                 Transform transform = transformArray[i];
+                if (transform.parent != base.transform)
+                    continue;
                 GameObject obj2 = (GameObject)UnityEngine.Object.Instantiate(this.replacementPrefab, transform.position, transform.rotation);
                 obj2.transform.parent = transform.parent;
             }

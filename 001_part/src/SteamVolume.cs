@@ -25,7 +25,7 @@ public class SteamVolume : MonoBehaviour
 			triggered = true;
 			
 			collider.gameObject.BroadcastMessage("SetHitDirection", this.transform.position);
-			collider.gameObject.BroadcastMessage("ApplyDamage", 4);
+			collider.gameObject.BroadcastMessage("ApplyDamage", damage);
 		}
 	}
 	
