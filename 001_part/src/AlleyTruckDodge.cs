@@ -38,17 +38,17 @@ public class AlleyTruckDodge : MonoBehaviour
     /// </summary>
     public void Play()
     {
-        play = true;
-
         if (player != null && !player.isDead)
         {
+            play = true;
+
             player.BroadcastMessage("DisableAllCameras", SendMessageOptions.DontRequireReceiver);
 
             MultiResUIHandler.inCutscene = true;
             GameObject.Find("SpriteManagerCamera").GetComponent<Camera>().enabled = false;
             gameObject.GetComponent<Camera>().enabled = true;
 
-            // Set only when the player is alive, so a dead player's run has no timeline.
+            // Set, with play, only when the player is alive, so a dead player's run has no timeline.
             throwStarted = Time.time;
 
             player.BroadcastMessage("CombatIdle");
@@ -135,9 +135,9 @@ public class AlleyTruckDodge : MonoBehaviour
 			iTween.LookTo(this.gameObject, ht);
 		}
 
-        // Waits for the exact end position iTween sets on completion, so the boss move is queued
-        // once.
-        if (postPostDodge && Vector3.Distance(transform.position, lookAtBrain.position) == 0.0f)
+        // Waits for the end position iTween sets on completion, within 0.01 as a parent's transform
+        // can round it; clearing postPostDodge queues the boss move once.
+        if (postPostDodge && Vector3.Distance(transform.position, lookAtBrain.position) < 0.01f)
         {
             lookingAtBrain = true;
             postPostDodge = false;

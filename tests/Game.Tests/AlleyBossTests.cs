@@ -82,6 +82,9 @@ public class AlleyBossTests : LevelWorld
 			});
 			GameObject truckCamera = new GameObject("TruckThrowCamera");
 			truckCamera.active = false;
+			// The throw camera hangs under a turned rig, so its world position carries rounding.
+			truckCamera.transform.parent = Point("TruckCameraRig", new Vector3(3.3f, 1.7f, -2.9f));
+			truckCamera.transform.parent.eulerAngles = new Vector3(0f, 37f, 0f);
 			truckCamera.AddComponent<Camera>().enabled = false;
 			Animated(truckCamera, "truckThrow");
 			AlleyTruckDodge dodge = truckCamera.AddComponent<AlleyTruckDodge>();
