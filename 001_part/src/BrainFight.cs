@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Boss state machine: hovers, moves to a random unused waypoint, then attacks with the bundle tied
-/// to that waypoint's index. Losing both transformers without being hurt, or visiting 12 waypoints,
-/// ends in the chest laser.
+/// to that waypoint's index. Losing both transformers without being hurt, or visiting 12 waypoints
+/// (all of them, when fewer), ends in the chest laser.
 /// </summary>
 public class BrainFight : MonoBehaviour {
 	
@@ -240,10 +240,11 @@ public class BrainFight : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Picks a random waypoint not yet used; after 12 visits the fight is lost.
+	/// Picks a random waypoint not yet used; after 12 visits, or every waypoint when there are
+	/// fewer, the fight is lost.
 	/// </summary>
 	private void SelectNextPoint() {
-		if(waypointsVisited < 12) {
+		if(waypointsVisited < 12 && waypointsVisited < waypoints.Length) {
 			waypointsAvailable = new Transform[waypoints.Length-waypointsVisited];
 			int counter = 0;
 			

@@ -298,6 +298,16 @@ public class AlleyBossTests : LevelWorld
 	}
 
 	[Fact]
+	public void BrainOutOfWaypointsFiresTheChestLaser()
+	{
+		GameSaveState.SetLastCheckpoint(1);
+		BrainFight brain = Brain(false);
+		// The rig's two waypoints run out before the twelfth visit: the next pick ends the fight as the twelfth would.
+		Assert.True(StandIn.RunUntil(() => brain.hintSubtitle.active, 60f));
+		NoExceptions();
+	}
+
+	[Fact]
 	public void CrateBossThrowsItsFirstCrateAtThePlayer()
 	{
 		GameSaveState.SetLastCheckpoint(1);
