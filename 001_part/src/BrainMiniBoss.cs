@@ -270,6 +270,7 @@ public class BrainMiniBoss : MonoBehaviour {
 			// restart from the very start
 			nextHoverPosition = 0;
 			currentBatch = -1;
+			currentCratesHeld.Clear();
 			bossState = BRAIN_STATE.WAITING;
 		
 		}

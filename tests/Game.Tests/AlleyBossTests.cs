@@ -66,6 +66,7 @@ public class AlleyBossTests : LevelWorld
 				m.transform.position = new Vector3(0f, 5f, 20f);
 				Child(m.gameObject, "State").AddComponent<TextMesh>();
 				m.ENDMODETEST = endMode;
+				m.gameObject.AddComponent<CheckpointObject>().checkpointTransforms = new Transform[0];
 				m.hoverPositions = new[] { Point("Hover0", new Vector3(1f, 5f, 20f)) };
 				m.laserBros = new LaserbotSpawnPoint[3];
 				for (int i = 0; i < 3; i++)
@@ -320,6 +321,23 @@ public class AlleyBossTests : LevelWorld
 		Assert.Equal(96.5f, player.health);
 		Assert.False(crates[0].GetComponent<MeshRenderer>().enabled);
 		Assert.True(crates[1].GetComponent<MeshRenderer>().enabled);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void CrateBossResetMidGrabStartsOverWithOnlyTheFirstCrate()
+	{
+		GameSaveState.SetLastCheckpoint(1);
+		BrainMiniBoss boss;
+		EvilCrate[] crates;
+		AlleyContainerCutscene cutscene = CrateBoss(false, out boss, out crates);
+		PlayContainerCutscene(cutscene);
+		Assert.True(StandIn.RunUntil(() => boss.bossState == BrainMiniBoss.BRAIN_STATE.GRABBING, 5f));
+		boss.SendMessage("ResetToCheckpoint");
+		Assert.Equal(BrainMiniBoss.BRAIN_STATE.WAITING, boss.bossState);
+		PlayContainerCutscene(cutscene);
+		Assert.True(StandIn.RunUntil(() => boss.bossState == BrainMiniBoss.BRAIN_STATE.PAUSE_BEFORE_MOVE, 15f));
+		Assert.Single(StandIn.Log, l => l == "throw");
 		NoExceptions();
 	}
 
