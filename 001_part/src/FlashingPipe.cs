@@ -55,6 +55,7 @@ public class FlashingPipe : KillCommand
 	{
 		if(!dead)
 		{
+			dead = true;
 			isSteaming = true;
 			flashing = false;
 			audio.PlayOneShot(clips[0]);

@@ -444,17 +444,16 @@ public class Hemi: KillCommand {
 		}
 		
 		isJumping = false;
+		// Landed: from here steam ticks and PipeWasBlown judge by the new ledge.
+		currentPlatform = nextPlat;
 		
-		// The player is frozen from the chest slap until the return jump lands, so a stop in
-		// between, such as Kill's StopAllCoroutines, never sends Unfreeze.
+		// The player is frozen from the chest slap until the return jump lands. If Kill's
+		// StopAllCoroutines ends the lunge first, Kill sends Unfreeze itself.
 		player.BroadcastMessage("Unfreeze");
 		
 		yield return new WaitForSeconds(.5f);
 		yield return StartCoroutine(RotateToPlayer(.4f));
 		yield return new WaitForSeconds(1.5f);
-		// currentPlatform changes only after the landing pause and turn. Until then, steam ticks
-		// and PipeWasBlown still judge by the ledge the lunge started from.
-		currentPlatform = nextPlat;
 		yield return 0;
 	}
 	
@@ -648,12 +647,14 @@ public class Hemi: KillCommand {
 		// DanceMyMinions then sees dead set and runs TimeToDie, after which it sleeps for a very
 		// long time, so the AI never acts again.
 		StopAllCoroutines();
+		// What the stopped jump or lunge would have undone: the jump flag and the lunge's freeze.
+		isJumping = false;
+		player.BroadcastMessage("Unfreeze");
 		StartCoroutine(DanceMyMinions());
 	}
 	
 	IEnumerator TimeToDie(){
-		// isJumping can stay true if the coroutine that set it was stopped, and in that case this
-		// wait never ends.
+		// Kill clears isJumping when it stops the coroutine that set it, so this wait ends.
 		while(isJumping){
 			yield return 0;
 		}

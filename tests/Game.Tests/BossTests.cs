@@ -251,11 +251,9 @@ public class BossTests : LevelWorld
 		Assert.True(bro == null);
 	}
 
-	[Fact]
-	public void J30_BoilerBossHemi()
+	/// <summary>Hemi as the level holds him, before the trigger engages him: ledges 1 to 3 along z, pipes 0 to 3, no gears.</summary>
+	Hemi HemiBoss(float health)
 	{
-		ChievoManager.chievoBeatHemo = 0;
-		ChievoManager.chievoHemoPipesLeft = 0;
 		Hemi hemi = null;
 		Scene(() => {
 			Player(new Vector3(0f, 0f, -10f));
@@ -264,8 +262,10 @@ public class BossTests : LevelWorld
 			GameObject go = new GameObject("Hemi");
 			go.active = false;
 			go.AddComponent<CharacterController>();
-			go.AddComponent<Animation>();
-			Hp(go, 100f).masterNeedsToBeInformed = true;
+			Animation anim = go.AddComponent<Animation>();
+			foreach (string clip in new[] { "chestslap", "lunge", "lungepunch" })
+				anim.AddClip(Clip(clip), clip);
+			Hp(go, health).masterNeedsToBeInformed = true;
 			hemi = go.AddComponent<Hemi>();
 			hemi.healthBar = Make<BossHealthBar>("BossHealthBar", b => {
 				b.myHPCharacter = go.GetComponent<HPCharacter>();
@@ -274,13 +274,30 @@ public class BossTests : LevelWorld
 			});
 			hemi.swipeIndicator = new GameObject("SwipeIndicator");
 			hemi.swipey = With<Swipe>("Swipe").gameObject;
-			hemi.jumpToLedge0FromGroundPoints = Path("Ledge0", Vector3.zero, new Vector3(0f, 8f, 5f), new Vector3(0f, 5f, 10f));
+			hemi.lungeTarget = Point("LungeTarget", Vector3.zero);
+			Vector3 ledge1 = new Vector3(0f, 5f, 10f), ledge2 = new Vector3(10f, 5f, 10f), ledge3 = new Vector3(-10f, 5f, 10f);
+			hemi.jumpToLedge0FromGroundPoints = Path("Ledge0", Vector3.zero, new Vector3(0f, 8f, 5f), ledge1);
+			hemi.jumpToLedge0From1Points = Path("Ledge0From1", ledge2, new Vector3(5f, 8f, 10f), ledge1);
+			hemi.jumpToLedge0From2Points = Path("Ledge0From2", ledge3, new Vector3(-5f, 8f, 10f), ledge1);
+			hemi.jumpToLedge1From0Points = Path("Ledge1From0", ledge1, new Vector3(5f, 8f, 10f), ledge2);
+			hemi.jumpToLedge1From2Points = Path("Ledge1From2", ledge3, new Vector3(0f, 8f, 10f), ledge2);
+			hemi.jumpToLedge2From0Points = Path("Ledge2From0", ledge1, new Vector3(-5f, 8f, 10f), ledge3);
+			hemi.jumpToLedge2From1Points = Path("Ledge2From1", ledge2, new Vector3(0f, 8f, 10f), ledge3);
 			hemi.pipes = new GameObject[4];
 			for (int i = 0; i < 4; i++)
 				hemi.pipes[i] = Pipe(i, null).gameObject;
 			hemi.firstLedgeGears = hemi.secondLedgeGears = hemi.thirdLedgeGears = new Gear[0];
 			go.active = true;
 		});
+		return hemi;
+	}
+
+	[Fact]
+	public void J30_BoilerBossHemi()
+	{
+		ChievoManager.chievoBeatHemo = 0;
+		ChievoManager.chievoHemoPipesLeft = 0;
+		Hemi hemi = HemiBoss(100f);
 		FlashingPipe pipe = hemi.pipes[0].GetComponent<FlashingPipe>();
 		StandIn.Run(1f);
 		Assert.Equal("Starting soon", GameObject.Find("HDebugText").guiText.text);
@@ -295,6 +312,53 @@ public class BossTests : LevelWorld
 		Assert.True(hemi.GetComponent<HPCharacter>().dead);
 		Assert.Equal(1, ChievoManager.chievoHemoPipesLeft);
 		Assert.Equal(1, P31Prefs.GetInt("ChievoBeatHemo", 0));
+		NoExceptions();
+	}
+
+	static bool Frozen(GameObject player)
+	{
+		return (bool)typeof(PlayerRelativeControlDSLockon).GetField("isFrozen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player.GetComponent<PlayerRelativeControlDSLockon>());
+	}
+
+	/// <summary>Engaged and shot once, so the pipes flash; his first lunge (run 0) leaves ledge 2 for ledge 1.</summary>
+	Hemi HemiAtFirstLunge(float health)
+	{
+		Hemi hemi = HemiBoss(health);
+		hemi.SendMessage("SetEngaged", true);
+		StandIn.Run(3.5f);
+		Shoot(hemi, 1f);
+		Assert.True(StandIn.RunUntil(() => GameObject.Find("HDebugText").guiText.text == "Lunge", 30f));
+		Assert.True(Frozen(GameObject.Find("Player")));
+		return hemi;
+	}
+
+	[Fact]
+	public void HemiKilledMidLungeStillDiesAndLetsThePlayerGo()
+	{
+		ChievoManager.chievoBeatHemo = 0;
+		Hemi hemi = HemiAtFirstLunge(100f);
+		Shoot(hemi.pipes[1].transform, 20f);
+		Assert.True(StandIn.RunUntil(() => ChievoManager.chievoBeatHemo == 1, 10f));
+		Assert.False(Frozen(GameObject.Find("Player")));
+		NoExceptions();
+	}
+
+	[Fact]
+	public void HemiLandedFromALungeIsSteamedOnceByHisNewLedgesPipe()
+	{
+		Hemi hemi = HemiAtFirstLunge(1000f);
+		HPCharacter hp = hemi.GetComponent<HPCharacter>();
+		Assert.True(StandIn.RunUntil(() => Vector3.Distance(hemi.transform.position, new Vector3(0f, 5f, 10f)) < 0.01f, 10f));
+		float before = hp.health;
+		Shoot(hemi.pipes[0].transform, 20f);
+		StandIn.Frame();
+		Assert.Equal(before - hemi.steamBurstDamage - 0.5f, hp.health);
+
+		// A checkpoint reset revives the pipe's health, but a blown pipe bursts only once.
+		hemi.pipes[0].SendMessage("ResetToCheckpoint");
+		Shoot(hemi.pipes[0].transform, 20f);
+		StandIn.Frame();
+		Assert.Equal(before - hemi.steamBurstDamage - 0.5f, hp.health);
 		NoExceptions();
 	}
 }
