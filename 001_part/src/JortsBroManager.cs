@@ -238,6 +238,7 @@ public class JortsBroManager : MonoBehaviour
 		jortsBro.AnimJumpAir();
 		
 		iTween.MoveTo(jortsBro.gameObject, ht);
+		ht.Clear();
 		jortsBro.DoInitStuff();
                         
 	}
