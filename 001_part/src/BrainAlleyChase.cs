@@ -324,8 +324,8 @@ public class BrainAlleyChase : MonoBehaviour {
 	}
 	
 	void OnDrawGizmos () {
-		// The null check stops gizmo drawing before paths are assigned in the editor.
-		if (triggerExitPath0[0]) {
+		// The length and null checks stop gizmo drawing before paths are assigned in the editor.
+		if (triggerExitPath0.Length > 0 && triggerExitPath0[0]) {
 			iTween.DrawPathGizmos(triggerExitPath0, Color.green);
 			iTween.DrawPathGizmos(triggerExitPath1, Color.green);
 			iTween.DrawPathGizmos(triggerExitPath2, Color.green);

@@ -218,12 +218,13 @@ public class Hemi: KillCommand {
 			guiText.text = "Selecting new jump";
 		}
 		// Values run 1 to 9. Values 1 to 3 jump regardless of steam, while 4 to 9 jump only to a
-		// ledge without steam and otherwise fall back to another action. Landing on the current
-		// platform re-rolls recursively after another one-second wait.
+		// ledge without steam and otherwise fall back to another action. A roll for the current
+		// platform (4 to 9 map to ledges 1, 2, 3 in turn) re-rolls recursively after another
+		// one-second wait.
 		int next = Random.Range(1, 10);
 		yield return new WaitForSeconds(1);
 		
-		if(next == currentPlatform){
+		if((next - 1) % 3 + 1 == currentPlatform){
 			yield return StartCoroutine(SelectNextJump());
 		} else {
 			if(next == 1){

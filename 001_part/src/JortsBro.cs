@@ -116,9 +116,10 @@ public class JortsBro : MonoBehaviour
 	void Start()
 	{
 		// Past checkpoint 1 the boss is already beaten, so he is removed and Start returns before
-		// any field is set up.
+		// any field is set up; he is switched off so this frame's Update does not use them.
 		if(CheckpointManager.currentCheckpoint == 1)
 		{
+			enabled = false;
 			Destroy(gameObject);
 			return;
 		}

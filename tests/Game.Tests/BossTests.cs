@@ -320,7 +320,7 @@ public class BossTests : LevelWorld
 		return (bool)typeof(PlayerRelativeControlDSLockon).GetField("isFrozen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player.GetComponent<PlayerRelativeControlDSLockon>());
 	}
 
-	/// <summary>Engaged and shot once, so the pipes flash; his first lunge (run 0) leaves ledge 2 for ledge 1.</summary>
+	/// <summary>Engaged and shot once, so the pipes flash; in the stand-in's fixed random run his first lunge leaves ledge 2 for ledge 1.</summary>
 	Hemi HemiAtFirstLunge(float health)
 	{
 		Hemi hemi = HemiBoss(health);
