@@ -364,10 +364,9 @@ public class JalvazoGUI : MonoBehaviour {
 	
 	void ActuallyLoadCity () {
 		Handheld.PlayFullScreenMovie("Cin1Final.mp4", Color.black, FullScreenMovieControlMode.Minimal, FullScreenMovieScalingMode.AspectFit);
-		// Unlike the other loaders, this sets the fields directly rather than through SetLastLevel
-		// and SetLastCheckpoint.
-		GameSaveState.lastLevel = 1;
-		GameSaveState.lastCheckpoint = -1;
+		GameSaveState.inStoryMode = true;
+		GameSaveState.SetLastLevel(1);
+		GameSaveState.SetLastCheckpoint(-1);
 		LevelTransition.LoadLevel(screens[3].GetComponent<LevelInfoGUI>().levelInfos[1].fileName);
 	}
 	

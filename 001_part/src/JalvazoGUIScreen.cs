@@ -48,6 +48,13 @@ public class JalvazoGUIScreen : MonoBehaviour
             {
                 this.rightAligned[j].Translate((float) ((num - 0x400) / 2), 0f, 0f);
             }
+            for (int n = 0; n < this.leftAlignedNoAnimation.Length; n++)
+            {
+                if (this.leftAlignedNoAnimation[n])
+                {
+                    this.leftAlignedNoAnimation[n].Translate((float) (-((num - 0x400) / 2)), 0f, 0f);
+                }
+            }
             this.leftHomePositions = new Vector3[this.leftAligned.Length];
             this.rightHomePositions = new Vector3[this.rightAligned.Length];
             for (int k = 0; k < this.leftAligned.Length; k++)
@@ -64,8 +71,7 @@ public class JalvazoGUIScreen : MonoBehaviour
     public void Animate(int _enterFromTop, bool _switchingToThis, JalvazoGUIScreen _switchTo)
     {
         // Animate can run before Start on a screen that was just activated, so the same one-time
-        // setup runs here. This copy also skips destroyed entries and shifts
-        // leftAlignedNoAnimation.
+        // setup runs here. This copy also skips destroyed entries.
         if (!this.homePositionsSet)
         {
             this.homePositionsSet = true;
@@ -424,8 +430,7 @@ public class JalvazoGUIScreen : MonoBehaviour
         {
             for (int j = 0; j < this.rows[i].buttons.Length; j++)
             {
-                // This expects no null slots, unlike the other loops here.
-                if (this.rows[i].buttons[j].controlState == UIButton.CONTROL_STATE.OVER)
+                if (this.rows[i].buttons[j] && (this.rows[i].buttons[j].controlState == UIButton.CONTROL_STATE.OVER))
                 {
                     this.cursorX = j;
                     this.cursorY = i;

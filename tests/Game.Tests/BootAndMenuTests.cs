@@ -241,9 +241,11 @@ public class BootAndMenuTests : World
 	[InlineData(true, "City_pt1_Narrow_NewAgain_iPod", 1)]
 	public void NewGameWithoutASaveAsksOnlyAboutTheTutorial(bool finishedTutorial, string level, int lastLevel)
 	{
-		JalvazoGUI menu = Menu(-1, -1);
+		JalvazoGUI menu = Menu(-1, 3);
 		InBuild(level);
 		GameSaveState.finishedTutorialLevel = finishedTutorial;
+		// A level played from level select leaves story mode.
+		GameSaveState.inStoryMode = false;
 
 		StandIn.TapButton("NewGame");
 		if (finishedTutorial) {
@@ -253,6 +255,9 @@ public class BootAndMenuTests : World
 		Assert.True(StandIn.RunUntil(() => Application.loadedLevelName == level, 5f));
 
 		Assert.Equal(lastLevel, GameSaveState.lastLevel);
+		Assert.Equal(lastLevel, PlayerPrefs.GetInt("LastLevel", 9));
+		Assert.Equal(-1, PlayerPrefs.GetInt("LastCheckpoint", 9));
+		Assert.True(GameSaveState.inStoryMode);
 		Assert.Equal(finishedTutorial, Logged("PlayFullScreenMovie Cin1Final.mp4"));
 	}
 
@@ -282,8 +287,23 @@ public class BootAndMenuTests : World
 		Pad("DPad Vertical", 1f);
 		Pad("DPad Horizontal", -1f);
 		Assert.Equal(Color.grey, lastRow[2].renderer.material.color);
+		// With no button OVER (level buttons are HIGHLIGHT ones) the cursor stays put.
+		menu.screens[2].UpdateCurrentOver();
 		Pad("DPad Horizontal", 1f);
 		Assert.Equal(Color.grey, lastRow[0].renderer.material.color);
 		Assert.DoesNotContain(StandIn.Log, l => l.Contains("Exception"));
+	}
+
+	[Fact]
+	public void AScreenShowingAtLoadKeepsItsFixedEdgeAtTheSideOfAWideDisplay()
+	{
+		StandIn.SetScreen(1366, 768);
+		JalvazoGUIScreen screen = Make<JalvazoGUIScreen>("Screen", s => {
+			s.rows = new JalvazoGUIScreen.JalvazoGUIRow[0];
+			s.leftAligned = s.rightAligned = new Transform[0];
+			s.leftAlignedNoAnimation = new[] { Child(s.gameObject, "FixedLeft").transform };
+		});
+		StandIn.Frame();
+		Assert.Equal(-171f, screen.leftAlignedNoAnimation[0].localPosition.x);
 	}
 }
