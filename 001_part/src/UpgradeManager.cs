@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 
 public class UpgradeManager
 {
@@ -136,11 +137,11 @@ public class UpgradeManager
 		// A level indexes these arrays, so maxHealthLevel must stay between 0 and 4.
 		maxHealthValues = new float[5];
 		maxHealthPoints = new int[4];
-		maxHealthValues[0] = float.Parse (tokens [1]);
-		maxHealthValues[1] = float.Parse (tokens [3]);
-		maxHealthValues[2] = float.Parse (tokens [5]);
-		maxHealthValues[3] = float.Parse (tokens [7]);
-		maxHealthValues[4] = float.Parse (tokens [9]);
+		maxHealthValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		maxHealthValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		maxHealthValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		maxHealthValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
+		maxHealthValues[4] = float.Parse (tokens [9], CultureInfo.InvariantCulture);
 		maxHealthPoints[0] = int.Parse (tokens [2]);
 		maxHealthPoints[1] = int.Parse (tokens [4]);
 		maxHealthPoints[2] = int.Parse (tokens [6]);
@@ -149,11 +150,11 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		comboWindowValues = new float[5];
 		comboWindowPoints = new int[4];
-		comboWindowValues[0] = float.Parse (tokens [1]);
-		comboWindowValues[1] = float.Parse (tokens [3]);
-		comboWindowValues[2] = float.Parse (tokens [5]);
-		comboWindowValues[3] = float.Parse (tokens [7]);
-		comboWindowValues[4] = float.Parse (tokens [9]);
+		comboWindowValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		comboWindowValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		comboWindowValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		comboWindowValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
+		comboWindowValues[4] = float.Parse (tokens [9], CultureInfo.InvariantCulture);
 		comboWindowPoints[0] = int.Parse (tokens [2]);
 		comboWindowPoints[1] = int.Parse (tokens [4]);
 		comboWindowPoints[2] = int.Parse (tokens [6]);
@@ -163,10 +164,10 @@ public class UpgradeManager
 		// This stat has four values and three costs, so its level must stay between 0 and 3.
 		adrenalineTimeValues = new float[4];
 		adrenalineTimePoints = new int[3];
-		adrenalineTimeValues[0] = float.Parse (tokens [1]);
-		adrenalineTimeValues[1] = float.Parse (tokens [3]);
-		adrenalineTimeValues[2] = float.Parse (tokens [5]);
-		adrenalineTimeValues[3] = float.Parse (tokens [7]);
+		adrenalineTimeValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		adrenalineTimeValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		adrenalineTimeValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		adrenalineTimeValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
 		adrenalineTimePoints[0] = int.Parse (tokens [2]);
 		adrenalineTimePoints[1] = int.Parse (tokens [4]);
 		adrenalineTimePoints[2] = int.Parse (tokens [6]);
@@ -175,9 +176,9 @@ public class UpgradeManager
 		// This stat has only three values and two costs, so its level must stay between 0 and 2.
 		maxSpeedValues = new float[3];
 		maxSpeedPoints = new int[2];
-		maxSpeedValues[0] = float.Parse (tokens [1]);
-		maxSpeedValues[1] = float.Parse (tokens [3]);
-		maxSpeedValues[2] = float.Parse (tokens [5]);
+		maxSpeedValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		maxSpeedValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		maxSpeedValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
 		maxSpeedPoints[0] = int.Parse (tokens [2]);
 		maxSpeedPoints[1] = int.Parse (tokens [4]);
 
@@ -196,11 +197,11 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		m16DamageValues = new float[5];
 		m16DamagePoints = new int[4];
-		m16DamageValues[0] = float.Parse (tokens [1]);
-		m16DamageValues[1] = float.Parse (tokens [3]);
-		m16DamageValues[2] = float.Parse (tokens [5]);
-		m16DamageValues[3] = float.Parse (tokens [7]);
-		m16DamageValues[4] = float.Parse (tokens [9]);
+		m16DamageValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		m16DamageValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		m16DamageValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		m16DamageValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
+		m16DamageValues[4] = float.Parse (tokens [9], CultureInfo.InvariantCulture);
 		m16DamagePoints[0] = int.Parse (tokens [2]);
 		m16DamagePoints[1] = int.Parse (tokens [4]);
 		m16DamagePoints[2] = int.Parse (tokens [6]);
@@ -222,11 +223,11 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		m16ReloadTimeValues = new float[5];
 		m16ReloadTimePoints = new int[4];
-		m16ReloadTimeValues[0] = float.Parse (tokens [1]);
-		m16ReloadTimeValues[1] = float.Parse (tokens [3]);
-		m16ReloadTimeValues[2] = float.Parse (tokens [5]);
-		m16ReloadTimeValues[3] = float.Parse (tokens [7]);
-		m16ReloadTimeValues[4] = float.Parse (tokens [9]);
+		m16ReloadTimeValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		m16ReloadTimeValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		m16ReloadTimeValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		m16ReloadTimeValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
+		m16ReloadTimeValues[4] = float.Parse (tokens [9], CultureInfo.InvariantCulture);
 		m16ReloadTimePoints[0] = int.Parse (tokens [2]);
 		m16ReloadTimePoints[1] = int.Parse (tokens [4]);
 		m16ReloadTimePoints[2] = int.Parse (tokens [6]);
@@ -249,10 +250,10 @@ public class UpgradeManager
 		// This row has four values, unlike the five-value M16 rows above it.
 		m16FireConeValues = new float[4];
 		m16FireConePoints = new int[3];
-		m16FireConeValues[0] = float.Parse (tokens [1]);
-		m16FireConeValues[1] = float.Parse (tokens [3]);
-		m16FireConeValues[2] = float.Parse (tokens [5]);
-		m16FireConeValues[3] = float.Parse (tokens [7]);
+		m16FireConeValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		m16FireConeValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		m16FireConeValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		m16FireConeValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
 		m16FireConePoints[0] = int.Parse (tokens [2]);
 		m16FireConePoints[1] = int.Parse (tokens [4]);
 		m16FireConePoints[2] = int.Parse (tokens [6]);
@@ -262,11 +263,11 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		shotgunDamageValues = new float[5];
 		shotgunDamagePoints = new int[4];
-		shotgunDamageValues[0] = float.Parse (tokens [1]);
-		shotgunDamageValues[1] = float.Parse (tokens [3]);
-		shotgunDamageValues[2] = float.Parse (tokens [5]);
-		shotgunDamageValues[3] = float.Parse (tokens [7]);
-		shotgunDamageValues[4] = float.Parse (tokens [9]);
+		shotgunDamageValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		shotgunDamageValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		shotgunDamageValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		shotgunDamageValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
+		shotgunDamageValues[4] = float.Parse (tokens [9], CultureInfo.InvariantCulture);
 		shotgunDamagePoints[0] = int.Parse (tokens [2]);
 		shotgunDamagePoints[1] = int.Parse (tokens [4]);
 		shotgunDamagePoints[2] = int.Parse (tokens [6]);
@@ -288,11 +289,11 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		shotgunReloadTimeValues = new float[5];
 		shotgunReloadTimePoints = new int[4];
-		shotgunReloadTimeValues[0] = float.Parse (tokens [1]);
-		shotgunReloadTimeValues[1] = float.Parse (tokens [3]);
-		shotgunReloadTimeValues[2] = float.Parse (tokens [5]);
-		shotgunReloadTimeValues[3] = float.Parse (tokens [7]);
-		shotgunReloadTimeValues[4] = float.Parse (tokens [9]);
+		shotgunReloadTimeValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		shotgunReloadTimeValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		shotgunReloadTimeValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		shotgunReloadTimeValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
+		shotgunReloadTimeValues[4] = float.Parse (tokens [9], CultureInfo.InvariantCulture);
 		shotgunReloadTimePoints[0] = int.Parse (tokens [2]);
 		shotgunReloadTimePoints[1] = int.Parse (tokens [4]);
 		shotgunReloadTimePoints[2] = int.Parse (tokens [6]);
@@ -315,10 +316,10 @@ public class UpgradeManager
 		// Four values here, so shotgunSpreadAngleLevel must stay between 0 and 3.
 		shotgunSpreadAngleValues = new float[4];
 		shotgunSpreadAnglePoints = new int[3];
-		shotgunSpreadAngleValues[0] = float.Parse (tokens [1]);
-		shotgunSpreadAngleValues[1] = float.Parse (tokens [3]);
-		shotgunSpreadAngleValues[2] = float.Parse (tokens [5]);
-		shotgunSpreadAngleValues[3] = float.Parse (tokens [7]);
+		shotgunSpreadAngleValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		shotgunSpreadAngleValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		shotgunSpreadAngleValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		shotgunSpreadAngleValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
 		shotgunSpreadAnglePoints[0] = int.Parse (tokens [2]);
 		shotgunSpreadAnglePoints[1] = int.Parse (tokens [4]);
 		shotgunSpreadAnglePoints[2] = int.Parse (tokens [6]);
@@ -326,11 +327,11 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		uziDamageValues = new float[5];
 		uziDamagePoints = new int[4];
-		uziDamageValues[0] = float.Parse (tokens [1]);
-		uziDamageValues[1] = float.Parse (tokens [3]);
-		uziDamageValues[2] = float.Parse (tokens [5]);
-		uziDamageValues[3] = float.Parse (tokens [7]);
-		uziDamageValues[4] = float.Parse (tokens [9]);
+		uziDamageValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		uziDamageValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		uziDamageValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		uziDamageValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
+		uziDamageValues[4] = float.Parse (tokens [9], CultureInfo.InvariantCulture);
 		uziDamagePoints[0] = int.Parse (tokens [2]);
 		uziDamagePoints[1] = int.Parse (tokens [4]);
 		uziDamagePoints[2] = int.Parse (tokens [6]);
@@ -352,11 +353,11 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		uziReloadTimeValues = new float[5];
 		uziReloadTimePoints = new int[4];
-		uziReloadTimeValues[0] = float.Parse (tokens [1]);
-		uziReloadTimeValues[1] = float.Parse (tokens [3]);
-		uziReloadTimeValues[2] = float.Parse (tokens [5]);
-		uziReloadTimeValues[3] = float.Parse (tokens [7]);
-		uziReloadTimeValues[4] = float.Parse (tokens [9]);
+		uziReloadTimeValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		uziReloadTimeValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		uziReloadTimeValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		uziReloadTimeValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
+		uziReloadTimeValues[4] = float.Parse (tokens [9], CultureInfo.InvariantCulture);
 		uziReloadTimePoints[0] = int.Parse (tokens [2]);
 		uziReloadTimePoints[1] = int.Parse (tokens [4]);
 		uziReloadTimePoints[2] = int.Parse (tokens [6]);
@@ -378,10 +379,10 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		uziFireConeValues = new float[4];
 		uziFireConePoints = new int[3];
-		uziFireConeValues[0] = float.Parse (tokens [1]);
-		uziFireConeValues[1] = float.Parse (tokens [3]);
-		uziFireConeValues[2] = float.Parse (tokens [5]);
-		uziFireConeValues[3] = float.Parse (tokens [7]);
+		uziFireConeValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		uziFireConeValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		uziFireConeValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
+		uziFireConeValues[3] = float.Parse (tokens [7], CultureInfo.InvariantCulture);
 		uziFireConePoints[0] = int.Parse (tokens [2]);
 		uziFireConePoints[1] = int.Parse (tokens [4]);
 		uziFireConePoints[2] = int.Parse (tokens [6]);
@@ -399,18 +400,18 @@ public class UpgradeManager
 		tokens = reader.ReadLine ().Split (',');
 		grenadeDamageValues = new float[3];
 		grenadeDamagePoints = new int[2];
-		grenadeDamageValues[0] = float.Parse (tokens [1]);
-		grenadeDamageValues[1] = float.Parse (tokens [3]);
-		grenadeDamageValues[2] = float.Parse (tokens [5]);
+		grenadeDamageValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		grenadeDamageValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		grenadeDamageValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
 		grenadeDamagePoints[0] = int.Parse (tokens [2]);
 		grenadeDamagePoints[1] = int.Parse (tokens [4]);
 		
 		tokens = reader.ReadLine ().Split (',');
 		damageRadiusValues = new float[3];
 		damageRadiusPoints = new int[2];
-		damageRadiusValues[0] = float.Parse (tokens [1]);
-		damageRadiusValues[1] = float.Parse (tokens [3]);
-		damageRadiusValues[2] = float.Parse (tokens [5]);
+		damageRadiusValues[0] = float.Parse (tokens [1], CultureInfo.InvariantCulture);
+		damageRadiusValues[1] = float.Parse (tokens [3], CultureInfo.InvariantCulture);
+		damageRadiusValues[2] = float.Parse (tokens [5], CultureInfo.InvariantCulture);
 		damageRadiusPoints[0] = int.Parse (tokens [2]);
 		damageRadiusPoints[1] = int.Parse (tokens [4]);
 		

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -282,5 +283,22 @@ public class ShopTests : World
 		Assert.Equal(!storeOpens, shop.creditsPopup.active);
 		if (!storeOpens)
 			Assert.Contains("android", shop.creditsPopupMessage.text);
+	}
+
+	[Fact]
+	public void TheUpgradeTableReadsTheSameWhereTheDecimalMarkIsAComma()
+	{
+		CultureInfo before = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try {
+			UpgradeManager.Initialize();
+		} finally {
+			CultureInfo.CurrentCulture = before;
+		}
+		Assert.Equal(1.75f, UpgradeManager.comboWindowValues[1]);
+		Assert.Equal(1.3f, UpgradeManager.m16DamageValues[2]);
 	}
 }
