@@ -105,8 +105,8 @@ public class LoadScreen : MonoBehaviour
 				CheckForButton(Input.GetTouch(0).position);
 			}
 		}
-		// This controller button dismisses the screen even before loading finishes.
-		if (Controller.GetButtonDown("selectDodge"))
+		// Like the continue button, this controller button only works after loading has completed.
+		if (finishedLoadingNext && Controller.GetButtonDown("selectDodge"))
 		{
 			ClearThis();
 		}

@@ -158,4 +158,33 @@ public class LoadingTests : World
 		Assert.Equal(1f, Time.timeScale);
 		Assert.DoesNotContain(StandIn.Log, l => l.Contains("Exception"));
 	}
+
+	[Fact]
+	public void ThePadsContinueButtonWaitsForTheLevel()
+	{
+		Controller.Init();
+		RegisterLoadingPicture("NewNew_LoadingScreens/Generic");
+		RegisterBetweenScene();
+		RegisterLevel("City_pt2_Narrow_iPod");
+		LevelTransition.LoadLevel("City_pt2_Narrow");
+		StandIn.Run(0.1f);
+
+		PressA();
+		Assert.True(StandIn.RunUntil(() => Application.loadedLevelName == "City_pt2_Narrow_iPod", 3f));
+		StandIn.Run(0.2f);
+		Assert.False(levelGui.enabled);
+
+		PressA();
+		Assert.True(levelGui.enabled);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.DoesNotContain(StandIn.Log, l => l.Contains("Exception"));
+	}
+
+	static void PressA()
+	{
+		StandIn.Key("joystick button 0", true);
+		StandIn.Frame();
+		StandIn.Key("joystick button 0", false);
+		StandIn.Frame();
+	}
 }
