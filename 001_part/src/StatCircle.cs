@@ -77,11 +77,10 @@ public class StatCircle : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// The mesh is rebuilt from scratch every frame so the eased stat values show up right
-		// away.
+		// The mesh is rebuilt every frame so the eased stat values show up right away.
 		UpdateGoalValues();
 		sides = Mathf.Clamp(sides, 3, 9);
-		Mesh newMesh = new Mesh();
+		Mesh newMesh = meshFilter.mesh;
 		newMesh.Clear();
 		meshFilter.mesh = newMesh;
 		Vector3[] newVerts = new Vector3[sides + 1];

@@ -168,6 +168,12 @@ public class ShopTests : World
 		Assert.Equal(Color.white, shop.subButtons0[1].transform.parent.renderer.material.GetColor("_Color"));
 		StandIn.Run(1f);
 		Assert.Equal(0.25f, shop.statWheel.statProgression[0], 3);
+		// The wheel is redrawn on the one mesh each frame.
+		MeshFilter wheel = shop.statWheel.GetComponent<MeshFilter>();
+		Mesh drawn = wheel.mesh;
+		StandIn.Frame();
+		Assert.Same(drawn, wheel.mesh);
+		Assert.Equal(-2f, drawn.vertices[1].y, 3);
 
 		Tap("Back");
 		Assert.Equal(-1, shop.currentCategory);
