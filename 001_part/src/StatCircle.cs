@@ -37,10 +37,8 @@ public class StatCircle : MonoBehaviour {
 		Vector3[] newVerts = new Vector3[sides + 1];
 		newVerts[0] = Vector3.zero;
 		for(int i = 1; i <= sides; i++){
-			// 360 / sides is integer division, so with 7 sides the step is 51 degrees, not 51.43,
-			// and the last wedge is wider. Starting at 270 puts the first rim vertex straight
-			// down.
-			float angle = firstAngle - 360 / sides * (i - 1);
+			// Starting at 270 puts the first rim vertex straight down.
+			float angle = firstAngle - 360f / sides * (i - 1);
 			float extent = Mathf.Lerp(minimumExtent, maximumExtent, statProgression[i-1]);
 			newVerts[i] = new Vector3(Mathf.Cos(Mathf.Deg2Rad*angle)*extent, Mathf.Sin(Mathf.Deg2Rad*angle)*extent, 0f);
 		}
@@ -86,7 +84,7 @@ public class StatCircle : MonoBehaviour {
 		Vector3[] newVerts = new Vector3[sides + 1];
 		newVerts[0] = Vector3.zero;
 		for(int i = 1; i <= sides; i++){
-			float angle = firstAngle - 360 / sides * (i - 1);
+			float angle = firstAngle - 360f / sides * (i - 1);
 			float extent = Mathf.Lerp(minimumExtent, maximumExtent, statProgression[i-1]);
 			newVerts[i] = new Vector3(Mathf.Cos(Mathf.Deg2Rad*angle)*extent, Mathf.Sin(Mathf.Deg2Rad*angle)*extent, 0f);
 		}
