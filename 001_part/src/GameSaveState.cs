@@ -176,9 +176,7 @@ public class GameSaveState : MonoBehaviour
 		if (objective == 0)
 		{
 			objectiveOpenedFolder = 0;
-			// This reads the stored folder flag and discards the result, so only the in-memory
-			// value is cleared.
-			P31Prefs.GetInt("ObjectiveOpenedFolder", 0);
+			P31Prefs.SetInt("ObjectiveOpenedFolder", 0);
 			objectiveInfiltrate = 1;
 			P31Prefs.SetInt("ObjectiveInfiltrate", 1);
 			objectiveInvestigate = 0;
