@@ -316,7 +316,7 @@ public class NewOptionsMenu : MonoBehaviour
         GameSaveState.sfxVolume = sfxSlider.Value;
 		
 		if(grenadeTrailSlider)
-			GameSaveState.grenadeColor = 0f;
+			GameSaveState.grenadeColor = grenadeTrailSlider.Value;
 		
         GameSaveState.autoLockToggle = 1;
         GameSaveState.invertToggle = 0;
@@ -352,6 +352,8 @@ public class NewOptionsMenu : MonoBehaviour
 
     public void OptionsCancel()
     {
+        sfxSlider.Value = GameSaveState.sfxVolume;
+        AudioListener.volume = GameSaveState.sfxVolume;
 		// The main options screen goes back through its GUI; otherwise the parent is messaged, and
 		// a missing receiver is ignored.
 		if(GetComponent<JalvazoGUIScreen>()){
