@@ -163,6 +163,7 @@ public class ChievoManager : MonoBehaviour {
         }
 		//Doctor
 		chievoNeedleJunkie = P31Prefs.GetInt("ChievoNeedleJunkie", 0);
+		chievoPillPopper = P31Prefs.GetInt("ChievoPillPopper", 0);
 		chievoHighOnLife = P31Prefs.GetInt("ChievoHighOnLife", 0);
 		//Boss
 		//Facility
@@ -170,6 +171,9 @@ public class ChievoManager : MonoBehaviour {
 		chievoFullSkill = P31Prefs.GetInt("ChievoFullSkill", 0);
 		chievoAllUpgrades= P31Prefs.GetInt("ChievoAllUpgrades", 0);
 		//Everyone
+		chievoJumpman = P31Prefs.GetInt("ChievoJumpman", 0);
+		chievoSlowDraw = P31Prefs.GetInt("ChievoSlowDraw", 0);
+		chievoQuickDraw = P31Prefs.GetInt("ChievoQuckDraw", 0);
 		chievoGastricBypass = P31Prefs.GetInt("ChievoGastricBypass", 0);
 		chievoTheEnd= P31Prefs.GetInt("ChievoTheEnd", 0);
         chievoBeatBeefCake = P31Prefs.GetInt("ChievoBeatBeefCake", 0);
@@ -822,13 +826,10 @@ public class ChievoManager : MonoBehaviour {
         gameDifficulty = _difficulty;
     }
 
-    /// <summary>
-    /// This overwrites the highest difficulty beaten with the current one, even if the current one
-    /// is lower.
-    /// </summary>
     public static void UpdateHighestDifficulty()
     {
-        highedDifficultyBeat = gameDifficulty;
+        if (gameDifficulty > highedDifficultyBeat)
+            highedDifficultyBeat = gameDifficulty;
     }
 
     /// <summary>
