@@ -335,6 +335,7 @@ public class UpgradeScreen : MonoBehaviour
 				if(currentCategory != -1)
 				{
 					SetCategory(-1);
+					SetSkill(-1);
 				}
 			}
 			
