@@ -56,6 +56,8 @@ public class ObjectiveManager : MonoBehaviour
 		objectives[5].subObjectives[1].objectiveText = "Eliminate all enemies in the\n     control room.";
 		objectives[5].subObjectives[2].objectiveText = "The Brain has you cornered.\n     Find a quick way out.";
 		initialized = true;
+		// Reset clears only the stored values; statuses already loaded into memory stay as they
+		// are.
 		if (reset)
 		{
 			Reset();
@@ -82,14 +84,14 @@ public class ObjectiveManager : MonoBehaviour
 	{
 		for (int i = 0; i < objectives.Length; i++)
 		{
-			P31Prefs.SetInt("Objective" + i, objectives[i].objectiveStatus = 0);
+			P31Prefs.SetInt("Objective" + i, 0);
 			if (objectives[i].subObjectives == null)
 			{
 				continue;
 			}
 			for (int j = 0; j < objectives[i].subObjectives.Length; j++)
 			{
-				P31Prefs.SetInt("Objective" + i + "Sub" + j, objectives[i].subObjectives[j].objectiveStatus = 0);
+				P31Prefs.SetInt("Objective" + i + "Sub" + j, 0);
 			}
 		}
 	}

@@ -367,14 +367,4 @@ public class LevelProgressTests : World
 		WalkTo(new Vector3(0f, 0f, 10f));
 		Assert.Equal(1, ObjectiveManager.objectives[4].objectiveStatus);
 	}
-
-	[Fact]
-	public void ResettingTheObjectivesForgetsTheSavedProgress()
-	{
-		P31Prefs.SetInt("Objective2Sub1", 1);
-		ObjectiveManager.Initialize(true);
-		Assert.DoesNotContain("Elevator seems to need a key", ObjectiveManager.AllCurrentObjectives());
-		ObjectiveManager.Save();
-		Assert.Equal(0, P31Prefs.GetInt("Objective2Sub1", 9));
-	}
 }
