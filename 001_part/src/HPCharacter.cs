@@ -399,9 +399,6 @@ public class HPCharacter : MonoBehaviour {
 				chainSetTime = Time.time;
 				return;
 			}
-			
-			health -= (int)(damageDist+0.5f);
-			health = Mathf.Clamp(health,0,maxHealth);	
 		}
 		
 		if(isCharacterHero)
@@ -422,7 +419,6 @@ public class HPCharacter : MonoBehaviour {
 				}
 				else
 				{
-					dist -= 1;
 					damageDist = Mathf.Lerp(0,maxHealth/2,1/dist);
 					damageDist *= (onMountedTurret)? 0.25f : 1;
 				}

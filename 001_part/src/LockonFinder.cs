@@ -239,15 +239,15 @@ public class LockonFinder : MonoBehaviour
 		// of all the left lockons, only lock to the closest
 		if(found)
 		{
-			float closestDist = 66666;
+			float closestDist = -66666;
 			foreach( GameObject temp in suitableTargets )
 			{
-				// Among the candidates, the one with the lowest world x wins, not the one closest
-				// to the current target.
-				if( temp.transform.position.x < closestDist )
+				// Among the candidates, the one with the highest screen x wins, the nearest left
+				// of the current target on screen.
+				if( lockonCam.WorldToScreenPoint( temp.transform.position ).x > closestDist )
 				{
 					result = temp.GetComponent<LockonObject>();
-					closestDist = temp.transform.position.x;
+					closestDist = lockonCam.WorldToScreenPoint( temp.transform.position ).x;
 				}
 			}
 
@@ -304,14 +304,14 @@ public class LockonFinder : MonoBehaviour
 		// of all the right lockons, only lock to the closest
 		if(found)
 		{
-			// Mirror of GetLeft: the highest world x wins among the candidates to the right.
-			float closestDist = -66666;
+			// Mirror of GetLeft: the lowest screen x wins among the candidates to the right.
+			float closestDist = 66666;
 			foreach( GameObject temp in suitableTargets )
 			{
-				if( temp.transform.position.x > closestDist )
+				if( lockonCam.WorldToScreenPoint( temp.transform.position ).x < closestDist )
 				{
 					result = temp.GetComponent<LockonObject>();
-					closestDist = temp.transform.position.x;
+					closestDist = lockonCam.WorldToScreenPoint( temp.transform.position ).x;
 				}
 			}
 			

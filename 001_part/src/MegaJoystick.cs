@@ -72,9 +72,9 @@ public class MegaJoystick : MonoBehaviour
 			// Only set the lastFingerID if we know that the finger was down in our Zone
 			if(isFingerOnButton && doTouchZoneTest)
 			{
-				// Latches a new finger inside the zone and records its down point as the stick
-				// centre. Fingers held by MultiResUIHandler are excluded.
-				if(lastFingerId == -1 || lastFingerId != touch.fingerId)
+				// Latches a finger inside the zone when none is held and records its down point as
+				// the stick centre. Fingers held by MultiResUIHandler are excluded.
+				if(lastFingerId == -1)
 				{
 					lastFingerId = touch.fingerId;	
 					

@@ -420,7 +420,7 @@ public class SidAnimation : MonoBehaviour {
 				
 				if(weaponState == SidAnimation.WEAPON_STATE.RELOAD)
 				{
-					RunPistolShoot();
+					RunPistol();
 					AnimReloadPistol();
 				}
 				
@@ -464,7 +464,7 @@ public class SidAnimation : MonoBehaviour {
 				if(weaponState == SidAnimation.WEAPON_STATE.RELOAD)
 				{
 					AnimRunForwards();
-					AnimReloadRifle();
+					AnimReloadLauncher();
 				}
 				
 				if(weaponState == SidAnimation.WEAPON_STATE.THROW_GRENADE)
@@ -497,7 +497,7 @@ public class SidAnimation : MonoBehaviour {
 				
 				if(weaponState == SidAnimation.WEAPON_STATE.COCKING)
 				{
-					AnimIdle();
+					AnimShotgunRun();
 					AnimCockShotgun();
 				}
 				

@@ -259,10 +259,13 @@ public class PlayerTests : PlayerRig
 		StandIn.Run(0.5f);
 		Vector3 start = player.transform.position;
 
-		// A thumb on the left half pushed up runs forward; one on the right half dragged right turns the player.
+		// A thumb on the left half pushed up runs forward; one on the right half dragged right turns the player,
+		// while a second finger resting on the right half leaves the look stick with the first.
 		StandIn.Touch(0, new Vector2(100f, 100f), TouchPhase.Began);
 		StandIn.Touch(1, new Vector2(800f, 300f), TouchPhase.Began);
 		StandIn.Frame();
+		StandIn.Touch(2, new Vector2(600f, 500f), TouchPhase.Began);
+		StandIn.Run(0.1f);
 		StandIn.Touch(0, new Vector2(100f, 250f), TouchPhase.Moved);
 		StandIn.Touch(1, new Vector2(900f, 300f), TouchPhase.Moved);
 		StandIn.Run(1f);
@@ -270,8 +273,10 @@ public class PlayerTests : PlayerRig
 		Assert.True(player.sidAnimation.animation.IsPlaying("runPistol_Uzi"));
 		Assert.True(player.transform.position.z - start.z > 3f);
 		Assert.True(player.transform.eulerAngles.y > 10f);
+		Assert.Equal(1, player.megaJoystick.lastFingerId);
 		StandIn.Touch(0, new Vector2(100f, 250f), TouchPhase.Ended);
 		StandIn.Touch(1, new Vector2(900f, 300f), TouchPhase.Ended);
+		StandIn.Touch(2, new Vector2(600f, 500f), TouchPhase.Ended);
 		StandIn.Run(0.2f);
 
 		// The pad: stick held right and A rolls right; select crouches into cover; Turn180 spins round.
@@ -291,6 +296,36 @@ public class PlayerTests : PlayerRig
 		StandIn.Run(1f);
 		Assert.Equal((yaw + 180f) % 360f, player.transform.eulerAngles.y, 0);
 		Assert.False(Logged("Exception"));
+	}
+
+	[Fact]
+	public void WalkingKeepsTheLegsAndTheWeaponsOwnReload()
+	{
+		LoadLevel();
+		UpgradeManager.hasGrenadeLauncher = true;
+		StandIn.Run(1f);
+		StandIn.Touch(0, new Vector2(100f, 100f), TouchPhase.Began);
+		StandIn.Frame();
+		StandIn.Touch(0, new Vector2(100f, 110f), TouchPhase.Moved);
+		Animation anim = player.sidAnimation.animation;
+
+		// Walking with the launcher after a shot plays the launcher's reload.
+		Press("joystick button 3");
+		Press("joystick button 3");
+		Press("joystick button 5");
+		Assert.True(StandIn.RunUntil(() => weapons.reloading, 2f));
+		StandIn.Frame();
+		Assert.True(anim.IsPlaying("reloadGrenade_Launcher"));
+
+		// Walking with the shotgun while it racks keeps the run pose.
+		Press("joystick button 3");
+		Press("joystick button 5");
+		StandIn.Run(1f);
+		Press("joystick button 2");
+		Assert.True(StandIn.RunUntil(() => weapons.shotgunCocking, 2f));
+		StandIn.Frame();
+		Assert.True(anim.IsPlaying("runM16_Shotgun") && !anim.IsPlaying("idlePistol_Uzi"));
+		StandIn.Touch(0, new Vector2(100f, 110f), TouchPhase.Ended);
 	}
 
 	[Fact]
@@ -323,6 +358,11 @@ public class PlayerTests : PlayerRig
 		// The lock-on button picks the nearest target; hiding it behind a wall drops the hover.
 		player.GetComponentInChildren<LockonManager>().NewLockon();
 		Assert.Same(target.GetComponent<LockonObject>(), finder.GetNearest());
+		LockonObject left = Baddude(new Vector3(-2.5f, 1.6f, 20f)).GetComponent<LockonObject>();
+		LockonObject farLeft = Baddude(new Vector3(-6.5f, 1.6f, 20f)).GetComponent<LockonObject>();
+		StandIn.Run(0.1f);
+		Assert.Same(left, finder.GetLeft(target.GetComponent<LockonObject>()));
+		Assert.Same(left, finder.GetRight(farLeft));
 		wall.transform.position = new Vector3(1f, 1f, 8f);
 		StandIn.Run(0.2f);
 		Assert.Equal(home, reticle.transform.localPosition);
@@ -414,6 +454,12 @@ public class PlayerTests : PlayerRig
 		Assert.Equal(0f, target.health);
 		StandIn.Frame();
 		Assert.True(target.dead);
+
+		// A grenade that does not finish a chain explosive takes its damage once.
+		HPCharacter car = Baddude(new Vector3(0f, 0f, 10f), 100f);
+		car.isChainExplosive = true;
+		car.GrenadeDamage(new float[] { 0f, 0f, 10f, 30f, 4f, 2f });
+		Assert.Equal(70f, car.health);
 	}
 
 	[Fact]
