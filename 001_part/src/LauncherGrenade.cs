@@ -10,6 +10,7 @@ public class LauncherGrenade : MonoBehaviour {
 	public float maxExplosionRadius = 8f;
 	private Vector3 lastPos;
 	public float damage = 225f;
+	private bool exploded;
 	// Use this for initialization
 	void Start () {
 		
@@ -58,6 +59,11 @@ public class LauncherGrenade : MonoBehaviour {
 	}
 	
 	void Explode(){
+		// Explode can run from several paths in one frame (sweep, lifetime, collision) while
+		// Destroy is deferred; only the first one blows up.
+		if(exploded)
+			return;
+		exploded = true;
 		Collider[] hits = Physics.OverlapSphere(transform.position, maxExplosionRadius);
 		foreach (Collider hit in hits) {
 			if (!hit)
@@ -78,8 +84,6 @@ public class LauncherGrenade : MonoBehaviour {
 		
 		Instantiate(splodeyPrefab, transform.position, Quaternion.identity);
 		
-		// Explode can run from several paths in one frame; Destroy is deferred, so each path still
-		// sends damage.
 		Destroy(gameObject);
 	}
 }

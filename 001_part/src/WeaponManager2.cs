@@ -191,7 +191,7 @@ public class WeaponManager2 : MonoBehaviour {
 			if (Time.time - threwGrenadeTime > grenadeReleaseInterval && !grenadeReleased) {
 				ReleaseGrenade();	
 			}
-			if (Time.time - threwGrenadeTime > grenadeReleaseInterval) {
+			if (Time.time - threwGrenadeTime > grenadeWholeThrowInterval) {
 				initializedGrenadeThrow = false;
 				throwingGrenade = false;
 				grenadeReleased = false;
@@ -323,9 +323,11 @@ public class WeaponManager2 : MonoBehaviour {
 				weapons[changeTo].gunMesh.enabled = true;
 				
 				// As above, this cancels the reload on the old weapon, so it has to come before
-				// currentWeapon changes.
-				if (weapons[currentWeapon].reloading || shotgunCocking) {
-					weapons[currentWeapon].CancelReload();
+				// currentWeapon changes. Stepping past a locked slot has already moved currentWeapon
+				// onto it, so the old weapon is the one the cycle started from.
+				int leaving = (weaponChangingFrom == -1) ? currentWeapon : weaponChangingFrom;
+				if (weapons[leaving].reloading || shotgunCocking) {
+					weapons[leaving].CancelReload();
 				}
 				
 				currentWeapon = changeTo;

@@ -39,10 +39,14 @@ public class WeaponTests : PlayerRig
 		Assert.Equal(30, m16.leftInClip);
 		Assert.Equal("30/" + (210 - fired), weapons.ammoCount.text);
 
-		// The launcher is locked, so the next press goes to the shotgun: one shell of pellets; then the Uzi.
+		// The launcher is locked, so the next press goes to the shotgun, cancelling a reload under way: one shell of
+		// pellets; then the Uzi.
+		Press("joystick button 5");
+		Press("joystick button 2");
 		target = Baddude(new Vector3(0.6f, 1.6f, 6f));
 		Press("joystick button 3");
 		Assert.Equal(3, weapons.currentWeapon);
+		Assert.False(m16.reloading || weapons.reloading);
 		Press("joystick button 5");
 		Assert.Equal(7, weapons.weapons[3].leftInClip);
 		Assert.True(target.dead);
@@ -143,15 +147,17 @@ public class WeaponTests : PlayerRig
 		Assert.True(near.dead);
 		Assert.False(far.dead);
 
-		// The launcher (an upgrade) fires a shell that bursts on the first thing it hits.
+		// The launcher (an upgrade) fires a shell that bursts once on the first thing it hits, here two soldiers
+		// shoulder to shoulder.
 		HPCharacter target = Baddude(new Vector3(0.6f, 1.6f, 15f));
+		Baddude(new Vector3(1f, 1.6f, 15f));
 		Press("joystick button 3");
 		Press("joystick button 3");
 		Assert.Equal(2, weapons.currentWeapon);
 		Press("joystick button 5");
 		StandIn.Run(0.5f);
 		Assert.Equal(4, weapons.grenadeCount);
-		Assert.NotNull(GameObject.Find("LauncherExplosion(Clone)"));
+		Assert.Single(System.Array.FindAll(Object.FindObjectsOfType(typeof(GameObject)) as GameObject[], g => g.name == "LauncherExplosion(Clone)"));
 		Assert.True(target.dead);
 		Assert.False(Logged("Exception"));
 	}
