@@ -38,14 +38,15 @@ public class EnemyPickupDrop : MonoBehaviour
 			healthDropRate = normalHealthDropRate;
 		}
 		
+		float grenadeRate = grenadeDropRate;
 		if (!weaponManager.hasGrenades) {
-			grenadeDropRate = 0;
+			grenadeRate = 0;
 		}
 			
 		// The three rates are stacked bands on a roll from 0 to randomRange. With randomRange 1,
 		// health 0.1, grenade 0.2 and ammo 0.5: a roll of 0.05 gives health, 0.25 gives a grenade,
 		// 0.6 gives ammo, and 0.9 gives nothing.
-		float totalDropchance = healthDropRate + grenadeDropRate + ammoDropRate;
+		float totalDropchance = healthDropRate + grenadeRate + ammoDropRate;
 		
 		// drop chance is the percentage out of 1 of the drop ratios
 		float randomNum  = Random.Range(0f,randomRange);
@@ -58,7 +59,7 @@ public class EnemyPickupDrop : MonoBehaviour
                                                                  transform.position,
                                                                  transform.rotation);
 			}
-			else if (randomNum <= healthDropRate + grenadeDropRate && randomNum > healthDropRate)
+			else if (randomNum <= healthDropRate + grenadeRate && randomNum > healthDropRate)
 			{	
                 GameObject item = (GameObject)Instantiate(grenadeDrop,
                                                                  transform.position,

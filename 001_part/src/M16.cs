@@ -91,7 +91,7 @@ public class M16 : Weapon {
 		// Reticle spread jumps to 9 per shot and shrinks 30 units per second back to 0.
 		extent = Mathf.Clamp(extent - Time.deltaTime * 30, 0, 9);
 		if(isCurrent){
-			if(reticles[0].transform.localPosition.x != extent){
+			if(reticles[2].transform.localPosition.x != extent){
 				reticles[0].transform.localPosition = new Vector3(0, -extent, 0);
 				reticles[1].transform.localPosition = new Vector3(-extent, 0, 0);
 				reticles[2].transform.localPosition = new Vector3(extent, 0, 0);

@@ -49,7 +49,8 @@ public class M16Launcher : Weapon {
 		}
 
 		if(isCurrent){
-			weaponManager.ammoCount.text = weaponManager.grenadeCount.ToString();
+			if(!reloading)
+				weaponManager.ammoCount.text = weaponManager.grenadeCount.ToString();
 			launcherAttachment.enabled = true;
 		}else if(weaponManager.currentWeapon == 1){
 			launcherAttachment.enabled = true;

@@ -237,8 +237,8 @@ public class PlayerRelativeControlDSLockon : MonoBehaviour
 		// load last checkpoint value
 		if (checkpointOverride != -1)
 		{
-			AdrenalineManager.totalLevelAdrenalineTime = AdrenalineManager.lastCheckpointLevelTime;
-			AdrenalineManager.adrenalineTotalTime = AdrenalineManager.lastCheckpointAdrenalineTime;
+			AdrenalineManager.totalLevelTime = AdrenalineManager.lastCheckpointLevelTime;
+			AdrenalineManager.totalLevelAdrenalineTime = AdrenalineManager.lastCheckpointAdrenalineTime;
 			AdrenalineManager.timesAdrenalineUsed = AdrenalineManager.lastTimesAdrenalineUsed;
 			ScoringManager.totalLevelKills = ScoringManager.checkpointLevelKills;
 			ScoringManager.longestComboStreak = ScoringManager.checkpointComboStreak;
@@ -502,11 +502,10 @@ public class PlayerRelativeControlDSLockon : MonoBehaviour
 		{
 			isFrozen = true;
 		}
-		else
+		else if (!isDead)
 		{
             
-			// Die is called every frame while dead. It repeats its camera and UI shutdown each
-			// time.
+			// Die runs once, on the first frame dead.
 			Die();
 		}
 		
@@ -532,6 +531,7 @@ public class PlayerRelativeControlDSLockon : MonoBehaviour
 		// Freezing also cancels any roll in progress, so the roll-end code will not clear isFrozen
 		// later.
 		rolling = 0;
+		hpCharacter.isRolling = false;
 		sidAnimation.AnimIdle();
 		questArrow.DisableQuestArrow();
 		
