@@ -63,9 +63,8 @@ public class FlexibleJoystick : MonoBehaviour
 #region Finger down
 				if(startedLeftJoystick)
 				{
-					// A different finger pressing in the left half takes over from the current
-					// one.
-					if(lastFingerId == -1 || lastFingerId != touch.fingerId)
+					// A finger pressing in the left half is latched when none is held.
+					if(lastFingerId == -1)
 					{
 						lastFingerId = touch.fingerId;
 						

@@ -260,11 +260,12 @@ public class PlayerTests : PlayerRig
 		Vector3 start = player.transform.position;
 
 		// A thumb on the left half pushed up runs forward; one on the right half dragged right turns the player,
-		// while a second finger resting on the right half leaves the look stick with the first.
+		// while a second finger resting on either half leaves each stick with the first.
 		StandIn.Touch(0, new Vector2(100f, 100f), TouchPhase.Began);
 		StandIn.Touch(1, new Vector2(800f, 300f), TouchPhase.Began);
 		StandIn.Frame();
 		StandIn.Touch(2, new Vector2(600f, 500f), TouchPhase.Began);
+		StandIn.Touch(3, new Vector2(300f, 500f), TouchPhase.Began);
 		StandIn.Run(0.1f);
 		StandIn.Touch(0, new Vector2(100f, 250f), TouchPhase.Moved);
 		StandIn.Touch(1, new Vector2(900f, 300f), TouchPhase.Moved);
@@ -277,6 +278,7 @@ public class PlayerTests : PlayerRig
 		StandIn.Touch(0, new Vector2(100f, 250f), TouchPhase.Ended);
 		StandIn.Touch(1, new Vector2(900f, 300f), TouchPhase.Ended);
 		StandIn.Touch(2, new Vector2(600f, 500f), TouchPhase.Ended);
+		StandIn.Touch(3, new Vector2(300f, 500f), TouchPhase.Ended);
 		StandIn.Run(0.2f);
 
 		// The pad: stick held right and A rolls right; select crouches into cover; Turn180 spins round.
