@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Resources.Load (text assets from 001_part/Resources/<path>.txt, else what the host registered) and TextAsset.
+// Stand-in for the Unity engine: Resources.Load (text assets from Resources/<path>.txt, else what the host registered) and TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +46,7 @@ namespace UnityEngine
 			return new AsyncOperation { done = true };
 		}
 
-		// 001_part/Resources in the working folder, the program's folder, or one of their parents.
+		// Resources/ in the working folder, the program's folder, or one of their parents.
 		static string Folder()
 		{
 			if (folder != null)
@@ -54,7 +54,7 @@ namespace UnityEngine
 			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
-					string candidate = Path.Combine(d.FullName, "001_part", "Resources");
+					string candidate = Path.Combine(d.FullName, "Resources");
 					if (Directory.Exists(candidate))
 						return folder = candidate;
 				}

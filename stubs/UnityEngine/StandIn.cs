@@ -368,7 +368,7 @@ namespace UnityEngine
 			scenes[name] = build;
 		}
 
-		/// <summary>What Resources.Load(path) returns when 001_part/Resources has no text asset of that path.</summary>
+		/// <summary>What Resources.Load(path) returns when Resources/ has no text asset of that path.</summary>
 		public static void RegisterResource(string path, Object obj)
 		{
 			Resources.registered[path] = obj;
