@@ -3,9 +3,9 @@ using UnityEngine;
 [System.Serializable]
 public partial class AnimationTriggers : MonoBehaviour {
 	public virtual void ResetToCheckpoint(){
-		foreach(Animation ua in animations){
+		foreach(Animation anim in animations){
 					
-					ua.Stop(ua.clip.name);
+					anim.Stop(anim.clip.name);
 				}
 		// After stopping each clip by name, every animation is stopped fully as well.
 		for(int i=0;i<animations.Length;i++){
