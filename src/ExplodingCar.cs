@@ -63,7 +63,7 @@ public class ExplodingCar : KillCommand
 		}
 		
 		hp = GetComponent<HPCharacter>();
-		collider = (Collider)GetComponent<Collider>();
+		collider = GetComponent<Collider>();
 	}
 	
 	/// <summary>
