@@ -9,7 +9,7 @@ public class LockCameraAspectRatio : MonoBehaviour
     void Start ()
     {
         float targetAspectRatio = horizontal / vertical;
-        float windowAspect = (float)Screen.width / (float)Screen.height;
+        float windowAspect = (float)Screen.width / Screen.height;
         // Below 1 the window is taller than the target, e.g. 4:3 against 16:9 gives 0.75, so bars
         // go top and bottom.
         float scaleHeight = windowAspect / targetAspectRatio;

@@ -49,7 +49,7 @@ public class MultiResUIHandler : MonoBehaviour
 	/// </summary>
 	public static float pseudoHorizontalRes
 	{
-		get { return Mathf.RoundToInt((float)Screen.width / (float)Screen.height * 768f); }
+		get { return Mathf.RoundToInt((float)Screen.width / Screen.height * 768f); }
 	}
 	
 	/// <summary>
