@@ -37,18 +37,18 @@ public class IdiotSprite : MonoBehaviour
 		mR.material = mat;
 		
 		mF.mesh = new Mesh();
-		Fuk();
+		BuildMesh();
 	}
 	
 	void Update()
 	{
 		if(uvAnimated)
 		{
-			Fuk();
+			BuildMesh();
 		}
 	}
 	
-	void Fuk()
+	void BuildMesh()
 	{
 		Vector2 fullSizeTexturePixels = new Vector2(mat.mainTexture.width, mat.mainTexture.height);
 		
@@ -160,6 +160,6 @@ public class IdiotSprite : MonoBehaviour
 	{
 		size = _size;
 		bottomLeftPixel = _bottomLeft;
-		Fuk();
+		BuildMesh();
 	}
 }
