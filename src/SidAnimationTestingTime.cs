@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class SidAnimationTestingTime : MonoBehaviour
 {
-    private float fuck;
+    private float scrubTime;
     private void Start()
     {
         base.animation["death"].speed = 0f;
@@ -14,7 +14,7 @@ public class SidAnimationTestingTime : MonoBehaviour
 
     private void OnGUI()
     {
-        this.fuck = GUI.HorizontalSlider(new Rect(50f, 50f, 300f, 20f), this.fuck, 0f, 1f);
-        base.animation["death"].normalizedTime = this.fuck;
+        this.scrubTime = GUI.HorizontalSlider(new Rect(50f, 50f, 300f, 20f), this.scrubTime, 0f, 1f);
+        base.animation["death"].normalizedTime = this.scrubTime;
     }
 }
