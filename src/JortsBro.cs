@@ -716,11 +716,11 @@ public class JortsBro : MonoBehaviour
 	
 	IEnumerator PickUpGear()
 	{
-		var dum = true;
+		var pickingUp = true;
 		
-		while(dum)
+		while(pickingUp)
 		{
-			// The loop body always ends with a break or with dum set false, so it runs at most
+			// The loop body always ends with a break or with pickingUp set false, so it runs at most
 			// once.
 			if(gearBeingHeld.isBigGear)
 			{
@@ -784,7 +784,7 @@ public class JortsBro : MonoBehaviour
 				
 				AnimIdle();
 				
-				dum = false;
+				pickingUp = false;
 			}
 			
 			else
@@ -817,7 +817,7 @@ public class JortsBro : MonoBehaviour
 				yield return new WaitForSeconds(14.0f/24.0f);
 				
 				AnimIdle();
-				dum = false;
+				pickingUp = false;
 			}
 
 		}
