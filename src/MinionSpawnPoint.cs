@@ -146,22 +146,22 @@ public class MinionSpawnPoint : MonoBehaviour
 
                 // The integer copies the LoopPath value: MoveAndBreak gives 1, Loop 2, Reverse 3,
                 // IgnoreMoveAndBreak 4.
-                int toInput = 0;
+                int loopTypeValue = 0;
                 if (loopType == LoopPath.MoveAndBreak)
                 {
-                    toInput = 1;
+                    loopTypeValue = 1;
                 }
                 else if (loopType == LoopPath.Loop)
                 {
-                    toInput = 2;
+                    loopTypeValue = 2;
                 }
                 else if (loopType == LoopPath.Reverse)
                 {
-                    toInput = 3;
+                    loopTypeValue = 3;
                 }
                 else
                 {
-                    toInput = 4;
+                    loopTypeValue = 4;
                 }
 
                 // loopType, ignorePlayerTilAllowed and moveAndBreakSpeed are passed only along
@@ -170,7 +170,7 @@ public class MinionSpawnPoint : MonoBehaviour
                 {
                     mini.GetComponent<MinionAI>().initialMoveTo = true;
                     mini.GetComponent<MinionAI>().initialMovePoint = initialMovePoint;
-                    mini.GetComponent<MinionAI>().loopType = toInput;
+                    mini.GetComponent<MinionAI>().loopType = loopTypeValue;
                     mini.GetComponent<MinionAI>().ignorePlayerTilAllowed = ignorePlayerTilAllowed;
                     mini.GetComponent<MinionAI>().moveAndBreakSpeed = moveAndBreakSpeed;
                 }
