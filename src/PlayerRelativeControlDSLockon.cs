@@ -395,7 +395,7 @@ public class PlayerRelativeControlDSLockon : MonoBehaviour
 				// Atan2(x, z) in degrees gives the roll heading relative to facing: 0 is forward,
 				// +90 right, -90 left, ±180 back. For example, a roll direction of (1, 0, 0) gives
 				// 90, so the right roll plays.
-				float angle = Mathf.Atan2(rollDirection.x, rollDirection.z) * 57.29578f;
+				float angle = Mathf.Atan2(rollDirection.x, rollDirection.z) * Mathf.Rad2Deg;
 				
 				if (!iTweenRolling)
 				{
@@ -565,8 +565,8 @@ public class PlayerRelativeControlDSLockon : MonoBehaviour
 	{
 		if (rolling == 0)
 		{
-            Vector2 rollForSpeak = (flexibleJoystick.joystick + Controller.GetLeftStick());
-			rollDirection = new Vector3(rollForSpeak.x,  0 ,  rollForSpeak.y);
+            Vector2 stickInput = (flexibleJoystick.joystick + Controller.GetLeftStick());
+			rollDirection = new Vector3(stickInput.x,  0 ,  stickInput.y);
            
 			rollDirection.Normalize();
 			// A stick under 0.1 in both axes after normalizing means there is no direction, so no
@@ -1767,7 +1767,7 @@ public class PlayerRelativeControlDSLockon : MonoBehaviour
 		Freeze();
 	}
 	
-	public void ExitCutscene(GameObject g)
+	public void ExitCutscene(GameObject cutsceneCamera)
 	{
 		GameObject.Find("newGUI").GetComponent<UIManager>().enabled = true;
 		
@@ -1779,8 +1779,8 @@ public class PlayerRelativeControlDSLockon : MonoBehaviour
 		
 		// The swap camera starts at the cutscene camera, so the tween back to the main view begins
 		// from the last cutscene shot.
-		swapCamera.transform.position = g.transform.position;
-		swapCamera.transform.rotation = g.transform.rotation;
+		swapCamera.transform.position = cutsceneCamera.transform.position;
+		swapCamera.transform.rotation = cutsceneCamera.transform.rotation;
 		
 		
 		swapFromCutscene = true;
