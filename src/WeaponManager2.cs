@@ -424,8 +424,8 @@ public class WeaponManager2 : MonoBehaviour {
 		weapons[currentWeapon].gunMesh.enabled = true;
 	}
 	
-	public void AddGrenadeAmmo (int a) {
-		grenadeCount += a;
+	public void AddGrenadeAmmo (int amount) {
+		grenadeCount += amount;
 		// The result is kept between 0 and maxGrenades, so a negative amount can remove grenades
 		// but never below zero.
 		grenadeCount = Mathf.Clamp(grenadeCount, 0, maxGrenades);
