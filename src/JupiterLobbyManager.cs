@@ -182,24 +182,23 @@ public class JupiterLobbyManager : MonoBehaviour
 		if(fightingMinions == true)
 		{
 			//count how many dudes are already dead
-			int dudesAlive = 0;
-			// Despite its name, dudesAlive counts the dead: pooled minions are not destroyed but
-			// go inactive when they die.
+			int dudesDead = 0;
+			// Pooled minions are not destroyed but go inactive when they die.
 			for (int i = 0; i < dudesWotNeedToBeDead.Length; i += 1)
 			{
 				//if this dude is NOT still alive...
 				if (!dudesWotNeedToBeDead[i] || !dudesWotNeedToBeDead[i].isActive)
 				{
-					dudesAlive += 1;
+					dudesDead += 1;
 				}
 			}
 			//if the laserbot's dead, say we have one less dude to worry about
 			if (!laserBotWotNeedsDead)
 			{
-				dudesAlive += 1;
+				dudesDead += 1;
 			}
 			//if we've beat all the guys, let's release the player and stop all this nonsense
-			if (dudesAlive == 3)
+			if (dudesDead == 3)
 			{
 				fightingMinions = false;
 				// Rotating to the current rotation is a do-nothing tween used only as a two-second
@@ -300,11 +299,11 @@ public class JupiterLobbyManager : MonoBehaviour
 	/// <summary>
 	/// iTween feeds 0 to 1, so the range falls from 10 to 0; at 0.5 it is 5.
 	/// </summary>
-	private void BoilerLightUpdate(float myVar)
+	private void BoilerLightUpdate(float progress)
 	{
 		//0 = full, 1 = nothin.
-		boilerLight1.range = Mathf.Lerp(10, 0, myVar);
-		boilerLight2.range = Mathf.Lerp(10, 0, myVar);
+		boilerLight1.range = Mathf.Lerp(10, 0, progress);
+		boilerLight2.range = Mathf.Lerp(10, 0, progress);
 	}
 	
 	private void BoilerPortraitLightOff()
@@ -420,11 +419,11 @@ public class JupiterLobbyManager : MonoBehaviour
 		iTween.MoveTo(gameObject, hash);
 	}
 	
-	private void MirrorLightUpdate(float myVar)
+	private void MirrorLightUpdate(float progress)
 	{
 		//0 = full, 1 = nothin.
-		mirrorLight1.range = Mathf.Lerp(10, 0, myVar);
-		mirrorLight2.range = Mathf.Lerp(10, 0, myVar);
+		mirrorLight1.range = Mathf.Lerp(10, 0, progress);
+		mirrorLight2.range = Mathf.Lerp(10, 0, progress);
 	}
 	
 	private void MirrorPortraitLightOff()
@@ -654,18 +653,18 @@ public class JupiterLobbyManager : MonoBehaviour
 		ObjectiveManager.DisplayObjective(2, 3);
 	}
 	
-	private void LobbyLightUpdate(float myVar)
+	private void LobbyLightUpdate(float progress)
 	{
 		//0 = full, 1 = nothin.
-		lobbyLight1.range = Mathf.Lerp(10, 0, myVar);
-		lobbyLight2.range = Mathf.Lerp(10, 0, myVar);
+		lobbyLight1.range = Mathf.Lerp(10, 0, progress);
+		lobbyLight2.range = Mathf.Lerp(10, 0, progress);
 	}
 	
-	private void LobbyLightStartup(float myVar)
+	private void LobbyLightStartup(float progress)
 	{
 		//0 = full, 1 = nothin.
-		lobbyLight1.range = Mathf.Lerp(0, 10, myVar);
-		lobbyLight2.range = Mathf.Lerp(0, 10, myVar);
+		lobbyLight1.range = Mathf.Lerp(0, 10, progress);
+		lobbyLight2.range = Mathf.Lerp(0, 10, progress);
 	}
 	
     /// <summary>
