@@ -38,7 +38,7 @@ public class MinionManager : MonoBehaviour {
 		// once at least one unit has been handed out.
 		if(Time.time > lastTalkTime + timeTilTalk && numberActive >= 1)
 		{
-			float mostNumberOfMinions = Mathf.Infinity;
+			float distToPlayer = Mathf.Infinity;
 			int index = 0;
 			//Go through and count all active minions and put them in a array together
 			for(int i = 0; i < minionBuffer.Length; i++)
@@ -48,14 +48,14 @@ public class MinionManager : MonoBehaviour {
 					continue;
 				}
 				
-				mostNumberOfMinions = Mathf.Infinity;
+				distToPlayer = Mathf.Infinity;
 				if(minionBuffer[i].GetComponent<MinionAI>().isActive)
 				{
-					mostNumberOfMinions = minionBuffer[i].GetComponent<MinionAI>().GetDistToPlayer();
+					distToPlayer = minionBuffer[i].GetComponent<MinionAI>().GetDistToPlayer();
 				}
 				
 				//only put minions that are within reach in the array and not further off
-				if(mostNumberOfMinions <= soundRange)
+				if(distToPlayer <= soundRange)
 				{
 					// activeMinions is sized in Start to the basic plus rocket pools, and only
 					// those two pools are gathered here, so index stays in bounds.
@@ -64,7 +64,7 @@ public class MinionManager : MonoBehaviour {
 				}
 			}
 			
-			mostNumberOfMinions = Mathf.Infinity;
+			distToPlayer = Mathf.Infinity;
 			
 			for(int i = 0; i < rocketMinionBuffer.Length; i++)
 			{
@@ -73,13 +73,13 @@ public class MinionManager : MonoBehaviour {
 					continue;
 				}
 				
-				mostNumberOfMinions = Mathf.Infinity;
+				distToPlayer = Mathf.Infinity;
 				if(rocketMinionBuffer[i].GetComponent<MinionAI>().isActive)
 				{
-					mostNumberOfMinions = rocketMinionBuffer[i].GetComponent<MinionAI>().GetDistToPlayer();
+					distToPlayer = rocketMinionBuffer[i].GetComponent<MinionAI>().GetDistToPlayer();
 				}
 				
-				if(mostNumberOfMinions <= soundRange)
+				if(distToPlayer <= soundRange)
 				{
 					activeMinions[index] = rocketMinionBuffer[i];
 					index++;
@@ -213,12 +213,12 @@ public class MinionManager : MonoBehaviour {
 			//Adds damage and health depending on the difficulty
 			if(ChievoManager.gameDifficulty != ChievoManager.Difficulty.Normal)
 			{
-				HPCharacter script = minionBuffer[i].GetComponent("HPCharacter") as HPCharacter;
+				HPCharacter hpCharacter = minionBuffer[i].GetComponent("HPCharacter") as HPCharacter;
 				// The difficulty enum value is used as an integer multiplier. For example, a value
 				// of 2 turns 100 max health into 200. Health is then refilled to the new maximum.
 				// Only basic minions are scaled here.
-				script.maxHealth *= (int) ChievoManager.gameDifficulty;
-				script.health = script.maxHealth;
+				hpCharacter.maxHealth *= (int) ChievoManager.gameDifficulty;
+				hpCharacter.health = hpCharacter.maxHealth;
 				minionBuffer[i].GetComponent<MinionAI>().baseDamage *= (int) ChievoManager.gameDifficulty;
 			}
 			
@@ -385,15 +385,15 @@ public class MinionManager : MonoBehaviour {
 				chaingunMinion.GetComponent<MinionAI>().ResetMinion();
 		}
 
-		// The counter is zeroed only here, since ResetMinion is not shown to lower it.
+		// The counter is zeroed here, since ResetMinion does not lower it.
 		numberActive = 0;
 	}
 
 	//Tell the basic minions to stop shooting if Sid is dead
 	public void SidIsDead(){
-		foreach(GameObject thing in minionBuffer){
-			if(thing.GetComponent<MinionAI>().isActive)
-				thing.GetComponent<MinionAI>().StopFuckingShooting();
+		foreach(GameObject minion in minionBuffer){
+			if(minion.GetComponent<MinionAI>().isActive)
+				minion.GetComponent<MinionAI>().StopFuckingShooting();
 		}
 	}
 
@@ -402,20 +402,20 @@ public class MinionManager : MonoBehaviour {
 	/// true.
 	/// </summary>
 	public bool AreMinionsNearPoint(Vector3 point, float distance){
-		foreach(GameObject thing in minionBuffer){
-            if (Vector3.Distance(point,thing.transform.position) <= distance )
+		foreach(GameObject minion in minionBuffer){
+            if (Vector3.Distance(point,minion.transform.position) <= distance )
             {
                 return true;
             }
         }
-		foreach(GameObject thing in rocketMinionBuffer){
-            if (Vector3.Distance(point,thing.transform.position) <= distance )
+		foreach(GameObject minion in rocketMinionBuffer){
+            if (Vector3.Distance(point,minion.transform.position) <= distance )
             {
                 return true;
             }
         }
-		foreach(GameObject thing in chaingunMinionBuffer){
-            if (Vector3.Distance(point,thing.transform.position) <= distance )
+		foreach(GameObject minion in chaingunMinionBuffer){
+            if (Vector3.Distance(point,minion.transform.position) <= distance )
             {
                 return true;
             }
