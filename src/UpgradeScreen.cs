@@ -170,10 +170,10 @@ public class UpgradeScreen : MonoBehaviour
 		
 		sidCamera.transform.localEulerAngles = new Vector3(-60, 166.287f, 0);
 		
-		int mod = Mathf.RoundToInt(((float)(Screen.width) / (float)(Screen.height))*576);
+		int scaledWidth = Mathf.RoundToInt(((float)(Screen.width) / Screen.height)*576);
 
 		
-		moreCreditsButton.Translate((mod - 1024) / 2, 0, 0);
+		moreCreditsButton.Translate((scaledWidth - 1024) / 2, 0, 0);
 		
 		if(GameSaveState.surplusPoints < 100)
 		{
@@ -1844,82 +1844,82 @@ public class UpgradeScreen : MonoBehaviour
 	
 	private float[] OverallProgression()
 	{
-		float[] tempArray = new float[5];
-		tempArray[0] = (float) ( (UpgradeManager.maxHealthLevel)*5 / UpgradeManager.maxHealthPoints.Length + (UpgradeManager.comboWindowLevel)*5 / UpgradeManager.comboWindowPoints.Length + (UpgradeManager.adrenalineTimeLevel)*5 / UpgradeManager.adrenalineTimePoints.Length + (UpgradeManager.maxSpeedLevel)*3 / UpgradeManager.maxSpeedPoints.Length + (UpgradeManager.pistolClipLevel)*3 / UpgradeManager.pistolClipPoints.Length);
-		tempArray[0] /= 21;
+		float[] progress = new float[5];
+		progress[0] = ( (UpgradeManager.maxHealthLevel)*5 / UpgradeManager.maxHealthPoints.Length + (UpgradeManager.comboWindowLevel)*5 / UpgradeManager.comboWindowPoints.Length + (UpgradeManager.adrenalineTimeLevel)*5 / UpgradeManager.adrenalineTimePoints.Length + (UpgradeManager.maxSpeedLevel)*3 / UpgradeManager.maxSpeedPoints.Length + (UpgradeManager.pistolClipLevel)*3 / UpgradeManager.pistolClipPoints.Length);
+		progress[0] /= 21;
 		
-		tempArray[1] = (float)  ( (UpgradeManager.m16DamageLevel)*5 / UpgradeManager.m16DamagePoints.Length + (UpgradeManager.m16ClipSizeLevel)*5 / UpgradeManager.m16ClipSizePoints.Length + (UpgradeManager.m16ReloadTimeLevel)*5 / UpgradeManager.m16ReloadTimePoints.Length + (UpgradeManager.m16MaxAmmoLevel)*5 / UpgradeManager.m16MaxAmmoPoints.Length + (UpgradeManager.m16FireConeLevel)*4 / UpgradeManager.m16FireConePoints.Length);
-		tempArray[1] /= 24;
+		progress[1] = ( (UpgradeManager.m16DamageLevel)*5 / UpgradeManager.m16DamagePoints.Length + (UpgradeManager.m16ClipSizeLevel)*5 / UpgradeManager.m16ClipSizePoints.Length + (UpgradeManager.m16ReloadTimeLevel)*5 / UpgradeManager.m16ReloadTimePoints.Length + (UpgradeManager.m16MaxAmmoLevel)*5 / UpgradeManager.m16MaxAmmoPoints.Length + (UpgradeManager.m16FireConeLevel)*4 / UpgradeManager.m16FireConePoints.Length);
+		progress[1] /= 24;
 		
-		tempArray[2] = (float) ( (UpgradeManager.shotgunDamageLevel)*5 / UpgradeManager.shotgunDamagePoints.Length + (UpgradeManager.shotgunClipSizeLevel)*5 / UpgradeManager.shotgunReloadTimePoints.Length + (UpgradeManager.shotgunReloadTimeLevel)*5 / UpgradeManager.shotgunReloadTimePoints.Length + (UpgradeManager.shotgunMaxAmmoLevel)*5 / UpgradeManager.shotgunMaxAmmoPoints.Length + (UpgradeManager.shotgunSpreadAngleLevel)*4 / UpgradeManager.shotgunSpreadAnglePoints.Length);
-		tempArray[2] /= 24;
+		progress[2] = ( (UpgradeManager.shotgunDamageLevel)*5 / UpgradeManager.shotgunDamagePoints.Length + (UpgradeManager.shotgunClipSizeLevel)*5 / UpgradeManager.shotgunReloadTimePoints.Length + (UpgradeManager.shotgunReloadTimeLevel)*5 / UpgradeManager.shotgunReloadTimePoints.Length + (UpgradeManager.shotgunMaxAmmoLevel)*5 / UpgradeManager.shotgunMaxAmmoPoints.Length + (UpgradeManager.shotgunSpreadAngleLevel)*4 / UpgradeManager.shotgunSpreadAnglePoints.Length);
+		progress[2] /= 24;
 
-		tempArray[3] = (float) ( (UpgradeManager.uziDamageLevel)*5 / UpgradeManager.uziDamagePoints.Length + (UpgradeManager.uziClipSizeLevel)*5 / UpgradeManager.uziClipSizePoints.Length + (UpgradeManager.uziReloadTimeLevel)*5 / UpgradeManager.uziReloadTimePoints.Length + (UpgradeManager.uziMaxAmmoLevel)*5 / UpgradeManager.uziMaxAmmoPoints.Length + (UpgradeManager.uziFireConeLevel)*4 / UpgradeManager.uziFireConePoints.Length);
-		tempArray[3] /= 24;
+		progress[3] = ( (UpgradeManager.uziDamageLevel)*5 / UpgradeManager.uziDamagePoints.Length + (UpgradeManager.uziClipSizeLevel)*5 / UpgradeManager.uziClipSizePoints.Length + (UpgradeManager.uziReloadTimeLevel)*5 / UpgradeManager.uziReloadTimePoints.Length + (UpgradeManager.uziMaxAmmoLevel)*5 / UpgradeManager.uziMaxAmmoPoints.Length + (UpgradeManager.uziFireConeLevel)*4 / UpgradeManager.uziFireConePoints.Length);
+		progress[3] /= 24;
 		
-		tempArray[4] = (float) ( (UpgradeManager.maxGrenadesLevel)*3 / UpgradeManager.maxGrenadesPoints.Length + (UpgradeManager.grenadeDamageLevel)*3 / UpgradeManager.grenadeDamagePoints.Length + (UpgradeManager.damageRadiusLevel)*3 / UpgradeManager.damageRadiusPoints.Length + (UpgradeManager.hasStickyGrenade ? 1 : 0) + (UpgradeManager.hasGrenadeLauncher ? 1 : 0));
-		tempArray[4] /= 11;
+		progress[4] = ( (UpgradeManager.maxGrenadesLevel)*3 / UpgradeManager.maxGrenadesPoints.Length + (UpgradeManager.grenadeDamageLevel)*3 / UpgradeManager.grenadeDamagePoints.Length + (UpgradeManager.damageRadiusLevel)*3 / UpgradeManager.damageRadiusPoints.Length + (UpgradeManager.hasStickyGrenade ? 1 : 0) + (UpgradeManager.hasGrenadeLauncher ? 1 : 0));
+		progress[4] /= 11;
 		
-		foreach(float a in tempArray)
+		foreach(float a in progress)
 		{
 			Muse.Log(a);
 		}
-		return tempArray;		
+		return progress;		
 	}
 
 	private static float[] SidProgression()
 	{
-		float[] tempArray = new float[5];
-		tempArray[0] = (float) (UpgradeManager.maxHealthLevel) / (float)UpgradeManager.maxHealthPoints.Length;
-		tempArray[1] = (float) UpgradeManager.comboWindowLevel / (float)UpgradeManager.comboWindowPoints.Length;
-		tempArray[2] = (float) UpgradeManager.adrenalineTimeLevel / (float)UpgradeManager.adrenalineTimePoints.Length;
-		tempArray[3] = (float) UpgradeManager.maxSpeedLevel / (float)UpgradeManager.maxSpeedPoints.Length;
-		tempArray[4] = (float) UpgradeManager.pistolClipLevel / (float)UpgradeManager.pistolClipPoints.Length;
-		return tempArray;		
+		float[] progress = new float[5];
+		progress[0] = (float) (UpgradeManager.maxHealthLevel) / UpgradeManager.maxHealthPoints.Length;
+		progress[1] = (float) UpgradeManager.comboWindowLevel / UpgradeManager.comboWindowPoints.Length;
+		progress[2] = (float) UpgradeManager.adrenalineTimeLevel / UpgradeManager.adrenalineTimePoints.Length;
+		progress[3] = (float) UpgradeManager.maxSpeedLevel / UpgradeManager.maxSpeedPoints.Length;
+		progress[4] = (float) UpgradeManager.pistolClipLevel / UpgradeManager.pistolClipPoints.Length;
+		return progress;		
 	}
 
 	private static float[] M16Progression()
 	{
-		float[] tempArray = new float[5];
-		tempArray[0] = (float) (UpgradeManager.m16DamageLevel) / (float)UpgradeManager.m16DamagePoints.Length;
-		tempArray[1] = (float) UpgradeManager.m16ClipSizeLevel / (float)UpgradeManager.m16ClipSizePoints.Length;
-		tempArray[2] = (float) UpgradeManager.m16ReloadTimeLevel / (float)UpgradeManager.m16ReloadTimePoints.Length;
-		tempArray[3] = (float) UpgradeManager.m16MaxAmmoLevel / (float)UpgradeManager.m16MaxAmmoPoints.Length;
-		tempArray[4] = (float) UpgradeManager.m16FireConeLevel / (float)UpgradeManager.m16FireConePoints.Length;
-		return tempArray;		
+		float[] progress = new float[5];
+		progress[0] = (float) (UpgradeManager.m16DamageLevel) / UpgradeManager.m16DamagePoints.Length;
+		progress[1] = (float) UpgradeManager.m16ClipSizeLevel / UpgradeManager.m16ClipSizePoints.Length;
+		progress[2] = (float) UpgradeManager.m16ReloadTimeLevel / UpgradeManager.m16ReloadTimePoints.Length;
+		progress[3] = (float) UpgradeManager.m16MaxAmmoLevel / UpgradeManager.m16MaxAmmoPoints.Length;
+		progress[4] = (float) UpgradeManager.m16FireConeLevel / UpgradeManager.m16FireConePoints.Length;
+		return progress;		
 	}
 
 	private static float[] ShotgunProgression()
 	{
-		float[] tempArray = new float[5];
-		tempArray[0] = (float) (UpgradeManager.shotgunDamageLevel) / (float)UpgradeManager.shotgunDamagePoints.Length;
-		tempArray[1] = (float) UpgradeManager.shotgunClipSizeLevel / (float)UpgradeManager.shotgunReloadTimePoints.Length;
-		tempArray[2] = (float) UpgradeManager.shotgunReloadTimeLevel / (float)UpgradeManager.shotgunReloadTimePoints.Length;
-		tempArray[3] = (float) UpgradeManager.shotgunMaxAmmoLevel / (float)UpgradeManager.shotgunMaxAmmoPoints.Length;
-		tempArray[4] = (float) UpgradeManager.shotgunSpreadAngleLevel / (float)UpgradeManager.shotgunSpreadAnglePoints.Length;
-		return tempArray;
+		float[] progress = new float[5];
+		progress[0] = (float) (UpgradeManager.shotgunDamageLevel) / UpgradeManager.shotgunDamagePoints.Length;
+		progress[1] = (float) UpgradeManager.shotgunClipSizeLevel / UpgradeManager.shotgunReloadTimePoints.Length;
+		progress[2] = (float) UpgradeManager.shotgunReloadTimeLevel / UpgradeManager.shotgunReloadTimePoints.Length;
+		progress[3] = (float) UpgradeManager.shotgunMaxAmmoLevel / UpgradeManager.shotgunMaxAmmoPoints.Length;
+		progress[4] = (float) UpgradeManager.shotgunSpreadAngleLevel / UpgradeManager.shotgunSpreadAnglePoints.Length;
+		return progress;
 	}
 
 	private static float[] UziProgression()
 	{
-		float[] tempArray = new float[5];
-		tempArray[0] = (float) (UpgradeManager.uziDamageLevel) / (float)UpgradeManager.uziDamagePoints.Length;
-		tempArray[1] = (float) UpgradeManager.uziClipSizeLevel / (float)UpgradeManager.uziClipSizePoints.Length;
-		tempArray[2] = (float) UpgradeManager.uziReloadTimeLevel / (float)UpgradeManager.uziReloadTimePoints.Length;
-		tempArray[3] = (float) UpgradeManager.uziMaxAmmoLevel / (float)UpgradeManager.uziMaxAmmoPoints.Length;
-		tempArray[4] = (float) UpgradeManager.uziFireConeLevel / (float)UpgradeManager.uziFireConePoints.Length;
-		return tempArray;
+		float[] progress = new float[5];
+		progress[0] = (float) (UpgradeManager.uziDamageLevel) / UpgradeManager.uziDamagePoints.Length;
+		progress[1] = (float) UpgradeManager.uziClipSizeLevel / UpgradeManager.uziClipSizePoints.Length;
+		progress[2] = (float) UpgradeManager.uziReloadTimeLevel / UpgradeManager.uziReloadTimePoints.Length;
+		progress[3] = (float) UpgradeManager.uziMaxAmmoLevel / UpgradeManager.uziMaxAmmoPoints.Length;
+		progress[4] = (float) UpgradeManager.uziFireConeLevel / UpgradeManager.uziFireConePoints.Length;
+		return progress;
 	}
 
 	private static float[] ExplosiveProgression()
 	{
-		float[] tempArray = new float[5];
-		tempArray[0] = (float) (UpgradeManager.maxGrenadesLevel) / (float)UpgradeManager.maxGrenadesPoints.Length;
-		tempArray[1] = (float) UpgradeManager.grenadeDamageLevel / (float)UpgradeManager.grenadeDamagePoints.Length;
-		tempArray[2] = (float) UpgradeManager.damageRadiusLevel / (float)UpgradeManager.damageRadiusPoints.Length;
-		tempArray[3] = UpgradeManager.hasStickyGrenade ? 1 : 0;
-		tempArray[4] = UpgradeManager.hasGrenadeLauncher ? 1 : 0;
-		return tempArray;
+		float[] progress = new float[5];
+		progress[0] = (float) (UpgradeManager.maxGrenadesLevel) / UpgradeManager.maxGrenadesPoints.Length;
+		progress[1] = (float) UpgradeManager.grenadeDamageLevel / UpgradeManager.grenadeDamagePoints.Length;
+		progress[2] = (float) UpgradeManager.damageRadiusLevel / UpgradeManager.damageRadiusPoints.Length;
+		progress[3] = UpgradeManager.hasStickyGrenade ? 1 : 0;
+		progress[4] = UpgradeManager.hasGrenadeLauncher ? 1 : 0;
+		return progress;
 	}
 	
 	public static int ChievosProgression()
@@ -1959,9 +1959,9 @@ public class UpgradeScreen : MonoBehaviour
 		
 		float[] progress = ExplosiveProgression();
 		
-		foreach(float ph in progress)
+		foreach(float fraction in progress)
 		{
-			if(ph == 1)
+			if(fraction == 1)
 			{
 				fullChievo = true;
 			}
@@ -1969,9 +1969,9 @@ public class UpgradeScreen : MonoBehaviour
 		
 		progress = SidProgression();
 		
-		foreach(float ph in progress)
+		foreach(float fraction in progress)
 		{
-			if(ph == 1)
+			if(fraction == 1)
 			{
 				fullChievo = true;
 			}
@@ -1979,9 +1979,9 @@ public class UpgradeScreen : MonoBehaviour
 		
 		progress = M16Progression();
 		
-		foreach(float ph in progress)
+		foreach(float fraction in progress)
 		{
-			if(ph == 1)
+			if(fraction == 1)
 			{
 				fullChievo = true;
 			}
@@ -1989,9 +1989,9 @@ public class UpgradeScreen : MonoBehaviour
 		
 		progress = ShotgunProgression();
 		
-		foreach(float ph in progress)
+		foreach(float fraction in progress)
 		{
-			if(ph == 1)
+			if(fraction == 1)
 			{
 				fullChievo = true;
 			}
@@ -1999,9 +1999,9 @@ public class UpgradeScreen : MonoBehaviour
 		
 		progress = UziProgression();
 		
-		foreach(float ph in progress)
+		foreach(float fraction in progress)
 		{
-			if(ph == 1)
+			if(fraction == 1)
 			{
 				fullChievo = true;
 			}
