@@ -127,15 +127,15 @@ public class LevelInfoGUI : MonoBehaviour
 				playersText.Text = "\n           no leaderboard data found!";
 				return;
 			}
-			string text = string.Empty;
+			string namesText = string.Empty;
 			string scoresText = string.Empty;
 			for( int i = 0; i < count; i++ )
 			{
-				text += ( "#" + (i+1).ToString() + " " + scores[i].alias + ":\n" );
+				namesText += ( "#" + (i+1).ToString() + " " + scores[i].alias + ":\n" );
 				scoresText += ( string.Format( "{0:0,0}", scores[i].value ) + "\n" );
 			}
 			
-			playersText.Text = text;
+			playersText.Text = namesText;
 			playersScores.Text = scoresText;
 		}
 		else

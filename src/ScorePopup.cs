@@ -11,7 +11,7 @@ public class ScorePopup : MonoBehaviour
     private float startTime;
     public static Camera myCamera;
     public static ScoringManager scoringManager;
-    private Vector3 temp;
+    private Vector3 screenPosition;
     private Hashtable ht = new Hashtable();
     private bool iTweenStarted;
     private int counterIncrement;
@@ -62,13 +62,13 @@ public class ScorePopup : MonoBehaviour
         else
         {
             this.worldPosition.Translate(Vector3.up * (Time.deltaTime * this.moveUpSpeed));
-            this.temp = myCamera.WorldToScreenPoint(this.worldPosition.position);
+            this.screenPosition = myCamera.WorldToScreenPoint(this.worldPosition.position);
             // Recentres the screen point on (0,0), which assumes a UI camera whose origin is at
             // screen centre.
-            this.temp.x -= Screen.width * 0.5f;
-            this.temp.y -= Screen.height * 0.5f;
-            this.temp.z = this.myDepth;
-            base.transform.position = this.temp;
+            this.screenPosition.x -= Screen.width * 0.5f;
+            this.screenPosition.y -= Screen.height * 0.5f;
+            this.screenPosition.z = this.myDepth;
+            base.transform.position = this.screenPosition;
         }
     }
 

@@ -141,7 +141,7 @@ public class StatCircle : MonoBehaviour {
 	/// <summary>
 	/// Only the first five entries are read; a shorter array throws.
 	/// </summary>
-	public void SetGoalValues(float[] g){
-		SetGoalValues(g[0],g[1],g[2],g[3],g[4]);
+	public void SetGoalValues(float[] values){
+		SetGoalValues(values[0],values[1],values[2],values[3],values[4]);
 	}
 }
