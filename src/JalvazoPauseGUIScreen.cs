@@ -39,7 +39,7 @@ public class JalvazoPauseGUIScreen : MonoBehaviour
 		if (!homePositionsSet)
 		{
 			homePositionsSet = true;
-			int shift = (Mathf.RoundToInt((float)Screen.width / (float)Screen.height * 768f) - 1024) / 2;
+			int shift = (Mathf.RoundToInt((float)Screen.width / Screen.height * 768f) - 1024) / 2;
 			foreach (Transform t in leftAligned)
 			{
 				if (t) t.Translate(-shift, 0f, 0f);
