@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The splash renderers and blackBox are assigned here but not read by the shown code.
+/// The splash renderers and blackBox are set in the scene but not read by this script.
 /// </summary>
 public class PlayIntroMovies : MonoBehaviour
 {

@@ -34,7 +34,7 @@ public class UnlockWeapon : MonoBehaviour
 			{
 				weaponUnlockFSM.Fsm.Event("UNLOCK");
 				// Index 3 is the shotgun and 4 the uzi in WeaponManager2.weapons; the saved flag
-				// stops the unlock from showing twice across sessions.
+				// stops the unlock from showing twice, even after a restart.
 				weaponManager.weapons[3].isAvailable = true;
 				P31Prefs.SetInt("UnlockedShotgun", 1);
 				GameSaveState.unlockedShotgun = 1;
