@@ -34,8 +34,7 @@ public class HealthGraphicManager2 : MonoBehaviour
 			// color.
 			if( a <= 10 )
 			{
-				int x = a * 2;
-				progBars[a].SetColor( Color.Lerp( new Color( 1, 0, 0, 1 ), new Color( 1, 1, 1, 1 ), x*0.05f ) );
+				progBars[a].SetColor( Color.Lerp( new Color( 1, 0, 0, 1 ), new Color( 1, 1, 1, 1 ), a*2*0.05f ) );
 			}
 			progBars[a].renderer.enabled = false;
 			progBars[a].name = "HealthBar" + a.ToString();
@@ -59,7 +58,6 @@ public class HealthGraphicManager2 : MonoBehaviour
 			currentBar = progBars[currentBarIndex];
 		}
 		float val = health;
-		float val2 = maxHealth;
 		if( health/maxHealth <= 0.5f )
 		{
 			// Doubling then halving leaves val unchanged, so throbbing starts at 20% health or
@@ -68,7 +66,7 @@ public class HealthGraphicManager2 : MonoBehaviour
 			val *= 0.5f;
 		}
 
-		if( val/val2 <= 0.2f )
+		if( val/maxHealth <= 0.2f )
 		{
 			throb = true;
 		}
