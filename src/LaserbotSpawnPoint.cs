@@ -32,18 +32,18 @@ public class LaserbotSpawnPoint : MonoBehaviour
     /// </summary>
     public void Spawn()
     {
-        LaserOrb o = (LaserOrb)Instantiate(objectToSpawn, transform.position, transform.rotation);
-        spawnedObjects.Add(o);
+        LaserOrb orb = (LaserOrb)Instantiate(objectToSpawn, transform.position, transform.rotation);
+        spawnedObjects.Add(orb);
         // The path fields are assigned before EntryPathEnter, which is called right after them.
-        o.pathPoints = patrolPathPoints;
-        o.entryPathPoints = entryPathPoints;
-        o.followEntryPath = followEntryPath;
-        o.EntryPathEnter();
-        o.onDeathFsm = onDeathFsm;
+        orb.pathPoints = patrolPathPoints;
+        orb.entryPathPoints = entryPathPoints;
+        orb.followEntryPath = followEntryPath;
+        orb.EntryPathEnter();
+        orb.onDeathFsm = onDeathFsm;
 
         // An empty laserbotName keeps the instantiated default name.
         if (laserbotName != string.Empty)
-            o.name = laserbotName;
+            orb.name = laserbotName;
     }
 
     public void Clear()
@@ -52,11 +52,11 @@ public class LaserbotSpawnPoint : MonoBehaviour
         {
 			// The as cast yields null for entries that are not LaserOrb instances, and those are
 			// skipped.
-			LaserOrb o = spawnedObjects[i] as LaserOrb;
-			if (o != null)
+			LaserOrb orb = spawnedObjects[i] as LaserOrb;
+			if (orb != null)
 			{
-				Muse.Log ("wawawewa " + o.name);
-				Destroy(o.gameObject);
+				Muse.Log ("wawawewa " + orb.name);
+				Destroy(orb.gameObject);
 			}
         }
         spawnedObjects.Clear();
