@@ -15,15 +15,15 @@ public class PathFinder : MonoBehaviour
     /// </summary>
     private static void Insert(AutoWayPoint n)
     {
-        int num = 0;
+        int index = 0;
         foreach (AutoWayPoint point in openList)
         {
             if (n.f < point.f)
             {
-                openList.Insert(num, n);
+                openList.Insert(index, n);
                 return;
             }
-            num++;
+            index++;
         }
         openList.Add(n);
     }
@@ -60,10 +60,8 @@ public class PathFinder : MonoBehaviour
             // the goal.
             toThisVector = endPoint.transform.position - startPoint1.transform.position;
             startPoint1.g = (startPosition - startPoint1.transform.position).magnitude;
-            float magnitude = toThisVector.magnitude;
-            float num2 = toThisVector.magnitude;
-            startPoint1.h = magnitude;
-            startPoint1.f = num2;
+            startPoint1.h = toThisVector.magnitude;
+            startPoint1.f = toThisVector.magnitude;
             startPoint1.ancestor = null;
             openList.Add(startPoint1);
         }
@@ -71,10 +69,8 @@ public class PathFinder : MonoBehaviour
         {
             toThisVector = endPoint.transform.position - startPoint2.transform.position;
             startPoint2.g = (startPosition - startPoint2.transform.position).magnitude;
-            float magnitude = toThisVector.magnitude;
-            float num2 = toThisVector.magnitude;
-            startPoint2.h = magnitude;
-            startPoint2.f = num2;
+            startPoint2.h = toThisVector.magnitude;
+            startPoint2.f = toThisVector.magnitude;
             startPoint2.ancestor = null;
             openList.Add(startPoint2);
         }
@@ -96,15 +92,15 @@ public class PathFinder : MonoBehaviour
                     continue;
                 }
                 toThisVector = point.transform.position - loc.transform.position;
-                float num = loc.g + toThisVector.magnitude;
+                float newG = loc.g + toThisVector.magnitude;
                 // A node already in the open list is re-sorted only when this route gives it a
                 // lower g.
                 int index = openList.IndexOf(point);
                 if (index != -1)
                 {
-                    if (num < point.g)
+                    if (newG < point.g)
                     {
-                        point.g = num;
+                        point.g = newG;
                         point.f = point.g + point.h;
                         point.ancestor = loc;
                         openList.RemoveAt(index);
@@ -113,7 +109,7 @@ public class PathFinder : MonoBehaviour
                     continue;
                 }
                 toThisVector = endPoint.transform.position - point.transform.position;
-                point.g = num;
+                point.g = newG;
                 point.h = toThisVector.magnitude;
                 point.f = point.g + point.h;
                 point.ancestor = loc;
