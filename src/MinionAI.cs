@@ -396,10 +396,10 @@ public class MinionAI : KillCommand
         Vector3 dir = position - transform.position;
         dir.y = 0;
         if (dir.magnitude < 0.1f) return false;
-        float iDontWantToExplainIt = 1.0f;
-        if (!reachedInitial) { iDontWantToExplainIt *= 4f; }
+        float turnMultiplier = 1.0f;
+        if (!reachedInitial) { turnMultiplier *= 4f; }
 
-        transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), rotationSpeed * Time.deltaTime * 2.0f * iDontWantToExplainIt);
+        transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), rotationSpeed * Time.deltaTime * 2.0f * turnMultiplier);
         transform.eulerAngles = new Vector3(0, transform.eulerAngles.y, 0);
         return true;
     }
@@ -1039,9 +1039,9 @@ public class MinionAI : KillCommand
         int shots = UnityEngine.Random.Range(3, 6);
         while (shots > 0)
         {
-            HPCharacter hits = GetComponent<HPCharacter>();
+            HPCharacter hp = GetComponent<HPCharacter>();
 
-            if (hits.timeSinceDamaged < 0.1f)
+            if (hp.timeSinceDamaged < 0.1f)
             { break; }
 
             ShootMe();
@@ -1155,9 +1155,9 @@ public class MinionAI : KillCommand
         bool gunSoundPlayed = false;
         while (timesShot < shotsToTake)
         {
-            HPCharacter hits = GetComponent<HPCharacter>();
+            HPCharacter hp = GetComponent<HPCharacter>();
 
-            if (hits.timeSinceDamaged < 0.1f)
+            if (hp.timeSinceDamaged < 0.1f)
             { break; }
 
             transform.LookAt(player.transform.position);
@@ -2162,7 +2162,7 @@ public class MinionAI : KillCommand
         bulletManager.transform.position = barrelLocation.position;
         bulletManager.transform.rotation = barrelLocation.rotation;
         bulletManager.transform.Rotate(UnityEngine.Random.Range(-1 * cone, cone), UnityEngine.Random.Range(-1 * cone, cone), UnityEngine.Random.Range(-1 * cone, cone));
-        bulletManager.SpawnBullet(bulletManager.transform.position, bulletManager.transform.forward, 3f, (float)damage, 0f, 0f, true);
+        bulletManager.SpawnBullet(bulletManager.transform.position, bulletManager.transform.forward, 3f, damage, 0f, 0f, true);
         lastShootFrame = Time.frameCount;
         if (muzzleFlashOne) { muzzleFlashOne.enabled = true; }
         if (muzzleFlashTwo) { muzzleFlashTwo.enabled = true; }
