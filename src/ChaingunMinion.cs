@@ -531,7 +531,7 @@ public class ChaingunMinion : MinionAI
     {
         RaycastHit hit;
         Vector3 normalizedDirection = Vector3.Normalize(target.position - (transform.position + new Vector3(0f, 0.7f, 0f)));
-        int layerMask = -562562049;
+        int layerMask = ~((1 << 10) | (1 << 19) | (1 << 23) | (1 << 24) | (1 << 29));
         // A sphere 0.65 in radius, cast from 0.7 above the feet and 3 units toward the target,
         // stops the forward walk when something is in the way; false tells the caller to play the
         // standing shoot animation.
