@@ -28,28 +28,28 @@ public class FlipTriggerCutscene : MonoBehaviour {
 	
 	public void OnTriggerStay(Collider collider) {
 		if(!triggered && collider.tag == "Player") {
-            bool poo;
+            bool guardiansCleared;
             
             // Fires only when every guardian has been destroyed. Destroyed objects test false. An
             // empty array counts as cleared.
             if (guardians.Length > 0)
             {
-                poo = true;
+                guardiansCleared = true;
 
-                foreach (GameObject hamburgler in guardians)
+                foreach (GameObject guardian in guardians)
                 {
-                    if (hamburgler)
+                    if (guardian)
                     {
-                        poo = false;
+                        guardiansCleared = false;
                     }
                 }
             }
             else
             {
-                poo = true;
+                guardiansCleared = true;
             }
 
-            if (poo)
+            if (guardiansCleared)
             {
                 audio.Play();
                 // Set before the coroutine starts, so OnTriggerStay does not start it again on
@@ -68,14 +68,14 @@ public class FlipTriggerCutscene : MonoBehaviour {
                 // the player the same way.
                 reactionCam.transform.localPosition = new Vector3(0.0f, 2.85f, 3.25f);
 
-                Hashtable poophash = new Hashtable();
-                poophash.Add("color", new Color(42, 42, 42, 0.0f));
-                poophash.Add("time", 2);
+                Hashtable arrowFadeArgs = new Hashtable();
+                arrowFadeArgs.Add("color", new Color(42, 42, 42, 0.0f));
+                arrowFadeArgs.Add("time", 2);
 
                 // The arrow fades only if it is currently active.
                 if (curlyArrowThingy.active)
                 {
-                    iTween.ColorTo(curlyArrowThingy.gameObject, poophash);
+                    iTween.ColorTo(curlyArrowThingy.gameObject, arrowFadeArgs);
                 }
                 StartCoroutine(FlipEvent());
             }
