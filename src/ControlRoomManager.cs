@@ -12,14 +12,14 @@ public class ControlRoomManager : MonoBehaviour {
 	}
 	
 	void Update () {
-		int flag = 0;
+		int clearedCount = 0;
 		foreach(GameObject g in dudes){
 			// Counts only after four SpawnInform calls; a dead guard is destroyed or back in the pool.
 			if((!g || !g.GetComponent<MinionAI>().isActive) && dudesInformed ==4){
-				flag ++;
+				clearedCount ++;
 			}
 		}
-		if(flag ==4){
+		if(clearedCount ==4){
 			myFSM.FsmVariables.BoolVariables[0].Value = true;
 		}
 

@@ -75,12 +75,12 @@ public class LockonZone : MonoBehaviour
 	 */
 	public void HandleLockon( RaycastHit hit )
 	{
-		LockonObject temp = hit.collider.gameObject.GetComponent<LockonObject>();
-		if( temp != null )
+		LockonObject lockonObject = hit.collider.gameObject.GetComponent<LockonObject>();
+		if( lockonObject != null )
 		{
 			// Sent to this object, so NewLockon needs a receiver here, and it takes the
 			// LockonObject argument.
-			SendMessage( "NewLockon", temp );
+			SendMessage( "NewLockon", lockonObject );
 		}
 	}
 }
