@@ -9,7 +9,7 @@ public class AnchorToSide : MonoBehaviour {
     {
         // Screen width in units where height is 768. Example: 1280x720 gives 1365, so the shift is
         // (1365 - 1024) / 2 = 170.5.
-        int screenWidth_768 = Mathf.RoundToInt(((float)Screen.width / (float)Screen.height) * defaultScreenSize.y);
+        int screenWidth_768 = Mathf.RoundToInt(((float)Screen.width / Screen.height) * defaultScreenSize.y);
         if (anchorLeft)
         {
             // Wider screens push left-anchored items left and right-anchored items right. On 4:3

@@ -63,10 +63,10 @@ public class GasTank : KillCommand {
 		Collider[] hit = Physics.OverlapSphere(transform.position, outerDamageRadius, layerMask);
 		foreach (Collider c in hit)
 		{
-			if (!(bool)c)
+			if (!c)
 				continue;
 
-			if ((bool)c.rigidbody)
+			if (c.rigidbody)
 			{
 				c.rigidbody.AddExplosionForce(100f, transform.position, 10f, 3.0f);
 			}

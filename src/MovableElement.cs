@@ -22,11 +22,11 @@ public class MovableElement : MonoBehaviour {
 		initialPosition.y = base.transform.localPosition.y;
         
         // Widens the drag limits by half the extra width beyond a 1024x768 layout; on 16:9
-        // (x=1365) each side grows by 170, while a 4:3 screen leaves them unchanged.
-        int x = Mathf.RoundToInt((float)Screen.width / (float)Screen.height * 768.0f);
-        Debug.Log(x);
-        minLocalPosition.x -= (x-1024)/2;
-        maxLocalPosition.x += (x-1024)/2;
+        // (layoutWidth=1365) each side grows by 170, while a 4:3 screen leaves them unchanged.
+        int layoutWidth = Mathf.RoundToInt((float)Screen.width / Screen.height * 768.0f);
+        Debug.Log(layoutWidth);
+        minLocalPosition.x -= (layoutWidth-1024)/2;
+        maxLocalPosition.x += (layoutWidth-1024)/2;
 
 		LoadRelativePosition();
 	}
@@ -36,7 +36,7 @@ public class MovableElement : MonoBehaviour {
 		// Offsets are stored per object name, so two elements with the same name share one saved
 		// position; missing keys give zero offset.
 		Vector2 loadedPos = new Vector2(PlayerPrefs.GetFloat(base.name + "_X", 0.0f), PlayerPrefs.GetFloat(base.name + "_Y", 0.0f));
-		base.transform.Translate(loadedPos * (float)Reverse);
+		base.transform.Translate(loadedPos * Reverse);
 	}
 	
 	void Update () {

@@ -120,7 +120,7 @@ public class ScoringManager : MonoBehaviour
             {
                 this.currentDisplayCount += Time.deltaTime * this.pointsPerSecond;
             }
-            this.currentDisplayCount = Mathf.Clamp(this.currentDisplayCount, 0f, (float)this.displayTarget);
+            this.currentDisplayCount = Mathf.Clamp(this.currentDisplayCount, 0f, this.displayTarget);
             // The text is compared first so that it is rebuilt only when the integer value
             // changes.
             if (!this.adrenalineMode)
