@@ -18,7 +18,7 @@ public class PhysicMaterialModifier : MonoBehaviour
         // The arrays are rebuilt on each call, so Undo only reverts the most recent Set.
         this.usedObjects = new GameObject[this.objects.Length];
         this.usedMaterials = new PhysicMaterial[this.objects.Length];
-        int num = 0;
+        int collidersSet = 0;
         for (int i = 0; i < this.objects.Length; i++)
         {
             this.usedObjects[i] = this.objects[i];
@@ -28,10 +28,10 @@ public class PhysicMaterialModifier : MonoBehaviour
                 // writing .material creates an instance and the old value would be lost.
                 this.usedMaterials[i] = this.objects[i].collider.sharedMaterial;
                 this.objects[i].collider.material = this.materialToSet;
-                num++;
+                collidersSet++;
             }
         }
-        Debug.Log(string.Concat(new object[] { num, " physic materials were set to ", this.materialToSet.name, ". (", this.objects.Length - num, " objects did not have colliders)" }));
+        Debug.Log(string.Concat(new object[] { collidersSet, " physic materials were set to ", this.materialToSet.name, ". (", this.objects.Length - collidersSet, " objects did not have colliders)" }));
     }
 
     public void SetToPrefab()
@@ -40,23 +40,22 @@ public class PhysicMaterialModifier : MonoBehaviour
         {
             // The results include this object's own transform and deeper descendants; only the
             // direct children, the ones removed below, get a copy of the prefab.
-            Transform[] componentsInChildren = base.GetComponentsInChildren<Transform>();
-            Transform[] transformArray = componentsInChildren;
-            for (int i = 0; i < transformArray.Length; i++)
+            Transform[] transforms = base.GetComponentsInChildren<Transform>();
+            for (int i = 0; i < transforms.Length; i++)
             {
-                Transform transform = transformArray[i];
-                if (transform.parent != base.transform)
+                Transform child = transforms[i];
+                if (child.parent != base.transform)
                     continue;
-                GameObject obj2 = (GameObject)UnityEngine.Object.Instantiate(this.replacementPrefab, transform.position, transform.rotation);
-                obj2.transform.parent = transform.parent;
+                GameObject replacement = (GameObject)UnityEngine.Object.Instantiate(this.replacementPrefab, child.position, child.rotation);
+                replacement.transform.parent = child.parent;
             }
             // All copies are created before anything is destroyed. Only direct children are
             // removed; deeper descendants go with their parents.
-            for (int j = 0; j < componentsInChildren.Length; j++)
+            for (int j = 0; j < transforms.Length; j++)
             {
-                if ((componentsInChildren[j] != null) && (componentsInChildren[j].parent == base.transform))
+                if ((transforms[j] != null) && (transforms[j].parent == base.transform))
                 {
-                    UnityEngine.Object.DestroyImmediate(componentsInChildren[j].gameObject);
+                    UnityEngine.Object.DestroyImmediate(transforms[j].gameObject);
                 }
             }
         }
@@ -64,9 +63,9 @@ public class PhysicMaterialModifier : MonoBehaviour
 
     public void DeleteGUILayers()
     {
-        ObjectRotator[] objArray = UnityEngine.Object.FindObjectsOfType(typeof(ObjectRotator)) as ObjectRotator[];
-        Debug.Log("found " + objArray.Length + " little shits to delete");
-        foreach (ObjectRotator rotator in objArray)
+        ObjectRotator[] rotators = UnityEngine.Object.FindObjectsOfType(typeof(ObjectRotator)) as ObjectRotator[];
+        Debug.Log("found " + rotators.Length + " little shits to delete");
+        foreach (ObjectRotator rotator in rotators)
         {
             Debug.Log(rotator.gameObject.name);
             UnityEngine.Object.DestroyImmediate(rotator);
