@@ -36,7 +36,7 @@ public class NewOptionsMenu : MonoBehaviour
         lastAutoLock = GameSaveState.autoLockToggle;
         lastInvert = GameSaveState.invertToggle;
 		// Cloud saves default to on when the key is absent.
-		lastIcloud = P31Prefs.GetInt("iCloudEnabled", true ? 1 : 0);
+		lastIcloud = P31Prefs.GetInt("iCloudEnabled", 1);
 
         lookSensitivity.Value = lastSensitivity;
         sfxSlider.Value = lastSfxVolume;
@@ -87,30 +87,30 @@ public class NewOptionsMenu : MonoBehaviour
 		// Without cloud buttons the row object is removed from the scene by name.
 		if(!icloudOn)
 		{
-			GameObject temp = GameObject.Find("3InvertYICLOUD");
-			if(temp)
-				Destroy(temp);
+			GameObject icloudRow = GameObject.Find("3InvertYICLOUD");
+			if(icloudRow)
+				Destroy(icloudRow);
 		}
 		
-		JalvazoPauseGUIScreen thatScreen = GetComponent<JalvazoPauseGUIScreen>();
-		if(thatScreen)
+		JalvazoPauseGUIScreen pauseScreen = GetComponent<JalvazoPauseGUIScreen>();
+		if(pauseScreen)
 		{
 		    // Without a Moga controller, and outside the editor, the button in row 5 is destroyed;
 		    // rows must have at least six entries.
-		    if(thatScreen.rows[5].buttons[0] && !Controller.IsMogaConnected && !Application.isEditor)
+		    if(pauseScreen.rows[5].buttons[0] && !Controller.IsMogaConnected && !Application.isEditor)
 			{
-				Destroy(thatScreen.rows[5].buttons[0]);
+				Destroy(pauseScreen.rows[5].buttons[0]);
 			}
 		}
 		
-		JalvazoGUIScreen oScreen = GetComponent<JalvazoGUIScreen>();
-		if(oScreen)
+		JalvazoGUIScreen optionsScreen = GetComponent<JalvazoGUIScreen>();
+		if(optionsScreen)
 		{
-		    if(oScreen.rows[6].buttons[0])
+		    if(optionsScreen.rows[6].buttons[0])
 			{
 				if(Controller.IsMogaConnected || Application.isEditor)
 				{
-					((AutoSpriteControlBase)oScreen.rows[6].buttons[0]).Text = "moga controls";
+					optionsScreen.rows[6].buttons[0].Text = "moga controls";
 				}
 			}
 		}
@@ -123,36 +123,36 @@ public class NewOptionsMenu : MonoBehaviour
     public void AltButtonOver(UIButton button)
     {
 		barEditingMode = 0;
-		foreach(UIButton alButan in altButtons)
+		foreach(UIButton altButton in altButtons)
 		{
-			if(!alButan)
+			if(!altButton)
 				continue;
 			
-			if(alButan == button)
+			if(altButton == button)
 			{
 				// Red marks a selected toggle; hovering it changes only the material tint, leaving
 				// the button colour red for later comparisons.
-				if(alButan.color == Color.red)
+				if(altButton.color == Color.red)
 				{
-					alButan.renderer.material.color = Color.white;
+					altButton.renderer.material.color = Color.white;
 				}
 				else
 				{
-					if(alButan.name.Contains("Aim") || alButan.name.Contains("Invert"))
-						alButan.SetColor(Color.yellow);
+					if(altButton.name.Contains("Aim") || altButton.name.Contains("Invert"))
+						altButton.SetColor(Color.yellow);
 					else
 					{
-						if(alButan.name == "0LookSensitivityHIGHLIGHT")
+						if(altButton.name == "0LookSensitivityHIGHLIGHT")
 						{
 							barEditingMode = 1;
 							lookSensitivity.GetKnob().renderer.material.color = Color.red;
 						}
-						else if(alButan.name == "1VolumeHIGHLIGHT")
+						else if(altButton.name == "1VolumeHIGHLIGHT")
 						{
 							barEditingMode = 2;
 							sfxSlider.GetKnob().renderer.material.color = Color.red;
 						}
-						else if(alButan.name == "11GrenadeTrailHIGHLIGHT")
+						else if(altButton.name == "11GrenadeTrailHIGHLIGHT")
 						{
 							barEditingMode = 3;
 							grenadeTrailSlider.GetKnob().renderer.material.color = Color.red;
@@ -164,25 +164,25 @@ public class NewOptionsMenu : MonoBehaviour
 			{
 				// Yellow hover highlights are cleared and red selections are tinted grey when
 				// focus moves away.
-				if(alButan.color == Color.yellow)
+				if(altButton.color == Color.yellow)
 				{
-					alButan.SetColor(Color.clear);
+					altButton.SetColor(Color.clear);
 				}
-				else if(alButan.color == Color.red)
+				else if(altButton.color == Color.red)
 				{
-					alButan.renderer.material.color = Color.grey;
+					altButton.renderer.material.color = Color.grey;
 				}
 				else 
 				{
-					if(alButan.name == "0LookSensitivityHIGHLIGHT")
+					if(altButton.name == "0LookSensitivityHIGHLIGHT")
 					{
 						lookSensitivity.GetKnob().renderer.material.color = Color.grey;
 					}
-					else if(alButan.name == "1VolumeHIGHLIGHT")
+					else if(altButton.name == "1VolumeHIGHLIGHT")
 					{
 						sfxSlider.GetKnob().renderer.material.color = Color.grey;
 					}
-					else if(alButan.name == "11GrenadeTrailHIGHLIGHT")
+					else if(altButton.name == "11GrenadeTrailHIGHLIGHT")
 					{
 						if(grenadeTrailSlider)
 							grenadeTrailSlider.GetKnob().renderer.material.color = Color.grey;
@@ -197,15 +197,15 @@ public class NewOptionsMenu : MonoBehaviour
     /// </summary>
     public void AltButtonOff()
     {
-        foreach (UIButton alButan in altButtons)
+        foreach (UIButton altButton in altButtons)
         {
-			if(!alButan)
+			if(!altButton)
 				continue;
 			
-            if (alButan.color == Color.yellow)
+            if (altButton.color == Color.yellow)
             {
-                Debug.Log(alButan.name);
-                alButan.SetColor(Color.clear);
+                Debug.Log(altButton.name);
+                altButton.SetColor(Color.clear);
             }
         }
 		if(grenadeTrailSlider)
