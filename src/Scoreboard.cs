@@ -56,7 +56,7 @@ public class Scoreboard : MonoBehaviour {
 	private SCOREBOARD_STATE state;
 	public float startTime;
 	
-	private int currentThing;
+	private int currentStage;
 	private int medalLevel = 1;
 	private int currentlySelectedButton = 1;
 	
@@ -84,8 +84,8 @@ public class Scoreboard : MonoBehaviour {
 		if (state == SCOREBOARD_STATE.POST_INCREMENT) {
 			// Each stage ends by resetting startTime and entering POST_INCREMENT; this holds the
 			// screen for half a second before the next stage starts counting.
-			if (Time.time - startTime > .5f && currentThing != 8) {
-				if (currentThing == 6) {
+			if (Time.time - startTime > .5f && currentStage != 8) {
+				if (currentStage == 6) {
 					audio.clip = medalAndFinalScoreSound;
 					audio.PlayOneShot(medalAndFinalScoreSound);
 					// Example: base 50,000 with no deaths (+0.15), under par (+0.2) and a 12%
@@ -97,7 +97,7 @@ public class Scoreboard : MonoBehaviour {
 					// above; a multiplier of exactly 1 shows "+0%".
 					totalScoreBonus.text = (bonusMultiplier >= 1 ? "+" : string.Empty) + (Mathf.RoundToInt((bonusMultiplier - 1) * 100)).ToString() + "%";
 					totalScoreValue.transform.localScale = Vector3.one * 25;
-				} else if (currentThing == 7) {
+				} else if (currentStage == 7) {
 					audio.PlayOneShot(medalAndFinalScoreSound);
 					float silver = GameObject.Find("00LevelInfo").GetComponent<LevelInfo>().silverScore;
 					float gold = GameObject.Find("00LevelInfo").GetComponent<LevelInfo>().goldScore;
@@ -126,7 +126,7 @@ public class Scoreboard : MonoBehaviour {
 				state = SCOREBOARD_STATE.INCREMENTING;
 				return;
 			}
-			if (currentThing == 8) { // selecting continue/upgrade
+			if (currentStage == 8) { // selecting continue/upgrade
 				// 1 means continue and 0 means upgrade; up moves to upgrade and down back to
 				// continue.
 				if (currentlySelectedButton == 1 && Controller.GetButtonDown("dirUp")) {
@@ -142,7 +142,7 @@ public class Scoreboard : MonoBehaviour {
 				} else if (Controller.GetButtonDown("selectDodge")) {
 					// Moving past 8 stops this block from reading input again, so one choice
 					// cannot fire twice.
-					currentThing ++; 
+					currentStage ++; 
 					if (currentlySelectedButton == 0) {
 						UpgradeButton();
 					} else {
@@ -153,7 +153,7 @@ public class Scoreboard : MonoBehaviour {
 		}	
 		
 		if (state == SCOREBOARD_STATE.INCREMENTING) {
-			if (currentThing == 0) {
+			if (currentStage == 0) {
 				// A click or select jumps the count straight to its target.
 				if (Input.GetMouseButtonDown(0) || Controller.GetButtonDown("selectDodge")) {
 					baseScoreIncrement = scoringManager.totalScore;	
@@ -170,7 +170,7 @@ public class Scoreboard : MonoBehaviour {
 					baseScoreIncrement = scoringManager.totalScore;
 					startTime = Time.time;
 					state = SCOREBOARD_STATE.POST_INCREMENT;
-					currentThing ++;
+					currentStage ++;
 					baseScoreValue.text = string.Format("{0:0,0}", (int) baseScoreIncrement);
 					audio.Stop();
 					audio2.PlayOneShot(explosion);
@@ -181,10 +181,10 @@ public class Scoreboard : MonoBehaviour {
 			}
 			// Deaths have no count-up and are applied at once: 0 deaths +15%, then -15, -25, -35,
 			// -40, and -50% for 5 or more.
-			if (currentThing == 1) {
+			if (currentStage == 1) {
 				startTime = Time.time;
 				state = SCOREBOARD_STATE.POST_INCREMENT;
-				currentThing ++;
+				currentStage ++;
 				if (ScoringManager.deathsThisLevel == 0) {
 					deathsBonus.text = "+15%";
 					bonusMultiplier += .15f;
@@ -207,7 +207,7 @@ public class Scoreboard : MonoBehaviour {
 				deathsValue.text = ScoringManager.deathsThisLevel.ToString();
 				return;
 			}
-			if (currentThing == 2) {
+			if (currentStage == 2) {
 				if (Input.GetMouseButtonDown(0) || Controller.GetButtonDown("selectDodge")) {
 					totalTimeIncrement = AdrenalineManager.totalLevelTime;
 				}
@@ -217,7 +217,7 @@ public class Scoreboard : MonoBehaviour {
 					totalTimeIncrement = AdrenalineManager.totalLevelTime;
 					startTime = Time.time;
 					state = SCOREBOARD_STATE.POST_INCREMENT;
-					currentThing ++;
+					currentStage ++;
 					
 					// Strictly under par earns +20%; finishing exactly on par earns nothing.
 					if (GameObject.Find("00LevelInfo").GetComponent<LevelInfo>().parTime > AdrenalineManager.totalLevelTime) {
@@ -246,7 +246,7 @@ public class Scoreboard : MonoBehaviour {
 					totalTimeValue.text = SecondsToTime((int) totalTimeIncrement);
 				}
 			}
-			if (currentThing == 3) {
+			if (currentStage == 3) {
 				if (Input.GetMouseButtonDown(0) || Controller.GetButtonDown("selectDodge")) {
 					adrenalineTimeIncrement = adrenalineTimeTarget;
 				}
@@ -256,7 +256,7 @@ public class Scoreboard : MonoBehaviour {
 					adrenalineTimeIncrement = adrenalineTimeTarget;
 					startTime = Time.time;
 					state = SCOREBOARD_STATE.POST_INCREMENT;
-					currentThing ++;
+					currentStage ++;
 					
 					// The bonus is 30% of that percent, rounded before it is shown and added, so
 					// the "+n%" text matches the multiplier; e.g. 40% adrenaline time gives +12%.
@@ -273,7 +273,7 @@ public class Scoreboard : MonoBehaviour {
 					adrenalineTimeValue.text = string.Format("{0:0.0}",adrenalineTimeIncrement) + "%";
 				}
 			}
-			if (currentThing == 4) {
+			if (currentStage == 4) {
 				if (Input.GetMouseButtonDown(0) || Controller.GetButtonDown("selectDodge")) {
 					killsIncrement = ScoringManager.totalLevelKills;
 				}
@@ -283,7 +283,7 @@ public class Scoreboard : MonoBehaviour {
 					killsIncrement = ScoringManager.totalLevelKills;
 					startTime = Time.time;
 					state = SCOREBOARD_STATE.POST_INCREMENT;
-					currentThing ++;
+					currentStage ++;
 					killsValue.text = ((int)killsIncrement).ToString();
 					audio.Stop();
 					audio2.PlayOneShot(explosion);
@@ -292,7 +292,7 @@ public class Scoreboard : MonoBehaviour {
 					killsValue.text = ((int)killsIncrement).ToString();
 				}
 			}
-			if (currentThing == 5) {
+			if (currentStage == 5) {
 				if (Input.GetMouseButtonDown(0) || Controller.GetButtonDown("selectDodge")) {
 					longestChainIncrement = ScoringManager.longestComboStreak;
 				}
@@ -302,7 +302,7 @@ public class Scoreboard : MonoBehaviour {
 					longestChainIncrement = ScoringManager.longestComboStreak;
 					startTime = Time.time;
 					state = SCOREBOARD_STATE.POST_INCREMENT;
-					currentThing ++;
+					currentStage ++;
 					longestChainValue.text = SecondsToTime((int)longestChainIncrement);
 					audio.Stop();
 					audio2.PlayOneShot(explosion);
@@ -311,7 +311,7 @@ public class Scoreboard : MonoBehaviour {
 					longestChainValue.text = SecondsToTime((int)longestChainIncrement);
 				}
 			}
-			if (currentThing == 6) {
+			if (currentStage == 6) {
 				if (Input.GetMouseButtonDown(0) || Controller.GetButtonDown("selectDodge")) {
 					totalScoreValue.transform.localScale = Vector3.one;
 				}
@@ -326,11 +326,11 @@ public class Scoreboard : MonoBehaviour {
 					totalScoreValue.transform.localScale = Vector3.one;
 					startTime = Time.time;
 					state = SCOREBOARD_STATE.POST_INCREMENT;
-					currentThing ++;
+					currentStage ++;
 					return;
 				}
 			}
-			if (currentThing == 7) { // see if you won a medal
+			if (currentStage == 7) { // see if you won a medal
 				
 				if (Input.GetMouseButtonDown(0) || Controller.GetButtonDown("selectDodge")) {
 					bronzeMedal.transform.parent.localScale = Vector3.one;
@@ -344,7 +344,7 @@ public class Scoreboard : MonoBehaviour {
 				if (bronzeMedal.transform.parent.localScale.x <= 1) {
 					bronzeMedal.transform.parent.localScale = Vector3.one;
 					state = SCOREBOARD_STATE.POST_INCREMENT;
-					currentThing ++;
+					currentStage ++;
 					if (medalLevel == 1) {
 						medalText.text = "you got the bronze medal!";
 					}
