@@ -35,7 +35,7 @@ public class SidAnimation : MonoBehaviour {
 	
 	void Awake()
 	{
-		Transform leftArm = transform.Find("SID:Root/SID:Spine_1");
+		Transform spine = transform.Find("SID:Root/SID:Spine_1");
 		neck = transform.Find("SID:Root/SID:Spine_1/SID:Spine_2/SID:Spine_3/SID:Neck");
 		
 		// Idle and locomotion clips loop. Death and one-shot clips clamp so they hold their final
@@ -50,7 +50,7 @@ public class SidAnimation : MonoBehaviour {
 		// The grenade throw is mixed only from the Spine_1 transform down and sits on layer 2. The
 		// legs keep playing the base-layer movement clip while the upper body throws. Clamp holds
 		// the last frame rather than looping it.
-		animation["throwGrenade"].AddMixingTransform(leftArm);
+		animation["throwGrenade"].AddMixingTransform(spine);
 		animation["throwGrenade"].layer = 2;
 		animation["throwGrenade"].wrapMode = WrapMode.Clamp;
 		
@@ -79,7 +79,7 @@ public class SidAnimation : MonoBehaviour {
 		
 		// Reload clips follow the same pattern: upper-body mixing on layer 2 and Clamp. Starting a
 		// reload therefore leaves the run, strafe or crouch clip underneath untouched.
-		animation["reloadM16"].AddMixingTransform(leftArm);
+		animation["reloadM16"].AddMixingTransform(spine);
 		animation["reloadM16"].layer = 2;
 		animation["reloadM16"].wrapMode = WrapMode.Clamp;
 		
@@ -90,7 +90,7 @@ public class SidAnimation : MonoBehaviour {
 		if(Application.loadedLevelName != "UpgradeScreen" && Application.loadedLevelName != "MainMenu")
 			animation["reloadM16"].speed = (1.0f) / UpgradeManager.m16ReloadTimeValues[UpgradeManager.m16ReloadTimeLevel];
 		
-		animation["reloadGrenade_Launcher"].AddMixingTransform(leftArm);		animation["reloadGrenade_Launcher"].layer = 2;
+		animation["reloadGrenade_Launcher"].AddMixingTransform(spine);		animation["reloadGrenade_Launcher"].layer = 2;
 		animation["reloadGrenade_Launcher"].wrapMode = WrapMode.Clamp;
 		
 		animation["crouchIdle_M16"].wrapMode = WrapMode.Loop;
@@ -105,7 +105,7 @@ public class SidAnimation : MonoBehaviour {
 		animation["strafeLeft_and_Right_holdPistol_Uzi"].wrapMode = WrapMode.Loop;
 		animation["pistolAim"].wrapMode = WrapMode.Loop;
 		
-		animation["reloadPistol"].AddMixingTransform(leftArm);
+		animation["reloadPistol"].AddMixingTransform(spine);
 		animation["reloadPistol"].layer = 2;
 		animation["reloadPistol"].wrapMode = WrapMode.Clamp;
 		
@@ -118,7 +118,7 @@ public class SidAnimation : MonoBehaviour {
 		animation["strafeLeft_and_Right_shootUzi"].wrapMode = WrapMode.Loop;
 		animation["strafeLeft_and_Right_holdPistol_Uzi"].wrapMode = WrapMode.Loop;
 		
-		animation["reloadUzi"].AddMixingTransform(leftArm);
+		animation["reloadUzi"].AddMixingTransform(spine);
 		animation["reloadUzi"].layer = 2;
 		animation["reloadUzi"].wrapMode = WrapMode.Clamp;
 		
@@ -131,7 +131,7 @@ public class SidAnimation : MonoBehaviour {
 		animation["crouchWalk_Uzi"].wrapMode = WrapMode.Loop;
 		
 		//SHOTGUN ANIMATIONS
-		animation["standShoot_ShotgunUpper"].AddMixingTransform(leftArm);
+		animation["standShoot_ShotgunUpper"].AddMixingTransform(spine);
 		animation["standShoot_ShotgunUpper"].layer = 2;
 		animation["standShoot_ShotgunUpper"].wrapMode = WrapMode.Clamp;
 		animation["strafeShotgun"].wrapMode = WrapMode.Loop;
@@ -140,7 +140,7 @@ public class SidAnimation : MonoBehaviour {
 		animation["runShoot_Shotgun"].wrapMode = WrapMode.Clamp;
 		animation["runBackwards_Shoot_Shotgun"].wrapMode = WrapMode.Loop;
 		
-		animation["reloadShotgun"].AddMixingTransform(leftArm);
+		animation["reloadShotgun"].AddMixingTransform(spine);
 		animation["reloadShotgun"].layer = 2;
 		// Unlike the other reloads, the shotgun reload and cock clips loop. They keep playing
 		// until CancelTopAnims stops them once the weapon state leaves RELOAD or COCKING.
@@ -151,7 +151,7 @@ public class SidAnimation : MonoBehaviour {
 		if(Application.loadedLevelName != "UpgradeScreen" && Application.loadedLevelName != "MainMenu")
 			animation["reloadShotgun"].speed = (1.0f) / UpgradeManager.shotgunReloadTimeValues[UpgradeManager.shotgunReloadTimeLevel];
 		
-		animation["reloadShotgun_Cock"].AddMixingTransform(leftArm);
+		animation["reloadShotgun_Cock"].AddMixingTransform(spine);
 		animation["reloadShotgun_Cock"].layer = 2;
 		animation["reloadShotgun_Cock"].wrapMode = WrapMode.Loop;
 		
