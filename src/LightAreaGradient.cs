@@ -71,10 +71,10 @@ public class LightAreaGradient : MonoBehaviour {
 
         // Fraction of the way from startPoint to endPoint along the chosen axis, e.g. start 0, end
         // 10, player 4 gives 0.4. Equal start and end values divide by zero.
-        float range = ((playerValue - startValue) / (endValue - startValue));
+        float fraction = ((playerValue - startValue) / (endValue - startValue));
         // Color.Lerp clamps the fraction to 0..1, so standing past either point holds that point's
         // colour.
-        Color calculatedColor = Color.Lerp(startPointColor,endPointColor,range);
+        Color calculatedColor = Color.Lerp(startPointColor,endPointColor,fraction);
         
         RenderSettings.ambientLight = calculatedColor;
     }      

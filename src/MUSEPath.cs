@@ -13,8 +13,8 @@ public class MUSEPath
         AutoWayPoint prev = null;
         AutoWayPoint current = null;
         // The first point only seeds prev, so fewer than two points draw nothing.
-        foreach(AutoWayPoint item in points) {
-            current = item;
+        foreach(AutoWayPoint point in points) {
+            current = point;
             if(prev == null) {
                 prev = current;
             } else {

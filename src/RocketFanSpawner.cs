@@ -23,8 +23,8 @@ public class RocketFanSpawner: MonoBehaviour {
 	IEnumerator SpawnCoroutine(){
 		int i = 0;
 		while(i < count){
-			GameObject temp = (GameObject)Instantiate(rocket, transform.position, transform.rotation);
-			temp.transform.localEulerAngles = new Vector3(temp.transform.localEulerAngles.x + Random.Range(-30.0f, 30.0f), Random.Range(0.0f, 360.0f), temp.transform.localEulerAngles.z);
+			GameObject spawnedRocket = (GameObject)Instantiate(rocket, transform.position, transform.rotation);
+			spawnedRocket.transform.localEulerAngles = new Vector3(spawnedRocket.transform.localEulerAngles.x + Random.Range(-30.0f, 30.0f), Random.Range(0.0f, 360.0f), spawnedRocket.transform.localEulerAngles.z);
 			yield return new WaitForSeconds(spawnInterval);
 			i++;
 		}

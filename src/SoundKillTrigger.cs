@@ -64,9 +64,9 @@ public class SoundKillTrigger: MonoBehaviour
 			// fade out if not playing from 3d source
 			if( externalSource == null )
 			{
-				AudioSource temp = audio;
+				AudioSource source = audio;
 				vol -= Time.deltaTime*fadeOutSpeed;
-				temp.volume = vol;
+				source.volume = vol;
 				// Once vol reaches 0 the track stops and its volume is reset to defaultVol.
 				if( vol <= 0.0f )
 				{
@@ -77,9 +77,9 @@ public class SoundKillTrigger: MonoBehaviour
 			}
 			else // or from external source
 			{
-				AudioSource temp = externalSource;
+				AudioSource source = externalSource;
 				vol -= Time.deltaTime*fadeOutSpeed;
-				temp.volume = vol;
+				source.volume = vol;
 				if( vol <= 0.0f )
 				{
 					StopTrack();

@@ -38,15 +38,15 @@ void Start(){
 		myLine.SetPosition(1, lineDrawPoint.position);
 		
 		// Layers 2, 19 and 29 are excluded from the hit test by inverting this mask.
-		int layerr = (1 << 2) | (1 << 19) | (1 << 29);
-		layerr = ~layerr;
+		int layerMask = (1 << 2) | (1 << 19) | (1 << 29);
+		layerMask = ~layerMask;
 		// Cast in both directions so a collider the segment starts inside is still caught from the
 		// other end.
-		Physics.Linecast(lineDrawPoint.position, startPoint.position, out hitInfo, layerr);	
+		Physics.Linecast(lineDrawPoint.position, startPoint.position, out hitInfo, layerMask);	
 		if(hitInfo.collider != null){		// we hit something
 			ReturnToPool();
 		}
-		Physics.Linecast(startPoint.position, lineDrawPoint.position, out hitInfo, layerr);	
+		Physics.Linecast(startPoint.position, lineDrawPoint.position, out hitInfo, layerMask);	
 		if(hitInfo.collider != null){		// we hit something
 			ReturnToPool();
 		
@@ -58,12 +58,12 @@ void Start(){
 	}
 	}
 	
-	public void Initialize(Vector3 pos, Vector3 rot, float _length){
+	public void Initialize(Vector3 pos, Vector3 direction, float _length){
 	length = _length;
 	myLine.enabled = true;
 	remainingLife = lifeSpan;
 	startPoint.position = pos;
-	startPoint.forward = rot;
+	startPoint.forward = direction;
 	lineDrawPoint.position = startPoint.position;
 	lineDrawPoint.rotation = startPoint.rotation;
 	// The head starts length units ahead of the tail along the firing direction.
