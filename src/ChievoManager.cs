@@ -784,7 +784,7 @@ public class ChievoManager : MonoBehaviour {
 		if (chievoAllUpgrades == 0)
 		{
 			Muse.Log(percentage);
-			GameCenterBinding.reportAchievement("chievoMaxSid", (float)percentage);
+			GameCenterBinding.reportAchievement("chievoMaxSid", percentage);
 			if (percentage == 100)
 			{
 				AndroidChievo(1310052, 100.0f);

@@ -128,22 +128,22 @@ public class GameSaveState : MonoBehaviour
 	/// Outside story mode the value changes only in memory, and ResetLevelCheckpoint can restore
 	/// the saved story position.
 	/// </summary>
-	public static void SetLastLevel(int x)
+	public static void SetLastLevel(int level)
 	{
 		if (inStoryMode)
 		{
-			P31Prefs.SetInt("LastLevel", x);
+			P31Prefs.SetInt("LastLevel", level);
 		}
-		lastLevel = x;
+		lastLevel = level;
 	}
 
-	public static void SetLastCheckpoint(int x)
+	public static void SetLastCheckpoint(int checkpoint)
 	{
 		if (inStoryMode)
 		{
-			P31Prefs.SetInt("LastCheckpoint", x);
+			P31Prefs.SetInt("LastCheckpoint", checkpoint);
 		}
-		lastCheckpoint = x;
+		lastCheckpoint = checkpoint;
 	}
 
 	/// <summary>

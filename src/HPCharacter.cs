@@ -490,7 +490,7 @@ public class HPCharacter : MonoBehaviour {
 		
 	}
 	
-	public void Heal(float damage)
+	public void Heal(float amount)
 	{
 		// Healing does nothing at exactly zero health, so a dead character cannot be revived this
 		// way.
@@ -499,7 +499,7 @@ public class HPCharacter : MonoBehaviour {
 			return;
 		}
 		
-		health += damage;
+		health += amount;
 		health = Mathf.Clamp(health,0,maxHealth);
 	
 		if(healthGraphic != null)

@@ -12,8 +12,8 @@ public class LiteVersionEndScreen : MonoBehaviour {
 		
         // Width of a 768-high reference screen at this aspect ratio; e.g. 16:9 gives 1365, so the
         // splash shifts left by (1365-1024)/2 = 170.
-        int x = Mathf.RoundToInt((float)Screen.width / (float)Screen.height * 768.0f);
-		sidSplash.Translate(Vector3.left * (float)((x - 1024)/2));
+        int referenceWidth = Mathf.RoundToInt((float)Screen.width / Screen.height * 768.0f);
+		sidSplash.Translate(Vector3.left * ((referenceWidth - 1024)/2));
 	}
 	
 	void BuyTheFreakinGameAlready () {
