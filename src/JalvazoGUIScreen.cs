@@ -39,20 +39,20 @@ public class JalvazoGUIScreen : MonoBehaviour
             this.homePositionsSet = true;
             // Width of the screen in a space 768 units tall. At 16:9, 1366 is 342 wider than 1024,
             // so each edge group shifts outward by 171.
-            int num = Mathf.RoundToInt((float) Screen.width / (float) Screen.height * 768f);
+            int screenWidth = Mathf.RoundToInt((float) Screen.width / Screen.height * 768f);
             for (int i = 0; i < this.leftAligned.Length; i++)
             {
-                this.leftAligned[i].Translate((float) (-((num - 0x400) / 2)), 0f, 0f);
+                this.leftAligned[i].Translate(-((screenWidth - 1024) / 2), 0f, 0f);
             }
             for (int j = 0; j < this.rightAligned.Length; j++)
             {
-                this.rightAligned[j].Translate((float) ((num - 0x400) / 2), 0f, 0f);
+                this.rightAligned[j].Translate((screenWidth - 1024) / 2, 0f, 0f);
             }
             for (int n = 0; n < this.leftAlignedNoAnimation.Length; n++)
             {
                 if (this.leftAlignedNoAnimation[n])
                 {
-                    this.leftAlignedNoAnimation[n].Translate((float) (-((num - 0x400) / 2)), 0f, 0f);
+                    this.leftAlignedNoAnimation[n].Translate(-((screenWidth - 1024) / 2), 0f, 0f);
                 }
             }
             this.leftHomePositions = new Vector3[this.leftAligned.Length];
@@ -75,26 +75,26 @@ public class JalvazoGUIScreen : MonoBehaviour
         if (!this.homePositionsSet)
         {
             this.homePositionsSet = true;
-            int num = Mathf.RoundToInt((float) Screen.width / (float) Screen.height * 768f);
+            int screenWidth = Mathf.RoundToInt((float) Screen.width / Screen.height * 768f);
             for (int i = 0; i < this.leftAligned.Length; i++)
             {
                 if (this.leftAligned[i])
                 {
-                    this.leftAligned[i].Translate((float) (-((num - 0x400) / 2)), 0f, 0f);
+                    this.leftAligned[i].Translate(-((screenWidth - 1024) / 2), 0f, 0f);
                 }
             }
             for (int j = 0; j < this.rightAligned.Length; j++)
             {
                 if (this.rightAligned[j])
                 {
-                    this.rightAligned[j].Translate((float) ((num - 0x400) / 2), 0f, 0f);
+                    this.rightAligned[j].Translate((screenWidth - 1024) / 2, 0f, 0f);
                 }
             }
             for (int k = 0; k < this.leftAlignedNoAnimation.Length; k++)
             {
                 if (this.leftAlignedNoAnimation[k])
                 {
-                    this.leftAlignedNoAnimation[k].Translate((float) (-((num - 0x400) / 2)), 0f, 0f);
+                    this.leftAlignedNoAnimation[k].Translate(-((screenWidth - 1024) / 2), 0f, 0f);
                 }
             }
             // Home positions are captured after the aspect shift. Every later animation restores
@@ -130,7 +130,7 @@ public class JalvazoGUIScreen : MonoBehaviour
                 if (this.leftAligned[k])
                 {
                     this.leftAligned[k].localPosition = this.leftHomePositions[k];
-                    this.leftAligned[k].Translate((Vector3) (Vector3.left * 512f));
+                    this.leftAligned[k].Translate(Vector3.left * 512f);
                 }
             }
             for (int m = 0; m < this.rightAligned.Length; m++)
@@ -138,18 +138,18 @@ public class JalvazoGUIScreen : MonoBehaviour
                 if (this.rightAligned[m])
                 {
                     this.rightAligned[m].localPosition = this.rightHomePositions[m];
-                    this.rightAligned[m].Translate((Vector3) (Vector3.right * 512f));
+                    this.rightAligned[m].Translate(Vector3.right * 512f);
                 }
             }
             // 1 places the screen one screen height above and 2 places it below. Any other value
             // leaves it in place, so the vertical slide ends off screen.
             if (this.enterFromTop == 1)
             {
-                base.transform.Translate((Vector3) (Vector3.up * 768f));
+                base.transform.Translate(Vector3.up * 768f);
             }
             else if (this.enterFromTop == 2)
             {
-                base.transform.Translate((Vector3) (Vector3.down * 768f));
+                base.transform.Translate(Vector3.down * 768f);
             }
         }
         if (this.switchingToThis)
@@ -167,25 +167,25 @@ public class JalvazoGUIScreen : MonoBehaviour
         Hashtable hashtable = new Hashtable();
         // With a target, the groups slide outward by 512 and the screen leaves. With no target,
         // they slide inward by 512 and the screen arrives.
-        hashtable.Add("amount", (Vector3) ((Vector3.left * 512f) * ((this.switchTo != null) ? 1 : -1)));
+        hashtable.Add("amount", (Vector3.left * 512f) * ((this.switchTo != null) ? 1 : -1));
         hashtable.Add("time", 0.3f);
         hashtable.Add("easetype", iTween.EaseType.easeInQuad);
-        foreach (Transform transform in this.leftAligned)
+        foreach (Transform leftTransform in this.leftAligned)
         {
-            if (transform)
+            if (leftTransform)
             {
-                iTween.MoveBy(transform.gameObject, hashtable);
+                iTween.MoveBy(leftTransform.gameObject, hashtable);
             }
         }
         hashtable.Clear();
-        hashtable.Add("amount", (Vector3) ((Vector3.right * 512f) * ((this.switchTo != null) ? 1 : -1)));
+        hashtable.Add("amount", (Vector3.right * 512f) * ((this.switchTo != null) ? 1 : -1));
         hashtable.Add("time", 0.3f);
         hashtable.Add("easetype", iTween.EaseType.easeInQuad);
-        foreach (Transform transform2 in this.rightAligned)
+        foreach (Transform rightTransform in this.rightAligned)
         {
-            if (transform2)
+            if (rightTransform)
             {
-                iTween.MoveBy(transform2.gameObject, hashtable);
+                iTween.MoveBy(rightTransform.gameObject, hashtable);
             }
         }
         hashtable.Clear();
@@ -207,13 +207,13 @@ public class JalvazoGUIScreen : MonoBehaviour
         hashtable.Add("oncomplete", "FinishedVerticalAnimation");
         if (!this.switchingToThis)
         {
-            hashtable.Add("amount", (Vector3) ((Vector3.up * 768f) * ((this.enterFromTop == 1) ? -1 : 1)));
+            hashtable.Add("amount", (Vector3.up * 768f) * ((this.enterFromTop == 1) ? -1 : 1));
         }
         else
         {
             // An entering screen moves opposite to the offset applied in Animate, so it ends at
             // the origin.
-            hashtable.Add("amount", (Vector3) ((Vector3.down * 768f) * ((this.enterFromTop == 1) ? 1 : -1)));
+            hashtable.Add("amount", (Vector3.down * 768f) * ((this.enterFromTop == 1) ? 1 : -1));
         }
         iTween.MoveBy(base.gameObject, hashtable);
     }
@@ -303,8 +303,8 @@ public class JalvazoGUIScreen : MonoBehaviour
     public void Action(JalvazoGUI.JalvazoGUIAction actionToTake)
     {
         // Snapshot of the cursor before the move, used to detect landing on the same button again.
-        int cursorX = this.cursorX;
-        int cursorY = this.cursorY;
+        int oldCursorX = this.cursorX;
+        int oldCursorY = this.cursorY;
         Screen.showCursor = false;
         if (actionToTake == JalvazoGUI.JalvazoGUIAction.LEFT)
         {
@@ -365,7 +365,7 @@ public class JalvazoGUIScreen : MonoBehaviour
             {
                 this.Action(actionToTake);
             }
-            else if (object.ReferenceEquals(this.rows[this.cursorY].buttons[this.cursorX], this.rows[cursorY].buttons[cursorX]) && ((this.cursorX != cursorX) || (this.cursorY != cursorY)))
+            else if (object.ReferenceEquals(this.rows[this.cursorY].buttons[this.cursorX], this.rows[oldCursorY].buttons[oldCursorX]) && ((this.cursorX != oldCursorX) || (this.cursorY != oldCursorY)))
             {
                 if (!this.IsInfiniteLoop(actionToTake))
                 {
