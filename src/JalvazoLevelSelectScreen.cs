@@ -20,15 +20,15 @@ public class JalvazoLevelSelectScreen : MonoBehaviour
     {
         foreach (JalvazoGUIScreen.JalvazoGUIRow row in this.levelSelect.rows)
         {
-            foreach (UIButton button2 in row.buttons)
+            foreach (UIButton rowButton in row.buttons)
             {
-                if (button2 == button)
+                if (rowButton == button)
                 {
-                    button2.renderer.material.color = Color.grey;
+                    rowButton.renderer.material.color = Color.grey;
                 }
-                else if (button2 && button2.name.Contains("HIGHLIGHT"))
+                else if (rowButton && rowButton.name.Contains("HIGHLIGHT"))
                 {
-                    button2.renderer.material.color = new Color(0.15f, 0.15f, 0.15f, 1f);
+                    rowButton.renderer.material.color = new Color(0.15f, 0.15f, 0.15f, 1f);
                 }
             }
         }

@@ -77,9 +77,9 @@ public class JalvazoPauseGUI : MonoBehaviour
         this.uiManager.enabled = true;
         if (this.currentScreen == 1)
         {
-            LevelInfo component = GameObject.Find("00LevelInfo").GetComponent<LevelInfo>();
-            this.silverGoal.Text = "silver goal: " + string.Format("{0:0,0}", component.silverScore);
-            this.goldGoal.Text = "gold goal: " + string.Format("{0:0,0}", component.goldScore);
+            LevelInfo levelInfo = GameObject.Find("00LevelInfo").GetComponent<LevelInfo>();
+            this.silverGoal.Text = "silver goal: " + string.Format("{0:0,0}", levelInfo.silverScore);
+            this.goldGoal.Text = "gold goal: " + string.Format("{0:0,0}", levelInfo.goldScore);
             // Only the silver and gold goals are shown here.
             this.platinumGoal.Text = string.Empty;
         }
@@ -172,10 +172,10 @@ public class JalvazoPauseGUI : MonoBehaviour
         MultiResUIHandler.isPaused = false;
         MultiResUIHandler.UniversalFade(1f);
         GameObject.Find("newGUI").GetComponent<UIManager>().enabled = false;
-        ScoringManager component = GameObject.Find("ScoringManager").GetComponent<ScoringManager>();
+        ScoringManager scoringManager = GameObject.Find("ScoringManager").GetComponent<ScoringManager>();
         // The level's score is added to the saved surplus before leaving, and the checkpoint tally
         // is cleared.
-        GameSaveState.surplusPoints += component.totalScore;
+        GameSaveState.surplusPoints += scoringManager.totalScore;
         P31Prefs.SetInt("SurplusPoints", GameSaveState.surplusPoints);
         ScoringManager.accumulatedToCheckpoint = 0;
         GC.Collect();
