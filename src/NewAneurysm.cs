@@ -608,7 +608,7 @@ public class NewAneurysm : KillCommand
 	//AttackLogic Helpers
 	int ShortAttackLogic()
 	{
-		int a = 0;
+		int choice = 0;
 		// The roll is shifted upward by facing angle and again at 30% health or less. For example,
 		// with the player in front at normal health, Random.Range(0,10)-1 gives -1..8. After
 		// clamping to 0..9, values 0-4 map to a slam, 5-7 to a sweep and 8-9 to a whirlwind, so
@@ -618,15 +618,15 @@ public class NewAneurysm : KillCommand
 			//low health
 			if(SidPositionAround() <=60.0f)
 			{
-				a = (Random.Range(0, 10) + 2);
+				choice = (Random.Range(0, 10) + 2);
 			}
 			else if(SidPositionAround() <=120.0f && SidPositionAround() > 60.0f)
 			{
-				a = (Random.Range(0, 7) + 4);			
+				choice = (Random.Range(0, 7) + 4);			
 			}
 			else
 			{
-				a = (Random.Range(0, 5) + 7);
+				choice = (Random.Range(0, 5) + 7);
 			}
 			
 		}
@@ -635,41 +635,41 @@ public class NewAneurysm : KillCommand
 			//normal
 			if(SidPositionAround() <=60.0f)
 			{
-				a = (Random.Range(0, 10) - 1);
+				choice = (Random.Range(0, 10) - 1);
 			}
 			else if(SidPositionAround() <=120.0f && SidPositionAround() > 60.0f)
 			{
-				a = (Random.Range(0, 7) + 2);			
+				choice = (Random.Range(0, 7) + 2);			
 			}
 			else
 			{
-				a = (Random.Range(0, 5) + 5);
+				choice = (Random.Range(0, 5) + 5);
 			}
 			
 		}
-		if(a > 9)
+		if(choice > 9)
 		{
-			a = 9;
+			choice = 9;
 		}
-		if(a < 0)
+		if(choice < 0)
 		{
-			a = 0;
+			choice = 0;
 		}
 		//now our logic lookup
 		
-		if(a >= 0 && a<=4)
+		if(choice >= 0 && choice<=4)
 		{
-			a = 0;
+			choice = 0;
 		}
-		else if(a >= 5 && a<=7)
+		else if(choice >= 5 && choice<=7)
 		{
-			a = 1;
+			choice = 1;
 		}
 		else
 		{
-			a = 2;
+			choice = 2;
 		}
-		return a;
+		return choice;
 	}
 	int LongAttackLogic()
 	{
@@ -1029,8 +1029,7 @@ public class NewAneurysm : KillCommand
 	
 	float DistanceToPlayer()
 	{
-		float dist = (myTransform.position - player.position).magnitude;
-		return dist;
+		return (myTransform.position - player.position).magnitude;
 	}
 	
 	float HealthRatio()
@@ -1079,11 +1078,11 @@ public class NewAneurysm : KillCommand
 		target.y = 0; 
 		// Layer mask of every layer except 10, 19, 23, 24 and 29, so colliders on those layers
 		// neither block nor count as a hit.
-		int ray = ~(1<<10 | 1<<19 | 1<<23 | 1<<24 | 1<<29);
+		int layerMask = ~(1<<10 | 1<<GenericEnemyAI.LAYER_CANT_SPAWN_MINION | 1<<GenericEnemyAI.LAYER_CANT_WALK_ON | 1<<GenericEnemyAI.LAYER_MINIONS | 1<<GenericEnemyAI.LAYER_OBJECTS);
 		// The cast starts 0.7 above the boss's origin with radius 0.2 and no distance limit, so
 		// any collider in line, the player's own included, makes it return true. Callers use true
 		// as the signal to charge straight ahead.
-		bool hitSomething = Physics.SphereCast(transform.position + new Vector3(0.0f, 0.7f, 0.0f), 0.2f, target, out hit, Mathf.Infinity, ray);
+		bool hitSomething = Physics.SphereCast(transform.position + new Vector3(0.0f, 0.7f, 0.0f), 0.2f, target, out hit, Mathf.Infinity, layerMask);
 		Muse.LogWarning(hitSomething);
 		if(hitSomething)
 		{
@@ -1245,7 +1244,7 @@ public class NewAneurysm : KillCommand
 			// Balls are spread evenly from startPosition across the arc; i/ballCount never reaches
 			// 1, so the last ball stops one step short of the arc's end. With 4 balls and a 40
 			// degree arc they sit 10 degrees apart.
-			shockBall.transform.Rotate(0.0f, Mathf.Lerp(startPosition, startPosition + arc, (float)i / (float)ballCount), 0.0f);				
+			shockBall.transform.Rotate(0.0f, Mathf.Lerp(startPosition, startPosition + arc, (float)i / ballCount), 0.0f);				
 			shockBall.transform.Translate(Vector3.forward);
 			//set up ignored collisions
 			Physics.IgnoreCollision(hammer.collider, shockBall.collider);
