@@ -32,7 +32,7 @@ public class FireTurret : KillCommand {
 			{
 				// The linecast ignores layers 2, 10 and 19, so only the first other collider hit
 				// counts as blocking the view.
-				int layerMask = 1 << 10 | 1 << 2 | 1 << 19;
+				int layerMask = 1 << 10 | 1 << 2 | 1 << GenericEnemyAI.LAYER_CANT_SPAWN_MINION;
 				layerMask = ~layerMask;
 				Physics.Linecast(transform.position, target.position, out hit, layerMask);
 			
