@@ -160,8 +160,8 @@ public class EvilCrate : KillCommand
     }
 	public void ResetToCheckpoint()
 	{
-		int i = GetComponent<CheckpointObject>().checkpoint;
-        // It is restored only at checkpoint 1; the local i is read but not used. Lockon ends up
+		int checkpoint = GetComponent<CheckpointObject>().checkpoint;
+        // It is restored only at checkpoint 1; the local checkpoint is read but not used. Lockon ends up
         // inactive, because the later GetComponent check overrides the earlier line.
         if (CheckpointManager.currentCheckpoint == 1)
         {

@@ -16,7 +16,7 @@ public class FlashingPipe : KillCommand
 	
 	void Start()
 	{
-		hpChar = GetComponent<HPCharacter>() as HPCharacter;
+		hpChar = GetComponent<HPCharacter>();
 		// Pipes start invulnerable until EnableFlashing lifts godMode.
 		hpChar.godMode = true;
 	}
