@@ -87,12 +87,12 @@ public class SoundCueTrigger : MonoBehaviour
 	}
 
 	/// <summary>
-	/// myClip must be a valid index into extraClips, and the clip plays on this object's own
+	/// clipIndex must be a valid index into extraClips, and the clip plays on this object's own
 	/// source, never on externalSource.
 	/// </summary>
-	public void PlayExtraClip( int myClip )
+	public void PlayExtraClip( int clipIndex )
 	{
-		audio.PlayOneShot( extraClips[ myClip ] );
+		audio.PlayOneShot( extraClips[ clipIndex ] );
 	}
 
 	public void KillYourself()

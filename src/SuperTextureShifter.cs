@@ -15,7 +15,7 @@ public class SuperTextureShifter : MonoBehaviour {
 			// Index i is used for materials, textureNames and shiftSpeeds alike, so all three
 			// arrays must be at least as long as materialNumbers. The shift is added per frame,
 			// not scaled by deltaTime.
-			renderer.materials[i].SetTextureOffset(textureNames[i], renderer.materials[i].GetTextureOffset(textureNames[i]) + new Vector2(shiftSpeeds[i].x, shiftSpeeds[i].y));
+			renderer.materials[i].SetTextureOffset(textureNames[i], renderer.materials[i].GetTextureOffset(textureNames[i]) + shiftSpeeds[i]);
 		}
 	}
 }
