@@ -585,8 +585,8 @@ public class BrainFight : MonoBehaviour {
 					hand.LookAt(playerTarget);
 					// Yaw offset is (remaining minus 5) times 4.5 degrees; with 10 shots it runs
 					// from 22.5 down to -18 degrees, sweeping across the player.
-					float mod = plasmaToFire - 5;
-					hand.Rotate( 0, (mod * 4.5f), 0);
+					float shotOffset = plasmaToFire - 5;
+					hand.Rotate( 0, (shotOffset * 4.5f), 0);
 					GameObject plas = (GameObject)Instantiate(plasma, hand.position, hand.rotation);
 					Physics.IgnoreCollision(gameObject.collider, plas.collider);
 					plas.GetComponent<PlasmaOrb>().damageToPlayer = 2;
