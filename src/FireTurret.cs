@@ -45,12 +45,12 @@ public class FireTurret : KillCommand {
 						lastFireTime = Time.time;
 
 						audio.PlayOneShot(clips[0]);
-						GameObject g  = (GameObject)Instantiate(fireball, transform.position, transform.rotation);
+						GameObject shot  = (GameObject)Instantiate(fireball, transform.position, transform.rotation);
 						// The fireball spawns 1.5 units forward and then aims at the player with a
 						// random spread of up to 30 degrees either side.
-						g.transform.Translate(Vector3.forward * 1.5f);
-						g.transform.LookAt(target.position);
-						g.transform.Rotate(new Vector3(0f, Random.Range(-30f,30f),0f));
+						shot.transform.Translate(Vector3.forward * 1.5f);
+						shot.transform.LookAt(target.position);
+						shot.transform.Rotate(new Vector3(0f, Random.Range(-30f,30f),0f));
 					}
 				}
 			}
@@ -68,8 +68,8 @@ public class FireTurret : KillCommand {
 		
 		if (deadModelPrefab)
 		{
-			GameObject p = (GameObject)Instantiate(deadModelPrefab, transform.position, transform.rotation);
-			p.transform.parent = transform.parent;
+			GameObject deadModel = (GameObject)Instantiate(deadModelPrefab, transform.position, transform.rotation);
+			deadModel.transform.parent = transform.parent;
 		}
 		Destroy(gameObject);
 	}
