@@ -213,10 +213,10 @@ public class TutorialManagerFinal : MonoBehaviour
 		
 		if(popupState == 8) // wait for move behind cover
 		{
-			PlayerRelativeControlDSLockon p = player.GetComponent<PlayerRelativeControlDSLockon>();
+			PlayerRelativeControlDSLockon playerScript = player.GetComponent<PlayerRelativeControlDSLockon>();
 			// Polled every frame while popupState is 8, so FinalNade runs as soon as cover is
 			// taken and sets the state to 9, which stops the polling.
-			if(p.inCover)
+			if(playerScript.inCover)
 			{
 				FinalNade();
 			}
@@ -754,9 +754,9 @@ public class TutorialManagerFinal : MonoBehaviour
 		
 		
 		// Wait for them to fire
-		WeaponManager2 w = player.GetComponent<WeaponManager2>();
+		WeaponManager2 playerWeapons = player.GetComponent<WeaponManager2>();
 		// Waits until WeaponManager2 reports a shot has been taken.
-		while(!w.HasTakenShot())
+		while(!playerWeapons.HasTakenShot())
 		{
 			yield return null;
 		}
