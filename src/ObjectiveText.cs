@@ -35,12 +35,12 @@ public class ObjectiveText : MonoBehaviour
 		// Carries leftover time between frames so the typing rate stays near characterInterval at
 		// any frame rate. Example: interval 0.05 and delta 0.12 print three characters and carry
 		// 0.03 into the next frame.
-		float num = Time.deltaTime - lastFrameRemainder;
+		float timeLeft = Time.deltaTime - lastFrameRemainder;
 		if (currentCharacter >= toPrint.Length)
 		{
 			finishedPrinting = true;
 		}
-		while (num >= 0f && currentCharacter < toPrint.Length)
+		while (timeLeft >= 0f && currentCharacter < toPrint.Length)
 		{
 			// Spaces and newlines are skipped so each step shows a visible character.
 			while (toPrint[currentCharacter] == ' ' || toPrint[currentCharacter] == '\n')
@@ -57,13 +57,13 @@ public class ObjectiveText : MonoBehaviour
 			{
 				break;
 			}
-			num -= characterInterval;
+			timeLeft -= characterInterval;
 		}
-		lastFrameRemainder = 0f - num;
+		lastFrameRemainder = 0f - timeLeft;
 		if (finishedPrinting && !doneFirstItween)
 		{
 			base.audio.Stop();
-			iTween.MoveTo(base.gameObject, iTween.Hash("position", new Vector3((float)(int)(MultiResUIHandler.pseudoHorizontalRes / 2f - 190f), 220f, 0f), "time", 2, "delay", 2, "easetype", iTween.EaseType.linear));
+			iTween.MoveTo(base.gameObject, iTween.Hash("position", new Vector3((int)(MultiResUIHandler.pseudoHorizontalRes / 2f - 190f), 220f, 0f), "time", 2, "delay", 2, "easetype", iTween.EaseType.linear));
 			// Over 2 seconds after a 2 second delay, the size lerps from 6 down to 3 while the
 			// text moves.
 			iTween.ValueTo(base.gameObject, iTween.Hash("from", 0, "to", 1, "time", 2, "delay", 2, "easetype", iTween.EaseType.linear, "onupdatetarget", base.gameObject, "onupdate", "ChangeTextSize", "oncompletetarget", base.gameObject, "oncomplete", "TextMoved"));
