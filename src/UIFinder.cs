@@ -8,8 +8,6 @@ public class UIFinder : MonoBehaviour
 	/// </summary>
 	public static MultiResUIHandler Find()
 	{
-		MultiResUIHandler lUIHandler = (MultiResUIHandler)FindObjectOfType(typeof(MultiResUIHandler));
-		
-		return lUIHandler;
+		return (MultiResUIHandler)FindObjectOfType(typeof(MultiResUIHandler));
 	}
 }
