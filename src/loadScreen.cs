@@ -35,7 +35,7 @@ public class LoadScreen : MonoBehaviour
 		level = LevelTransition.levelToLoad;
 		Object screenPrefab = Resources.Load("NewNew_LoadingScreens/" + LevelTransition.levelToLoad);
 		// Uses a level-specific screen when one exists, otherwise "Generic".
-		if ((bool)screenPrefab)
+		if (screenPrefab)
 		{
 			loadingImage = (GameObject)UnityEngine.Object.Instantiate(screenPrefab);
 		}
