@@ -100,8 +100,8 @@ collider.rigidbody.AddRelativeForce(-Vector3.forward * 2500.0f);
 }
 
 void OnDrawGizmos() {
-Transform[] theArr = new Transform[] {transform, path[0], path[1]};
-iTween.DrawPathGizmos(theArr, Color.green);
+Transform[] gizmoPath = new Transform[] {transform, path[0], path[1]};
+iTween.DrawPathGizmos(gizmoPath, Color.green);
 }
 
 }
