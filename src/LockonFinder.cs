@@ -36,11 +36,11 @@ public class LockonFinder : MonoBehaviour
 	{
 		targets.Clear();
 		
-		foreach( GameObject temp in tempTargets )
+		foreach( GameObject target in tempTargets )
 		{
-			if( temp != null )
+			if( target != null )
 			{
-				targets.Add( temp );
+				targets.Add( target );
 			}
 		}
 	}
@@ -81,22 +81,22 @@ public class LockonFinder : MonoBehaviour
 
 		angleTargets.Clear();
 
-		float dist;
+		float angle;
 
 		// generate the targets that are within the max lock angle
-		foreach( GameObject temp in targets )
+		foreach( GameObject target in targets )
 		{
 			
-			if( temp != null && temp.GetComponent<LockonObject>().isLockonActive )
+			if( target != null && target.GetComponent<LockonObject>().isLockonActive )
 			{
-				dist = Vector3.Angle( temp.GetComponent<LockonObject>().centerTarget.position - lockonCam.transform.position, lockonCam.transform.forward );
+				angle = Vector3.Angle( target.GetComponent<LockonObject>().centerTarget.position - lockonCam.transform.position, lockonCam.transform.forward );
 				// Angle in degrees between the camera forward and the target center; minLockAngle
 				// is never used.
-				if( dist < maxLockAngle && CheckForVisibility( temp ) )//check visibility good
+				if( angle < maxLockAngle && CheckForVisibility( target ) )//check visibility good
 				{	
-					temp.GetComponent<LockonObject>().lastAngle = dist;
-					angleTargets.Add( temp );
-					closest = temp; // just for reference
+					target.GetComponent<LockonObject>().lastAngle = angle;
+					angleTargets.Add( target );
+					closest = target; // just for reference
 				}
 			}
 		}
@@ -110,11 +110,11 @@ public class LockonFinder : MonoBehaviour
 
 		// Among targets inside the cone, the one nearest the camera wins, not the one nearest the
 		// center of view.
-		foreach( GameObject temp in  angleTargets )
+		foreach( GameObject target in  angleTargets )
 		{
-			if( temp != null && Vector3.Distance( lockonCam.transform.position, temp.GetComponent<LockonObject>().centerTarget.position ) < Vector3.Distance( lockonCam.transform.position, closest.GetComponent<LockonObject>().centerTarget.position ) )
+			if( target != null && Vector3.Distance( lockonCam.transform.position, target.GetComponent<LockonObject>().centerTarget.position ) < Vector3.Distance( lockonCam.transform.position, closest.GetComponent<LockonObject>().centerTarget.position ) )
 			{
-				closest = temp;
+				closest = target;
 			}
 		}
 
@@ -155,13 +155,13 @@ public class LockonFinder : MonoBehaviour
 
 		GameObject closest = null;
 
-		foreach( GameObject temp in targets )
+		foreach( GameObject target in targets )
 		{
 			// Any qualifying target serves as the starting point, so the distance pass below has
 			// something to compare against.
-			if( temp.GetComponent<LockonObject>().isLockonActive && CheckForVisibility( temp ) )
+			if( target.GetComponent<LockonObject>().isLockonActive && CheckForVisibility( target ) )
 			{
-				closest = temp; // make it anything non null
+				closest = target; // make it anything non null
 			}
 		}
 
@@ -174,11 +174,11 @@ public class LockonFinder : MonoBehaviour
 		}
 
 		// closest will end up being the closest distance
-		foreach( GameObject temp in targets )
+		foreach( GameObject target in targets )
 		{
-			if( Vector3.Distance( lockonCam.transform.position, temp.GetComponent<LockonObject>().centerTarget.position ) < Vector3.Distance( lockonCam.transform.position, closest.GetComponent<LockonObject>().centerTarget.position ) && temp.GetComponent<LockonObject>().isLockonActive && CheckForVisibility( temp ) )
+			if( Vector3.Distance( lockonCam.transform.position, target.GetComponent<LockonObject>().centerTarget.position ) < Vector3.Distance( lockonCam.transform.position, closest.GetComponent<LockonObject>().centerTarget.position ) && target.GetComponent<LockonObject>().isLockonActive && CheckForVisibility( target ) )
 			{
-				closest = temp;
+				closest = target;
 			}
 		}
 
@@ -239,15 +239,15 @@ public class LockonFinder : MonoBehaviour
 		// of all the left lockons, only lock to the closest
 		if(found)
 		{
-			float closestDist = -66666;
-			foreach( GameObject temp in suitableTargets )
+			float closestScreenX = -66666;
+			foreach( GameObject target in suitableTargets )
 			{
 				// Among the candidates, the one with the highest screen x wins, the nearest left
 				// of the current target on screen.
-				if( lockonCam.WorldToScreenPoint( temp.transform.position ).x > closestDist )
+				if( lockonCam.WorldToScreenPoint( target.transform.position ).x > closestScreenX )
 				{
-					result = temp.GetComponent<LockonObject>();
-					closestDist = lockonCam.WorldToScreenPoint( temp.transform.position ).x;
+					result = target.GetComponent<LockonObject>();
+					closestScreenX = lockonCam.WorldToScreenPoint( target.transform.position ).x;
 				}
 			}
 
@@ -305,13 +305,13 @@ public class LockonFinder : MonoBehaviour
 		if(found)
 		{
 			// Mirror of GetLeft: the lowest screen x wins among the candidates to the right.
-			float closestDist = 66666;
-			foreach( GameObject temp in suitableTargets )
+			float closestScreenX = 66666;
+			foreach( GameObject target in suitableTargets )
 			{
-				if( lockonCam.WorldToScreenPoint( temp.transform.position ).x < closestDist )
+				if( lockonCam.WorldToScreenPoint( target.transform.position ).x < closestScreenX )
 				{
-					result = temp.GetComponent<LockonObject>();
-					closestDist = lockonCam.WorldToScreenPoint( temp.transform.position ).x;
+					result = target.GetComponent<LockonObject>();
+					closestScreenX = lockonCam.WorldToScreenPoint( target.transform.position ).x;
 				}
 			}
 			
