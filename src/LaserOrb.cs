@@ -400,9 +400,8 @@ public class LaserOrb : KillCommand {
 			return;
 		}
 		// burstTimer runs from burstTime down to 0, so the t value falls from 1 to 0 and the aim
-		// sweeps from startSweep to endSweep; the divisor 2.0 matches burstTime, and changing one
-		// without the other makes the sweep start past either end.
-		Vector3 lookPosition = Vector3.Slerp(endSweep, startSweep, burstTimer/2.0f);
+		// sweeps from startSweep to endSweep.
+		Vector3 lookPosition = Vector3.Slerp(endSweep, startSweep, burstTimer/burstTime);
 		transform.LookAt(lookPosition);
 		
 		burstTimer -= Time.deltaTime;
