@@ -191,10 +191,10 @@ public class FinalBrainFight : MonoBehaviour
 
 	public void FinishedFightFade()
 	{
-		MinionAI[] m = FindObjectsOfType(typeof(MinionAI)) as MinionAI[];
-		foreach (MinionAI t in m)
+		MinionAI[] minions = FindObjectsOfType(typeof(MinionAI)) as MinionAI[];
+		foreach (MinionAI minion in minions)
 		{
-			Destroy(t.gameObject);
+			Destroy(minion.gameObject);
 		}
 	}
 
@@ -390,14 +390,14 @@ public class FinalBrainFight : MonoBehaviour
 
 	void HoverToPoint()
 	{
-		int q = Random.Range(0, 4);
+		int quadrant = Random.Range(0, 4);
 		// Re-rolls until a different quadrant comes up, so the boss never picks the same quadrant
 		// twice in a row.
-		while (q == lastQuadrant)
+		while (quadrant == lastQuadrant)
 		{
-			q = Random.Range(0, 4);
+			quadrant = Random.Range(0, 4);
 		}
-		lastQuadrant = q;
+		lastQuadrant = quadrant;
 
 		Vector3 target = Vector3.zero;
 		if (lastQuadrant == 0)
