@@ -78,9 +78,9 @@ public class Hemi: KillCommand {
 	
 	float swipeEntryTime;
 	
-	int firstLedgeGearsLeft;
-	int secondLedgeGearsLeft;
-	int thirdLedgeGearsLeft;
+	int firstLedgeGearsThrown;
+	int secondLedgeGearsThrown;
+	int thirdLedgeGearsThrown;
 	
 	void Start () {
 		swipe = swipey.GetComponent(typeof(Swipe)) as Swipe;
@@ -278,20 +278,20 @@ public class Hemi: KillCommand {
 		// recurses for a fresh roll, so it only ends on a non-throw result. Both jumpedLast
 		// branches do the same thing.
 		if(action >= 4){
-			int gearsLeft = 0;
+			int gearsThrown = 0;
 			Gear[] gears;
 			if(currentPlatform == 1){
 				gears = firstLedgeGears;
-				gearsLeft = firstLedgeGearsLeft;
+				gearsThrown = firstLedgeGearsThrown;
 			} else if(currentPlatform == 2){
 				gears = secondLedgeGears;
-				gearsLeft = secondLedgeGearsLeft;
+				gearsThrown = secondLedgeGearsThrown;
 			} else {
 				gears = thirdLedgeGears;
-				gearsLeft = thirdLedgeGearsLeft;
+				gearsThrown = thirdLedgeGearsThrown;
 			}
 			
-			if(gearsLeft == gears.Length){
+			if(gearsThrown == gears.Length){
 				if(!jumpedLast){
 					yield return StartCoroutine(SelectNextAction());
 				} else {
@@ -315,26 +315,25 @@ public class Hemi: KillCommand {
 	
 	Gear SelectGear(){
 		Gear nextGear;
-		int gearsLeft = 0;
+		int gearsThrown = 0;
 		Gear[] gears;
 		if(currentPlatform == 1){
 			gears = firstLedgeGears;
-			gearsLeft = firstLedgeGearsLeft;
+			gearsThrown = firstLedgeGearsThrown;
 		} else if(currentPlatform == 2){
 			gears = secondLedgeGears;
-			gearsLeft = secondLedgeGearsLeft;
+			gearsThrown = secondLedgeGearsThrown;
 		} else {
 			gears = thirdLedgeGears;
-			gearsLeft = thirdLedgeGearsLeft;
+			gearsThrown = thirdLedgeGearsThrown;
 		}
 		
-		if(gearsLeft == gears.Length){
+		if(gearsThrown == gears.Length){
 			return null;
 		} else {
-			// The "GearsLeft" counters actually count gears already thrown. They serve as the
-			// index of the next gear in the ledge's shuffled array, so a null result means the
-			// ledge is exhausted.
-			nextGear = gears[gearsLeft];
+			// The "GearsThrown" counters serve as the index of the next gear in the ledge's
+			// shuffled array, so a null result means the ledge is exhausted.
+			nextGear = gears[gearsThrown];
 		}
 		
 		return nextGear;
@@ -553,8 +552,8 @@ public class Hemi: KillCommand {
 	
 	IEnumerator PickupGear(){
 		// When gearBeingHeld is null, this loop waits frame by frame until something sets it.
-		bool wtf = true;
-		while(wtf){
+		bool throwPending = true;
+		while(throwPending){
 			if(gearBeingHeld != null){
 				if(gearBeingHeld.isBigGear){
 					AnimTwoHandPickup();
@@ -573,7 +572,7 @@ public class Hemi: KillCommand {
 					gearBeingHeld.Throw();
 					yield return new WaitForSeconds(.75f);
 					AnimIdle();
-					wtf = false;
+					throwPending = false;
 				} else {
 					AnimOneHandThrow();
 					yield return new WaitForSeconds(.5833333f);
@@ -584,7 +583,7 @@ public class Hemi: KillCommand {
 					gearBeingHeld.Throw();
 					yield return new WaitForSeconds(.35f);
 					AnimIdle();
-					wtf = false;
+					throwPending = false;
 				}
 			} else {
 				Debug.LogError("Fuckv2.0!!");
@@ -596,11 +595,11 @@ public class Hemi: KillCommand {
 		// The counter advances only after the throw and a 1.5 s pause. A stop during that span
 		// leaves the same gear selected next time.
 		if(currentPlatform == 1){
-			firstLedgeGearsLeft++;
+			firstLedgeGearsThrown++;
 		} else if(currentPlatform == 2){
-			secondLedgeGearsLeft++;
+			secondLedgeGearsThrown++;
 		} else {
-			thirdLedgeGearsLeft++;	
+			thirdLedgeGearsThrown++;	
 		}
 		yield return 0;
 	}
@@ -619,19 +618,19 @@ public class Hemi: KillCommand {
 		}
 	}
 	
-	public void PipeWasBlown(int num){
+	public void PipeWasBlown(int pipeNumber){
 		// Steam is recorded for any pipe, but burst damage applies only when the blown pipe feeds
 		// the ledge the boss is currently assigned, even mid-jump.
-		isSteaming[num] = true;
-		if(currentPlatform == 1 && num == 0){
+		isSteaming[pipeNumber] = true;
+		if(currentPlatform == 1 && pipeNumber == 0){
 			hp.ApplyDamage(steamBurstDamage);
 			StartCoroutine(PipeBlown());
 		} 
-		if(currentPlatform == 2 && num == 1){
+		if(currentPlatform == 2 && pipeNumber == 1){
 			hp.ApplyDamage(steamBurstDamage);
 			StartCoroutine(PipeBlown());
 		}
-		if((currentPlatform == 3 && num == 2) || (currentPlatform == 3 && num == 3)){
+		if((currentPlatform == 3 && pipeNumber == 2) || (currentPlatform == 3 && pipeNumber == 3)){
 			Muse.LogWarning("OW!FUCK YOU!");
 			hp.ApplyDamage(steamBurstDamage);
 			StartCoroutine(PipeBlown());
@@ -885,7 +884,7 @@ public class Hemi: KillCommand {
 	/// <summary>
 	/// Each ledge's gear array gets a random permutation by rejection sampling: each gear retries
 	/// random slots until one is free. This is what makes throw order random per run. An array
-	/// holding a null entry still fills, because the check only looks at temp slots.
+	/// holding a null entry still fills, because the check only looks at shuffled slots.
 	/// </summary>
 	void InitializeGears(){
 		for(int i = 0; i < 3; i++){
@@ -895,18 +894,18 @@ public class Hemi: KillCommand {
 			} else if (i == 2){
 				currentLedgeGears = thirdLedgeGears;
 			}
-			Gear[] temp = new Gear[currentLedgeGears.Length];
+			Gear[] shuffled = new Gear[currentLedgeGears.Length];
 			for(int j = 0; j < currentLedgeGears.Length; j++){
-				bool doing = true;
-				while(doing){
+				bool lookingForSlot = true;
+				while(lookingForSlot){
 					int rand = Random.Range(0,currentLedgeGears.Length);
-					if(temp[rand] == null){
-						temp[rand] = currentLedgeGears[j];
-						doing = false;
+					if(shuffled[rand] == null){
+						shuffled[rand] = currentLedgeGears[j];
+						lookingForSlot = false;
 					}
 				}
 			}
-			currentLedgeGears = temp;
+			currentLedgeGears = shuffled;
 			if(i == 0){
 				firstLedgeGears = currentLedgeGears;
 			} else if(i == 1){
