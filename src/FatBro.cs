@@ -624,7 +624,7 @@ public class FatBro : KillCommand {
 	/// </summary>
 	private IEnumerator SpinInSquare(float speed, float time)
 	{
-		bool attacks = false;
+		bool attackCounted = false;
 		RotateToPlayer(0.3f);
 		while(waitingForItween)
 		{
@@ -641,9 +641,9 @@ public class FatBro : KillCommand {
         while (spinning)
 		{
 			// attacksThisPhase is counted once per spin, on its first frame.
-			if(!attacks)
+			if(!attackCounted)
 			{
-				attacks = true;
+				attackCounted = true;
 				attacksThisPhase++;
 			}
             characterController.Move(spinMoveDirection * Time.deltaTime * speed);
@@ -877,12 +877,12 @@ public class FatBro : KillCommand {
 			{
 				AnimOverhandSmash();
 				audio.PlayOneShot(clips[17]);
-				GameObject temp = (GameObject)Instantiate(this.fireball, hammerTrigger.transform.position, transform.rotation);
-				temp.transform.LookAt(target.position);
+				GameObject spawnedFireball = (GameObject)Instantiate(this.fireball, hammerTrigger.transform.position, transform.rotation);
+				spawnedFireball.transform.LookAt(target.position);
 				// The fireball starts 1 unit ahead of the hammer and is turned up to 5 degrees off
 				// the line to the target.
-				temp.transform.Translate(Vector3.forward * 1);
-				temp.transform.Rotate(new Vector3(0f, Random.Range(-5f, 5f), 0f));
+				spawnedFireball.transform.Translate(Vector3.forward * 1);
+				spawnedFireball.transform.Rotate(new Vector3(0f, Random.Range(-5f, 5f), 0f));
 				lastAttackTime = Time.time;
 			}
 			// After airPhaseDuraction seconds without damage taken while vulnerable, the boss
@@ -1127,20 +1127,20 @@ public class FatBro : KillCommand {
 			transform.Rotate(0f, -720f * Time.deltaTime, 0f);
 			if(Time.time - lastAttackTime > attackInterval)
 			{
-				GameObject temp = (GameObject)Instantiate(bigFireball, hammerTrigger.transform.position, transform.rotation);
-				temp.transform.Translate(Vector3.forward * 1);
-				Vector3 v = temp.transform.eulerAngles;
-				temp.transform.LookAt(target);
+				GameObject spawnedFireball = (GameObject)Instantiate(bigFireball, hammerTrigger.transform.position, transform.rotation);
+				spawnedFireball.transform.Translate(Vector3.forward * 1);
+				Vector3 spawnAngles = spawnedFireball.transform.eulerAngles;
+				spawnedFireball.transform.LookAt(target);
 				// When the boss yaw is under 180 the big fireball keeps the spin heading it was
 				// spawned with, and only its pitch aims at the target. Otherwise it aims at the
 				// target with up to 10 degrees of jitter.
 				if(Mathf.Abs(transform.eulerAngles.y) < 180)
 				{
-					temp.transform.eulerAngles = new Vector3(temp.transform.eulerAngles.x, v.y, temp.transform.eulerAngles.z);
+					spawnedFireball.transform.eulerAngles = new Vector3(spawnedFireball.transform.eulerAngles.x, spawnAngles.y, spawnedFireball.transform.eulerAngles.z);
 				}
 				else
 				{
-					temp.transform.Rotate(new Vector3(0f, Random.Range(-10f,10f), 0f));
+					spawnedFireball.transform.Rotate(new Vector3(0f, Random.Range(-10f,10f), 0f));
 				}
 				lastAttackTime = Time.time;
 			}
@@ -1366,10 +1366,10 @@ public class FatBro : KillCommand {
 		yield return new WaitForSeconds(1f);
 		AnimOverhandSmash();
 		audio.PlayOneShot(clips[17]);
-		GameObject temp = (GameObject) Instantiate(this.fireball, hammerTrigger.transform.position, transform.rotation);
-		temp.transform.LookAt(oilSpillBox.transform);
-		temp.transform.Translate(Vector3.forward * 1);
-		temp.transform.Rotate(new Vector3(0f, Random.Range(-5f, 5f), 0f));
+		GameObject spawnedFireball = (GameObject) Instantiate(this.fireball, hammerTrigger.transform.position, transform.rotation);
+		spawnedFireball.transform.LookAt(oilSpillBox.transform);
+		spawnedFireball.transform.Translate(Vector3.forward * 1);
+		spawnedFireball.transform.Rotate(new Vector3(0f, Random.Range(-5f, 5f), 0f));
 		yield return new WaitForSeconds(1.5f);
 		fireTriggered = true;
 		blockingRotor.gameObject.SetActiveRecursively(true);
@@ -1453,7 +1453,7 @@ public class FatBro : KillCommand {
 			for(int i = 0; i < shockCount; i++)
 			{
 				GameObject shock = (GameObject) Instantiate(shockBall.gameObject, new Vector3(hammerEnd.position.x, ySpawn, hammerEnd.position.z), transform.rotation);
-				shock.transform.Rotate(0f, Mathf.Lerp(-shockAngleExtent, shockAngleExtent, ((float)i)/((float)shockCount-1)), 0f);
+				shock.transform.Rotate(0f, Mathf.Lerp(-shockAngleExtent, shockAngleExtent, ((float)i)/(shockCount-1)), 0f);
 				shock.GetComponent<Shockwave>().speed = shockSpeed;
 			}
 		}
@@ -1659,9 +1659,9 @@ public class FatBro : KillCommand {
 	/// <summary>
 	/// true makes the boss invulnerable and shields the bar; false opens it to damage.
 	/// </summary>
-	private void Vulnerability(bool state)
+	private void Vulnerability(bool invulnerable)
 	{
-		if(!state)
+		if(!invulnerable)
 		{
 			hpCharacter.godMode = false;
 			healthBar.shielded = false;
