@@ -16,12 +16,12 @@ public class DestructiveObject : KillCommand
 	{
 		if(destroyedObjectPrefab)
 		{
-			GameObject lGO;
-			lGO = (GameObject)Instantiate(destroyedObjectPrefab, transform.position, transform.rotation);
+			GameObject spawnedHusk;
+			spawnedHusk = (GameObject)Instantiate(destroyedObjectPrefab, transform.position, transform.rotation);
 			// Copies local scale so the husk matches a resized original.
 			if(scaleHusk)
 			{
-				lGO.transform.localScale = transform.localScale;
+				spawnedHusk.transform.localScale = transform.localScale;
 			}
 		}
 		
