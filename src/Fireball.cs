@@ -54,8 +54,8 @@ public class Fireball : MonoBehaviour {
 		myPlayer.gameObject.BroadcastMessage("ApplyDamage", 3);
 		// The hit effect is parented to the player so it follows them, placed one unit above their
 		// origin.
-		GameObject fh = Instantiate(fireHit, new Vector3(myPlayer.position.x, myPlayer.position.y + 1, myPlayer.position.z), Quaternion.identity) as GameObject;
-		fh.transform.parent = myPlayer;
+		GameObject hitEffect = Instantiate(fireHit, new Vector3(myPlayer.position.x, myPlayer.position.y + 1, myPlayer.position.z), Quaternion.identity) as GameObject;
+		hitEffect.transform.parent = myPlayer;
 		Destroy(transform.parent.parent.gameObject);
 	}
 
