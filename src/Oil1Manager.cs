@@ -12,7 +12,7 @@ public class Oil1Manager : MonoBehaviour
 	//AlwaysPlays is checked so we don't play them twice if the player dies before the cutscene
 	public GameObject introPlaymucker;
 	/// <summary>
-	/// Static, so it survives level reloads after death within the session and keeps the intro from
+	/// Static, so it survives level reloads after death while the game runs and keeps the intro from
 	/// replaying.
 	/// </summary>
 	public static bool playedIntroCutscene = false;
