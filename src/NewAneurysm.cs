@@ -673,9 +673,9 @@ public class NewAneurysm : KillCommand
 	}
 	int LongAttackLogic()
 	{
-		int a = 0;
-		a = 3;
-		return a;
+		int choice = 0;
+		choice = 3;
+		return choice;
 	}
 	
 	IEnumerator WhirlwindAttack()

@@ -31,7 +31,7 @@ public class PhysicMaterialModifier : MonoBehaviour
                 collidersSet++;
             }
         }
-        Debug.Log(string.Concat(new object[] { collidersSet, " physic materials were set to ", this.materialToSet.name, ". (", this.objects.Length - collidersSet, " objects did not have colliders)" }));
+        Debug.Log(collidersSet + " physic materials were set to " + this.materialToSet.name + ". (" + (this.objects.Length - collidersSet) + " objects did not have colliders)");
     }
 
     public void SetToPrefab()
