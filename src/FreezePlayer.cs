@@ -23,9 +23,9 @@ public class FreezePlayer : MonoBehaviour {
 	}
 	
 	
-	void OnTriggerEnter(Collider thingy){
-		if(thingy.tag == "Player" && !isTriggered){
-			col = thingy;
+	void OnTriggerEnter(Collider other){
+		if(other.tag == "Player" && !isTriggered){
+			col = other;
 			isTriggered = true;
 			
 			col.gameObject.BroadcastMessage("Freeze", SendMessageOptions.DontRequireReceiver);
